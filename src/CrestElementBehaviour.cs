@@ -1,5 +1,5 @@
 using UnityEngine;
-using Crest;
+using static Crest;
 using System.Collections.Generic;
 using System;
 using VoxelBusters.Utility;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Enums = PesoBehaviour.Enums;
 
 /// <summary>
 /// Match list for each round of a league. The player's match goes to the fixed userMatch

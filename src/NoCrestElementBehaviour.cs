@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using Crest;
+using static Crest;
 
 /// <summary>
 /// The "no element" option in the crest editor. It remembers which crest mode it was shown for.

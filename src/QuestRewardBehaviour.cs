@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Crest;
+using static Crest;
 using UnityEngine.UI;
 
 /// <summary>

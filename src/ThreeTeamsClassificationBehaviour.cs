@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Enums = PesoBehaviour.Enums;
 
 /// <summary>
 /// Group of three teams: the player and two rivals. Shows crests, names and positions, results in

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Enums = PesoBehaviour.Enums;
 
 /// <summary>
 /// Single scoreboard for the group. It steps through the three matches one at a time.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Enums = PesoBehaviour.Enums;
 
 /// <summary>
 /// Knockout bracket. Each round except the last is split into left and right halves, and the last

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Enums = PesoBehaviour.Enums;
 
 /// <summary>
 /// Match list for each cup phase. In two-leg rounds the player can have several matches in a phase,
