@@ -1,0 +1,126 @@
+// The start: does Unity's part and no more. It hands the engine stand-in the scene list, loads the first scene and
+// runs frames; each time the frames settle it prints the screen (the active texts with their object paths). Then it
+// reads typed lines, each naming a public method of a behaviour of the open screen and its arguments (what a button
+// wired in the scene would call), calls it, runs the frames and prints the screen again. End of input ends it.
+//   dotnet run --project Game.csproj [-- --server DIR]
+//   a line:  [Behaviour.]Method [argument ...]     e.g.  GoToManager   or   MenusButtonBehaviour.GoToManager
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+    /// <summary>The build's scene list: each scene by name with the behaviours at its root. The first scene holds the
+    /// persistent managers, as the game's first scene does.</summary>
+    public static readonly string[][] SceneList =
+    {
+        new[] { "LoadBundlesScene", "GameSparksUnity", "AssetManagerGD", "Account", "CacheBehaviour", "Localization", "AudioManager",
+                "InfoStorageManager", "LoadingPopupBehaviour", "WarningPopupBehaviour", "LoadBundlesSceneBehaviour" },
+    };
+
+    public static int Main(string[] args)
+    {
+        for (int i = 0; i + 1 < args.Length; i++)
+        {
+            if (args[i] == "--server") Environment.SetEnvironmentVariable("GAME_SERVER_DATA", args[i + 1]);
+        }
+        Start();
+        Console.WriteLine(Screen());
+        string line;
+        while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            if (line.Trim().Length == 0) continue;
+            Console.WriteLine("> " + line);
+            string problem = Call(line);
+            if (problem != null) { Console.WriteLine(problem); continue; }
+            Engine.Settle();
+            Console.WriteLine(Screen());
+        }
+        return 0;
+    }
+
+    /// <summary>A new run of the player: the scene list handed in, the first scene loaded, frames run until settled.</summary>
+    public static void Start()
+    {
+        Engine.Reset();
+        Engine.SetScenes(SceneList.Select(s => new KeyValuePair<string, Type[]>(s[0], s.Skip(1).Select(FindType).Where(t => t != null).ToArray())));
+        SceneManager.LoadScene(SceneList[0][0]);
+        Engine.Settle();
+    }
+
+    private static Type FindType(string name)
+    {
+        Type t = typeof(Program).Assembly.GetType(name);
+        if (t == null) Console.Error.WriteLine("[start] no behaviour " + name + " in this build");
+        return t;
+    }
+
+    /// <summary>The open screen: the scene's name, then each active text with its object path.</summary>
+    public static string Screen()
+    {
+        var sb = new StringBuilder("== " + SceneManager.GetActiveScene().name + " ==\n");
+        foreach (GameObject go in Engine.AllObjects(false))
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                string text = (c as UnityEngine.UI.Text)?.text ?? (c as TMPro.TextMeshProUGUI)?.text;
+                if (!string.IsNullOrEmpty(text) && ((Behaviour)c).enabled) sb.Append(go.transform.Path()).Append(": ").Append(text.Replace("\n", " | ")).Append('\n');
+            }
+        }
+        return sb.ToString();
+    }
+
+    /// <summary>Calls "[Behaviour.]Method args" on the first active behaviour of the open screen that has it.
+    /// Gives null when called, or why not.</summary>
+    public static string Call(string line)
+    {
+        List<string> words = Split(line);
+        string target = words[0], method = target;
+        int dot = target.LastIndexOf('.');
+        string typeName = dot < 0 ? null : target.Substring(0, dot);
+        if (dot >= 0) method = target.Substring(dot + 1);
+        string[] args = words.Skip(1).ToArray();
+        foreach (GameObject go in Engine.AllObjects(false))
+        {
+            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+            {
+                if (!mb.isActiveAndEnabled || (typeName != null && mb.GetType().Name != typeName)) continue;
+                MethodInfo m = mb.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                    .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+                if (m == null) continue;
+                object[] values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+                try { m.Invoke(mb, values); }
+                catch (TargetInvocationException e) { Engine.Errors.Add(e.InnerException); return "error: " + e.InnerException; }
+                return null;
+            }
+        }
+        return "no active behaviour here has a public " + target + " taking " + args.Length + " argument(s)";
+    }
+
+    private static object Convert(string word, Type type)
+    {
+        if (type == typeof(string)) return word;
+        if (type.IsEnum) return Enum.Parse(type, word, true);
+        return System.Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
+    }
+
+    private static List<string> Split(string line)
+    {
+        var words = new List<string>();
+        var current = new StringBuilder();
+        bool quoted = false, any = false;
+        foreach (char ch in line.Trim())
+        {
+            if (ch == '"') { quoted = !quoted; any = true; continue; }
+            if (ch == ' ' && !quoted) { if (any) words.Add(current.ToString()); current.Clear(); any = false; continue; }
+            current.Append(ch); any = true;
+        }
+        if (any) words.Add(current.ToString());
+        return words;
+    }
+}
