@@ -15,12 +15,15 @@ using UnityEngine.SceneManagement;
 
 public static class Program
 {
-    /// <summary>The build's scene list: each scene by name with the behaviours at its root. The first scene holds the
-    /// persistent managers, as the game's first scene does.</summary>
+    /// <summary>The build's scene list: each scene by name with the objects at its root, each given as
+    /// "Behaviour" or "Behaviour: ChildBehaviour ..." (one child object each). The first scene holds the persistent
+    /// managers under an object that is kept across scenes, as the game's first scene does.</summary>
     public static readonly string[][] SceneList =
     {
-        new[] { "LoadBundlesScene", "GameSparksUnity", "AssetManagerGD", "Account", "CacheBehaviour", "Localization", "AudioManager",
-                "InfoStorageManager", "LoadingPopupBehaviour", "WarningPopupBehaviour", "LoadBundlesSceneBehaviour" },
+        new[] { "LoginScene", "DontDestroyOnLoad: ScenesManagerBehaviour GameSparksUnity AssetManagerGD Account CacheBehaviour Localization"
+                + " ErrorHandler AudioManager InfoStorageManager LoadingPopupBehaviour WarningPopupBehaviour PredefinedWarningPopups",
+                "LoadBundlesSceneBehaviour" },
+        new[] { "StartScene", "StartSceneBehaviour" },
     };
 
     public static int Main(string[] args)
@@ -48,9 +51,14 @@ public static class Program
     public static void Start()
     {
         Engine.Reset();
-        Engine.SetScenes(SceneList.Select(s => new KeyValuePair<string, Type[]>(s[0], s.Skip(1).Select(FindType).Where(t => t != null).ToArray())));
+        Engine.SetScenes(SceneList.Select(s => new KeyValuePair<string, Type[][]>(s[0], s.Skip(1).Select(Root).Where(r => r.Length > 0).ToArray())));
         SceneManager.LoadScene(SceneList[0][0]);
         Engine.Settle();
+    }
+
+    private static Type[] Root(string entry)
+    {
+        return entry.Replace(":", " ").Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(FindType).Where(t => t != null).ToArray();
     }
 
     private static Type FindType(string name)

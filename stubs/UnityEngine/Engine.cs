@@ -19,7 +19,7 @@ namespace UnityEngine
         private static readonly List<KeyValuePair<Object, float>> sToDestroy = new List<KeyValuePair<Object, float>>();
         private static readonly List<Action> sLater = new List<Action>();
         private static readonly List<Func<bool>> sBusy = new List<Func<bool>>();
-        private static List<KeyValuePair<string, Type[]>> sScenes = new List<KeyValuePair<string, Type[]>>();
+        private static List<KeyValuePair<string, Type[][]>> sScenes = new List<KeyValuePair<string, Type[][]>>();
         private static string sPendingScene;
         private static bool sBuilding;
 
@@ -39,9 +39,10 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
         }
 
-        /// <summary>The build's scene list: each scene by name with the behaviours at its root, the first one loaded first.</summary>
-        public static void SetScenes(IEnumerable<KeyValuePair<string, Type[]>> scenes) { sScenes = scenes.ToList(); }
-        public static IList<KeyValuePair<string, Type[]>> Scenes { get { return sScenes; } }
+        /// <summary>The build's scene list: each scene by name with the objects at its root, the first scene loaded first.
+        /// Each root object is given by its behaviour, then the behaviours of its children, one child each.</summary>
+        public static void SetScenes(IEnumerable<KeyValuePair<string, Type[][]>> scenes) { sScenes = scenes.ToList(); }
+        public static IList<KeyValuePair<string, Type[][]>> Scenes { get { return sScenes; } }
 
         /// <summary>Runs an action at the start of the next frame, as a reply from the network arrives.</summary>
         public static void Later(Action action) { sLater.Add(action); }
@@ -251,13 +252,19 @@ namespace UnityEngine
             var built = new List<GameObject>();
             try
             {
-                foreach (Type type in sScenes[index].Value)
+                var all = new List<GameObject>();
+                foreach (Type[] root in sScenes[index].Value)
                 {
-                    var go = new GameObject(type.Name) { mBlank = true };
-                    go.AddComponentRaw(type);
-                    built.Add(go);
+                    GameObject go = null;
+                    foreach (Type type in root)
+                    {
+                        var child = new GameObject(type.Name) { mBlank = true };
+                        child.AddComponentRaw(type);
+                        if (go == null) { go = child; built.Add(go); } else child.transform.SetParentRaw(go.transform);
+                        all.Add(child);
+                    }
                 }
-                foreach (GameObject go in built) foreach (Component c in go.mComponents.ToList()) Blank.Fill(c);
+                foreach (GameObject go in all) foreach (Component c in go.mComponents.ToList()) Blank.Fill(c);
             }
             finally { sBuilding = false; }
             foreach (GameObject go in built) Guard(() => Activate(go));
