@@ -1,0 +1,5 @@
+public enum GamedoniaBackend_t
+{
+	DEV,
+	PRO
+};

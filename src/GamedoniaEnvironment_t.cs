@@ -1,0 +1,5 @@
+public enum GamedoniaEnvironment_t
+{
+	DEV,
+	LIVE
+};
