@@ -75,7 +75,7 @@ public class DailyPrizesPopupBehaviour : MonoBehaviour
 	/// <summary>
 	/// The callback runs when the popup is accepted, or right away when there is no reward to show.
 	/// </summary>
-	public void CheckDailyPrizes(object data, Action onDone)
+	public void CheckDailyPrizes(object data, Action onDone = null)
 	{
 		mOnDone = onDone;
 		OnGetFidelizationDone(data);
