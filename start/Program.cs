@@ -21,9 +21,14 @@ public static class Program
     public static readonly string[][] SceneList =
     {
         new[] { "LoginScene", "DontDestroyOnLoad: ScenesManagerBehaviour GameSparksUnity AssetManagerGD Account CacheBehaviour Localization"
-                + " ErrorHandler AudioManager InfoStorageManager LoadingPopupBehaviour WarningPopupBehaviour PredefinedWarningPopups",
+                + " ErrorHandler AudioManager InfoStorageManager LoadingPopupBehaviour WarningPopupBehaviour PredefinedWarningPopups"
+                + " RewardsNotificationManager LevelUpQueueBehaviour LevelUpPopupBehaviour",
                 "LoadBundlesSceneBehaviour" },
-        new[] { "StartScene", "StartSceneBehaviour" },
+        new[] { "StartScene", "StartSceneBehaviour",
+                "StartDailyPrizesBehaviour: DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour",
+                "DailyPrizesPopupBehaviour: DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour" },
+        new[] { "QuestsScene", "QuestSceneBehaviour: QuestInfoBehaviour QuestInfoBehaviour QuestInfoBehaviour" },
+        new[] { "ManagerScene", "ManagerSceneBehaviour", "AchievementsCompBehaviour" },
     };
 
     public static int Main(string[] args)
