@@ -154,4 +154,10 @@ public class Enums
 		tie,
 		not_played
 	};
+
+	public enum ACHIEVEMENT_TYPE
+	{
+		TRIGGERED = 0,
+		INCREMENTAL = 1
+	};
 }
