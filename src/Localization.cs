@@ -17,6 +17,7 @@ public class Localization : MonoBehaviour
 
 	private static Localization mInstance;
 
+	private string mDeviceLanguage;
 	private AssetBundle mBundle;
 	private string mTextsLanguage;
 	private List<TextAsset> mLanguages = new List<TextAsset>();
@@ -63,7 +64,15 @@ public class Localization : MonoBehaviour
 	{
 		get
 		{
-			return PlayerPrefs.HasKey(LANGUAGE_PREFS_KEY) ? PlayerPrefs.GetString(LANGUAGE_PREFS_KEY) : DeviceLanguage();
+			if (PlayerPrefs.HasKey(LANGUAGE_PREFS_KEY))
+			{
+				return PlayerPrefs.GetString(LANGUAGE_PREFS_KEY);
+			}
+			if (mDeviceLanguage == null)
+			{
+				mDeviceLanguage = DeviceLanguage();
+			}
+			return mDeviceLanguage;
 		}
 		set
 		{
@@ -77,7 +86,7 @@ public class Localization : MonoBehaviour
 
 	public CultureInfo CurrentCulture
 	{
-		get { return new CultureInfo(CurrentLanguage); }
+		get { return CultureInfo.GetCultureInfo(CurrentLanguage); }
 	}
 
 	public string Get(string key, params string[] args)
