@@ -26,6 +26,14 @@ public static class Program
         new[] { "StartScene", "StartSceneBehaviour" },
     };
 
+    /// <summary>What the scenes hold in serialized fields that the game's jobs need, by "Behaviour.field".</summary>
+    public static readonly Dictionary<string, object> SceneValues = new Dictionary<string, object>
+    {
+        { "AssetManagerGD.achievementsBundle", "achievements" }, { "AssetManagerGD.equipmentsBundle", "equipments" },
+        { "AssetManagerGD.languagesBundle", "languages" }, { "AssetManagerGD.mastersBundle", "masters" },
+        { "AssetManagerGD.crestsBundle", "crests" },
+    };
+
     public static int Main(string[] args)
     {
         for (int i = 0; i + 1 < args.Length; i++)
@@ -51,6 +59,7 @@ public static class Program
     public static void Start()
     {
         Engine.Reset();
+        foreach (var pair in SceneValues) Engine.SceneValues[pair.Key] = pair.Value;
         Engine.SetScenes(SceneList.Select(s => new KeyValuePair<string, Type[][]>(s[0], s.Skip(1).Select(Root).Where(r => r.Length > 0).ToArray())));
         SceneManager.LoadScene(SceneList[0][0]);
         Engine.Settle();

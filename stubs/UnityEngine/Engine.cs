@@ -23,6 +23,10 @@ namespace UnityEngine
         private static string sPendingScene;
         private static bool sBuilding;
 
+        /// <summary>The values the unwritten scenes would hold in serialized fields, by "Type.field" (set on each
+        /// object a scene builds, before its Awake).</summary>
+        public static readonly Dictionary<string, object> SceneValues = new Dictionary<string, object>();
+
         /// <summary>What the game's code threw while the engine ran it, as Unity would log it.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
         public static bool QuitRequested { get; internal set; }
@@ -264,11 +268,19 @@ namespace UnityEngine
                         all.Add(child);
                     }
                 }
-                foreach (GameObject go in all) foreach (Component c in go.mComponents.ToList()) Blank.Fill(c);
+                foreach (GameObject go in all) foreach (Component c in go.mComponents.ToList()) { SetSceneValues(c); Blank.Fill(c); }
             }
             finally { sBuilding = false; }
             foreach (GameObject go in built) Guard(() => Activate(go));
             SceneManagement.SceneManager.SceneLoaded(name, index);
+        }
+
+        private static void SetSceneValues(Component c)
+        {
+            foreach (FieldInfo f in InstanceFields(c.GetType()))
+            {
+                if (SceneValues.TryGetValue(c.GetType().Name + "." + f.Name, out object value)) f.SetValue(c, value);
+            }
         }
 
         // ---- reflection ----
