@@ -36,7 +36,8 @@ namespace UnityEngine
         /// <summary>Forgets every object, the time and the scene list, as a new run of the player would start.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in sObjects.ToList()) MarkDestroyed(go);
+            // As a quitting player does: every object gets its OnDisable and OnDestroy.
+            foreach (GameObject go in sObjects.Where(g => !g.mDestroyed && g.transform.parent == null).ToList()) Guard(() => DestroyNow(go));
             sObjects.Clear(); sToDestroy.Clear(); sLater.Clear(); Errors.Clear();
             sPendingScene = null; CurrentScene = ""; CurrentSceneIndex = -1; QuitRequested = false;
             Time.Reset();
