@@ -25,7 +25,9 @@ public class StartTests
         GameServer.Reset();
         Account.Instance.Login(null);
         UnityEngine.Engine.Settle();
-        Assert.Equal(new[] { "AuthenticationRequest", "LogEventRequest" }, GameServer.Received.Select(r => r.Type));
+        Assert.DoesNotContain(GameServer.Received, r => r.Type == "RegistrationRequest");
+        Assert.Equal("AuthenticationRequest", GameServer.Received[0].Type);
+        Assert.Single(GameRun.Sent("getme"));
         Assert.Equal("StartScene", GameRun.Scene);
     }
 
