@@ -24,6 +24,7 @@ public static class Program
                 + " ConfigBehaviour AudioManager HelperPopsUpManager LoadingPopupBehaviour WarningPopupBehaviour",
                 "LoadBundlesSceneBehaviour" },
         new[] { "StartScene", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
+        new[] { "ManagerScene", "ManagerSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
     };
 
     /// <summary>What the scenes hold in serialized fields that the game's jobs need, by "Behaviour.field".</summary>

@@ -15,6 +15,8 @@ public class StartTests
             GameServer.Received.Select(r => r.Type).Distinct());
         Assert.Equal("Guest FC", Account.Instance.TeamName);
         Assert.True(Account.Instance.IsGuest);
+        GameRun.Call("ManagerClick");
+        Assert.Equal("ManagerScene", GameRun.Scene);
         GameRun.NoErrors();
     }
 
