@@ -21,14 +21,22 @@ public static class Program
     public static readonly string[][] SceneList =
     {
         new[] { "LoginScene", "DontDestroyOnLoad: ScenesManagerBehaviour GameSparksUnity AssetManagerGD Account CacheBehaviour Localization"
-                + " ErrorHandler AudioManager InfoStorageManager LoadingPopupBehaviour WarningPopupBehaviour PredefinedWarningPopups"
+                + " ConfigBehaviour AudioManager HelperPopsUpManager LoadingPopupBehaviour WarningPopupBehaviour"
                 + " RewardsNotificationManager LevelUpQueueBehaviour LevelUpPopupBehaviour",
                 "LoadBundlesSceneBehaviour" },
-        new[] { "StartScene", "StartSceneBehaviour",
+        new[] { "StartScene", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour",
                 "StartDailyPrizesBehaviour: DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour",
                 "DailyPrizesPopupBehaviour: DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour" },
-        new[] { "QuestsScene", "QuestSceneBehaviour: QuestInfoBehaviour QuestInfoBehaviour QuestInfoBehaviour" },
-        new[] { "ManagerScene", "ManagerSceneBehaviour", "AchievementsCompBehaviour" },
+        new[] { "ManagerScene", "ManagerSceneBehaviour", "AchievementsCompBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
+        new[] { "QuestsScene", "QuestSceneBehaviour: QuestInfoBehaviour QuestInfoBehaviour QuestInfoBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
+    };
+
+    /// <summary>What the scenes hold in serialized fields that the game's jobs need, by "Behaviour.field".</summary>
+    public static readonly Dictionary<string, object> SceneValues = new Dictionary<string, object>
+    {
+        { "AssetManagerGD.achievementsBundle", "achievements" }, { "AssetManagerGD.equipmentsBundle", "equipments" },
+        { "AssetManagerGD.languagesBundle", "languages" }, { "AssetManagerGD.mastersBundle", "masters" },
+        { "AssetManagerGD.crestsBundle", "crests" },
     };
 
     public static int Main(string[] args)
@@ -56,6 +64,7 @@ public static class Program
     public static void Start()
     {
         Engine.Reset();
+        foreach (var pair in SceneValues) Engine.SceneValues[pair.Key] = pair.Value;
         Engine.SetScenes(SceneList.Select(s => new KeyValuePair<string, Type[][]>(s[0], s.Skip(1).Select(Root).Where(r => r.Length > 0).ToArray())));
         SceneManager.LoadScene(SceneList[0][0]);
         Engine.Settle();
