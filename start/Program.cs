@@ -24,11 +24,11 @@ public static class Program
                 + " ConfigBehaviour AudioManager HelperPopsUpManager LoadingPopupBehaviour WarningPopupBehaviour"
                 + " RewardsNotificationManager LevelUpQueueBehaviour LevelUpPopupBehaviour",
                 "LoadBundlesSceneBehaviour" },
-        new[] { "StartScene", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour",
+        new[] { "StartScene", "SceneContent", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour",
                 "StartDailyPrizesBehaviour: DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour",
                 "DailyPrizesPopupBehaviour: DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour" },
-        new[] { "ManagerScene", "ManagerSceneBehaviour", "AchievementsCompBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
-        new[] { "QuestsScene", "QuestSceneBehaviour: QuestInfoBehaviour QuestInfoBehaviour QuestInfoBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
+        new[] { "ManagerScene", "SceneContent", "ManagerSceneBehaviour", "AchievementsCompBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
+        new[] { "QuestsScene", "SceneContent", "QuestSceneBehaviour: QuestInfoBehaviour QuestInfoBehaviour QuestInfoBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
     };
 
     /// <summary>What the scenes hold in serialized fields that the game's jobs need, by "Behaviour.field".</summary>
