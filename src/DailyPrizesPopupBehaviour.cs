@@ -59,7 +59,7 @@ public class DailyPrizesPopupBehaviour : MonoBehaviour
 
 			gameObject.SetActive(false);
 
-			daysArray = GetComponentsInChildren<DailyPrizeDayBehaviour>();
+			daysArray = GetComponentsInChildren<DailyPrizeDayBehaviour>(true);
 			for (int i = 0; i < daysArray.Length; i++) {
 				daysArray[i].ToggleDay(false);
 			}
