@@ -37,6 +37,7 @@ public static class Program
         { "AssetManagerGD.achievementsBundle", "achievements" }, { "AssetManagerGD.equipmentsBundle", "equipments" },
         { "AssetManagerGD.languagesBundle", "languages" }, { "AssetManagerGD.mastersBundle", "masters" },
         { "AssetManagerGD.crestsBundle", "crests" },
+        { "AssetManagerGD.specialEventsImagesBundle", "specialevents" },
     };
 
     public static int Main(string[] args)
