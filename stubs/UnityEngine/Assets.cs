@@ -117,13 +117,23 @@ namespace UnityEngine
                 : null;
             string name = Path.GetFileName(path);
             if (file != null && (type == typeof(Object) || type == typeof(TextAsset))) return new TextAsset(File.ReadAllBytes(file)) { name = name };
-            if (type == typeof(Object) || type == typeof(GameObject)) return Blank.Template(name);
-            if (typeof(Component).IsAssignableFrom(type)) return Blank.Template(name).GetComponent(type);
+            if (type == typeof(Object) || type == typeof(GameObject)) return Prefab(name);
+            if (typeof(Component).IsAssignableFrom(type)) return Prefab(name).GetComponent(type);
             if (type == typeof(TextAsset) || type.IsAbstract) return null;
             var asset = (Object)Activator.CreateInstance(type, true);
             asset.name = name;
             return asset;
         }
+        /// <summary>Builds what a prefab holds beyond its blank root; the start hands it in with the scenes.</summary>
+        public static Action<GameObject> PrefabContent;
+
+        private static GameObject Prefab(string name)
+        {
+            GameObject template = Blank.Template(name);
+            PrefabContent?.Invoke(template);
+            return template;
+        }
+
         public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
         public static Object[] FindObjectsOfTypeAll(Type type)
         {

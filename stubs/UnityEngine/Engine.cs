@@ -263,7 +263,7 @@ namespace UnityEngine
                     GameObject go = null;
                     foreach (Type type in root)
                     {
-                        var child = new GameObject(type.Name) { mBlank = true };
+                        var child = new GameObject(type.Name) { mBlank = true, mListed = true };
                         child.AddComponentRaw(type);
                         if (go == null) { go = child; built.Add(go); } else child.transform.SetParentRaw(go.transform);
                         all.Add(child);
@@ -404,7 +404,8 @@ namespace UnityEngine
                 bool ownType = !Engine.IsEngineType(type);
                 if (ownType && !template)
                 {
-                    Object existing = Engine.AllLiveObjects(true).SelectMany(g => g.mComponents).FirstOrDefault(x => !x.mDestroyed && x.GetType() == type);
+                    // A field of a type that the scene list names points at that object; other parts are each their own.
+                    Object existing = Engine.AllLiveObjects(true).Where(g => g.mListed).SelectMany(g => g.mComponents).FirstOrDefault(x => !x.mDestroyed && x.GetType() == type);
                     if (existing != null) return existing;
                 }
                 GameObject go = Child(field, owner, template);

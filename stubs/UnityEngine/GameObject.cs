@@ -13,6 +13,7 @@ namespace UnityEngine
         internal bool mBlank;
         internal bool mPrefab;
         internal bool mPersistent;
+        internal bool mListed;
         private readonly RectTransform mTransform;
 
         public string tag { get; set; } = "Untagged";
@@ -105,14 +106,9 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy) return default(T);
-            T own = GetComponent<T>();
-            if (own != null) return own;
-            foreach (Transform child in mTransform.mChildren)
-            {
-                T found = child.gameObject.GetComponentInChildren<T>(includeInactive);
-                if (found != null) return found;
-            }
-            return default(T);
+            T found = GetComponentsInChildren(typeof(T), includeInactive).OfType<T>().FirstOrDefault();
+            // None in the hierarchy: a blank object gets it itself, as GetComponent gives it.
+            return found != null ? found : GetComponent<T>();
         }
         public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type, false).FirstOrDefault(); }
 

@@ -117,6 +117,7 @@ namespace UnityEngine
             go.tag = original.tag;
             go.layer = original.layer;
             go.mPrefab = parent != null ? parent.gameObject.mPrefab : false;
+            if (!go.mPrefab) Engine.Register(go);
             map[original] = go;
             map[original.transform] = go.transform;
             go.transform.CopyPlacement(original.transform);
