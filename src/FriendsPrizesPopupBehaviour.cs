@@ -41,7 +41,6 @@ public class FriendsPrizesPopupBehaviour : MonoBehaviour {
     //==================================================================================================
     #region Monobehavior functions
     private void Awake(){
-        Hide();
 		var milestoneComponents = this.GetComponentsInChildren<FriendPrizeMilestoneBehaviour>();
 		// Sorting by NumOrder lets milestoneList[i] pair with prizes[i]. Progress items below keep
 		// hierarchy order.
@@ -50,6 +49,7 @@ public class FriendsPrizesPopupBehaviour : MonoBehaviour {
 		for(int i = 0; i < progressItemsList.Length; i++){
 			progressItemsList[i].ResetProgressBar();
 		}
+        Hide();
 	}
     #endregion
 

@@ -57,8 +57,8 @@ public class Localization : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The language chosen in the settings, or else the device's one. Setting it keeps the choice
-	/// and shows every visible UILocalize again in the new language.
+	/// The language chosen in the settings, or else the device's one. Setting it keeps the choice,
+	/// tells the server (setlanguaje) and shows every visible UILocalize again in the new language.
 	/// </summary>
 	public string CurrentLanguage
 	{
@@ -77,6 +77,7 @@ public class Localization : MonoBehaviour
 		set
 		{
 			PlayerPrefs.SetString(LANGUAGE_PREFS_KEY, value);
+			BackendRequests.SetLanguage(value, null);
 			foreach (UILocalize label in FindObjectsOfType<UILocalize>())
 			{
 				label.Localize();

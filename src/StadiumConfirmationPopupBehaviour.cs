@@ -54,6 +54,10 @@ public class StadiumConfirmationPopupBehaviour : MonoBehaviour {
 		gameObject.SetActive(false);
 	}
 
+	public void Buy() {
+		BackendRequests.BuyItem(mStadiumItem.Id, OnUpgradeStadiumDone);
+	}
+
 	private void Init(StadiumCard stadiumItem) {
 		mStadiumItem = stadiumItem;
 

@@ -21,10 +21,17 @@ public static class Program
     public static readonly string[][] SceneList =
     {
         new[] { "LoginScene", "DontDestroyOnLoad: ScenesManagerBehaviour GameSparksUnity AssetManagerGD Account CacheBehaviour Localization"
-                + " ConfigBehaviour AudioManager HelperPopsUpManager LoadingPopupBehaviour WarningPopupBehaviour",
-                "LoadBundlesSceneBehaviour" },
+                + " ConfigBehaviour AudioManager HelperPopsUpManager LoadingPopupBehaviour WarningPopupBehaviour"
+                + " StoreManager OffersPopupBehaviour",
+                "SceneContent", "LoadBundlesSceneBehaviour", "ConfigSceneBehaviour: ConfigComponentBehaviour HelpComponentBehaviour RecoverPopupBehaviour" },
         new[] { "StartScene", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
         new[] { "ManagerScene", "ManagerSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
+        new[] { "ShopScene", "SceneContent", "ShopSceneBehaviour", "ConfirmationPopupBehaviour", "StadiumsGroupBehaviour",
+                "StadiumConfirmationPopupBehaviour", "MenusButtonBehaviour" },
+        new[] { "StadiumsScene", "SceneContent", "StadiumsBehaviour", "MenusButtonBehaviour" },
+        new[] { "FriendsScene", "SceneContent", "FriendsComponentBehaviour: FriendsBehaviour UserSearchBehaviour FriendsPrizesPopupBehaviour",
+                "UserPopupBehaviour", "MenusButtonBehaviour" },
+        new[] { "CreateCrestScene", "SceneContent", "CreateCrestBehaviour", "MenusButtonBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
     };
 
     /// <summary>What the scenes hold in serialized fields that the game's jobs need, by "Behaviour.field".</summary>
@@ -32,7 +39,7 @@ public static class Program
     {
         { "AssetManagerGD.achievementsBundle", "achievements" }, { "AssetManagerGD.equipmentsBundle", "equipments" },
         { "AssetManagerGD.languagesBundle", "languages" }, { "AssetManagerGD.mastersBundle", "masters" },
-        { "AssetManagerGD.crestsBundle", "crests" },
+        { "AssetManagerGD.crestsBundle", "crests" }, { "AssetManagerGD.offerItemsBundle", "offeritems" },
     };
 
     public static int Main(string[] args)
