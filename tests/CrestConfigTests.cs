@@ -13,7 +13,7 @@ public class CrestConfigTests
         GameRun.Call("ConfigOptionBehaviour.NextOption");
         GameRun.Call("ChangeLanguage");
         Assert.Equal("es", (string)GameRun.Sent("setlanguaje").Single().Attributes["languaje"]);
-        Assert.Contains("languageOption/Value: Español", GameRun.Screen);
+        Assert.Contains("languageOption/optionValue: Español", GameRun.Screen);
         bool sound = ConfigBehaviour.Instance.Sound, music = ConfigBehaviour.Instance.Music;
         GameRun.Call("ToggleSound");
         GameRun.Call("ToggleMusic");

@@ -32,11 +32,9 @@ public class SceneContent : MonoBehaviour
 		{ "ConfigSceneBehaviour", ConfigScene },
 		{ "ConfigComponentBehaviour", ConfigOptions },
 		{ "CreateCrestBehaviour", c => Set(c, "colorTabsParamLabels", Many(c.transform, "ColorTabLabel", 2, typeof(Text))) },
-		{ "ShopSceneBehaviour", ShopGroups },
 		{ "ConfirmationPopupBehaviour", c => Set(c, "items", new GameObject[0]) },
 		{ "FriendsPrizesPopupBehaviour", FriendsPrizes },
 		{ "StadiumsBehaviour", Stadiums },
-		{ "UserPopupBehaviour", c => Set(c, "tacticName", Put(c.transform, N("tacticName", T("UILocalize"))).GetComponent(T("UILocalize"))) },
 	};
 
 	private static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>
@@ -162,26 +160,12 @@ public class SceneContent : MonoBehaviour
 		Set(scene, "helpComponent", scene.GetComponentsInChildren(T("HelpComponentBehaviour"), true)[0].gameObject);
 	}
 
-	/// <summary>Three options of their own, each with its label; sound and music step between the keys "yes" and "no".</summary>
+	/// <summary>Sound and music step between the keys "yes" and "no".</summary>
 	private static void ConfigOptions(Component config)
 	{
-		DestroyImmediate(Get<Component>(config, "languageOption").gameObject);
-		foreach (string option in new[] { "languageOption", "soundOption", "musicOption" })
+		foreach (string option in new[] { "soundOption", "musicOption" })
 		{
-			GameObject go = Put(config.transform, N(option, N("Value", T("UILocalize")), T("ConfigOptionBehaviour")));
-			Component c = go.GetComponent(T("ConfigOptionBehaviour"));
-			Set(c, "optionValue", go.GetComponentsInChildren(T("UILocalize"), true)[0]);
-			if (option != "languageOption") Set(c, "optionValues", new[] { "yes", "no" });
-			Set(config, option, c);
-		}
-	}
-
-	private static void ShopGroups(Component shop)
-	{
-		DestroyImmediate(Get<Component>(shop, "creditsShopGroup").gameObject);
-		foreach (string group in new[] { "creditsShopGroup", "resourcesShopGroup", "envelopesShopGroup", "helpersShopGroup" })
-		{
-			Set(shop, group, Put(shop.transform, N(group, T("ShopGroupBehaviour"))).GetComponent(T("ShopGroupBehaviour")));
+			Set(Get<Component>(config, option), "optionValues", new[] { "yes", "no" });
 		}
 	}
 
