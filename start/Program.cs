@@ -22,13 +22,19 @@ public static class Program
     {
         new[] { "LoginScene", "DontDestroyOnLoad: ScenesManagerBehaviour GameSparksUnity AssetManagerGD Account CacheBehaviour Localization"
                 + " ConfigBehaviour AudioManager HelperPopsUpManager LoadingPopupBehaviour WarningPopupBehaviour"
-                + " RewardsNotificationManager LevelUpQueueBehaviour LevelUpPopupBehaviour",
-                "LoadBundlesSceneBehaviour" },
+                + " StoreManager OffersPopupBehaviour RewardsNotificationManager LevelUpQueueBehaviour LevelUpPopupBehaviour",
+                "SceneContent", "LoadBundlesSceneBehaviour", "ConfigSceneBehaviour: ConfigComponentBehaviour HelpComponentBehaviour RecoverPopupBehaviour" },
         new[] { "StartScene", "SceneContent", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour",
                 "StartDailyPrizesBehaviour: DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour",
                 "DailyPrizesPopupBehaviour: DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour" },
         new[] { "ManagerScene", "SceneContent", "ManagerSceneBehaviour", "AchievementsCompBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
         new[] { "QuestsScene", "SceneContent", "QuestSceneBehaviour: QuestInfoBehaviour QuestInfoBehaviour QuestInfoBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
+        new[] { "ShopScene", "SceneContent", "ShopSceneBehaviour", "ConfirmationPopupBehaviour", "StadiumsGroupBehaviour",
+                "StadiumConfirmationPopupBehaviour", "MenusButtonBehaviour" },
+        new[] { "StadiumsScene", "SceneContent", "StadiumsBehaviour", "MenusButtonBehaviour" },
+        new[] { "FriendsScene", "SceneContent", "FriendsComponentBehaviour: FriendsBehaviour UserSearchBehaviour FriendsPrizesPopupBehaviour",
+                "UserPopupBehaviour", "MenusButtonBehaviour" },
+        new[] { "CreateCrestScene", "SceneContent", "CreateCrestBehaviour", "MenusButtonBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
     };
 
     /// <summary>What the scenes hold in serialized fields that the game's jobs need, by "Behaviour.field".</summary>
@@ -36,7 +42,7 @@ public static class Program
     {
         { "AssetManagerGD.achievementsBundle", "achievements" }, { "AssetManagerGD.equipmentsBundle", "equipments" },
         { "AssetManagerGD.languagesBundle", "languages" }, { "AssetManagerGD.mastersBundle", "masters" },
-        { "AssetManagerGD.crestsBundle", "crests" },
+        { "AssetManagerGD.crestsBundle", "crests" }, { "AssetManagerGD.offerItemsBundle", "offeritems" },
         { "AssetManagerGD.specialEventsImagesBundle", "specialevents" },
     };
 
@@ -66,6 +72,7 @@ public static class Program
     {
         Engine.Reset();
         foreach (var pair in SceneValues) Engine.SceneValues[pair.Key] = pair.Value;
+        Resources.PrefabContent = SceneContent.Prefab;
         Engine.SetScenes(SceneList.Select(s => new KeyValuePair<string, Type[][]>(s[0], s.Skip(1).Select(Root).Where(r => r.Length > 0).ToArray())));
         SceneManager.LoadScene(SceneList[0][0]);
         Engine.Settle();

@@ -28,15 +28,22 @@ public class SceneContent : MonoBehaviour
 		{ "EnergyDrinkDragBehaviour", c => c.gameObject.tag = "Energy Drink" },
 		{ "LineUpBehaviour", c => Many(c.transform, "Slot", LINE_UP_SLOTS, T("PreGameLineupPlayerBehaviour")) },
 		{ "PacketsSceneBehaviour", Packets },
-		{ "QuestInfoBehaviour", QuestRewards },
-		{ "AchievementCategoryInfoBehaviour", AchievementRewards },
-		{ "DailyPrizesPopupBehaviour", c => Set(c, "daysAnimations", Enumerable.Range(1, 7).Select(i => new AnimationClip { name = "day_" + i }).ToArray()) },
 		{ "AchievementsCompBehaviour", c => Set(c, "gridRectTransList", Many(c.transform, "Row", 2, typeof(RectTransform))) },
+		{ "AchievementCategoryInfoBehaviour", AchievementRewards },
+		{ "QuestInfoBehaviour", QuestRewards },
+		{ "DailyPrizesPopupBehaviour", c => Set(c, "daysAnimations", Enumerable.Range(1, 7).Select(i => new AnimationClip { name = "day_" + i }).ToArray()) },
+		{ "ConfigSceneBehaviour", ConfigScene },
+		{ "ConfigComponentBehaviour", ConfigOptions },
+		{ "CreateCrestBehaviour", c => Set(c, "colorTabsParamLabels", Many(c.transform, "ColorTabLabel", 2, typeof(Text))) },
+		{ "ConfirmationPopupBehaviour", c => Set(c, "items", new GameObject[0]) },
+		{ "FriendsPrizesPopupBehaviour", FriendsPrizes },
+		{ "StadiumsBehaviour", Stadiums },
 	};
 
 	private static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>
 	{
 		{ "Packet", Packet },
+		{ "CrestElement", CrestElement },
 	};
 
 	private void Awake()
@@ -147,6 +154,58 @@ public class SceneContent : MonoBehaviour
 			card.AddComponent<BoxCollider>();
 			Set(card.AddComponent(T("PacketCardBehaviour")), "animClips", new[] { "open", "select", "float", "leave" }.Select(n => new AnimationClip { name = "card_" + n }).ToArray());
 		}
+	}
+
+	/// <summary>The tabs switch between the options and the help beside them.</summary>
+	private static void ConfigScene(Component scene)
+	{
+		Set(scene, "optionsComponent", scene.GetComponentsInChildren(T("ConfigComponentBehaviour"), true)[0].gameObject);
+		Set(scene, "helpComponent", scene.GetComponentsInChildren(T("HelpComponentBehaviour"), true)[0].gameObject);
+	}
+
+	/// <summary>Sound and music step between the keys "yes" and "no".</summary>
+	private static void ConfigOptions(Component config)
+	{
+		foreach (string option in new[] { "soundOption", "musicOption" })
+		{
+			Set(Get<Component>(config, option), "optionValues", new[] { "yes", "no" });
+		}
+	}
+
+	/// <summary>A milestone and a progress bar for each of the three friends prizes; a milestone's icons are the
+	/// seven rewards' (credits, tickets, energy drinks, then the four envelopes).</summary>
+	private static void FriendsPrizes(Component popup)
+	{
+		for (int i = 0; i < 3; i++)
+		{
+			Component milestone = Put(popup.transform, N("Milestone" + i, T("FriendPrizeMilestoneBehaviour"))).GetComponent(T("FriendPrizeMilestoneBehaviour"));
+			Set(milestone, "numOrder", i);
+			Set(milestone, "rewardSprites", Enumerable.Range(0, 7).Select(r => Sprite.Blank("reward" + r)).ToList());
+			Put(popup.transform, N("Progress" + i, T("FriendPrizesProgressItemBehaviour")));
+		}
+	}
+
+	/// <summary>The carousel holds a stadium for each of the three stadium cards, a hundred apart.</summary>
+	private static void Stadiums(Component stadiums)
+	{
+		Transform carousel = Get<Component>(stadiums, "carousel").transform;
+		for (int i = 0; i < 3; i++)
+		{
+			Put(carousel, N("Stadium" + i, T("StadiumComponent"))).transform.localPosition = new Vector3(100 * i, 0, 0);
+		}
+	}
+
+	/// <summary>A tile's three layers: filling, pattern and frame.</summary>
+	private static void CrestElement(GameObject template)
+	{
+		var images = new List<Image>();
+		for (int i = 0; i < 3; i++)
+		{
+			var layer = new GameObject("Layer" + i, false) { mBlank = true, mPrefab = true };
+			layer.transform.SetParent(template.transform, false);
+			images.Add(layer.AddComponent<Image>());
+		}
+		Set(template.AddComponent(T("CrestElementBehaviour")), "elementImages", images);
 	}
 
 	/// <summary>A quest's three reward slots, each with an icon for every reward type, in reward_t's order.</summary>
