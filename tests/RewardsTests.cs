@@ -43,17 +43,18 @@ public class RewardsTests
         Assert.Contains("progressLabel: 1/4", GameRun.Screen);
         Assert.Contains("groupName: MATCHES", GameRun.Screen);
 
-        achievements.transform.Find("Row0").GetChild(1).GetComponent<AchievementGroupItemBehaviour>().OnButtonClick();
+        GameRun.Call("AchievementGroupItemBehaviour.OnButtonClick");
         string screen = GameRun.Screen;
-        Assert.Contains("categoryName: CARDS", screen);
-        Assert.Contains("categoryPoints: 0/30", screen);
-        Assert.Contains("achievementName: COLLECTOR", screen);
-        Assert.Contains("currentProgressValueLabel: 7", screen);
-        Assert.Contains("Reward1/Amount: 2", screen);
+        Assert.Contains("categoryName: MATCHES", screen);
+        Assert.Contains("categoryProgress: 1/2", screen);
+        Assert.Contains("categoryPoints: 10/30", screen);
+        Assert.Contains("achievementName: FIRST MATCH", screen);
+        Assert.Contains("Reward0/Amount: 50", screen);
 
         GameRun.Find<AchievementCategoryInfoBehaviour>().transform.Find("achievementGrid").GetChild(1).GetComponent<AchievementIconBehaviour>().OnClick();
-        Assert.Contains("achievementName: FIRST ENVELOPE", GameRun.Screen);
-        Assert.Contains("Reward0/Amount: 50", GameRun.Screen);
+        Assert.Contains("achievementName: TEN WINS", GameRun.Screen);
+        Assert.Contains("currentProgressValueLabel: 4", GameRun.Screen);
+        Assert.Contains("Reward2/Amount: 1", GameRun.Screen);
         GameRun.Call("OnBackClicked");
         Assert.Contains("progressLabel: 1/4", GameRun.Screen);
         GameRun.NoErrors();
