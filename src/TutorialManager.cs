@@ -6,6 +6,20 @@ using System.Collections.Generic;
 
 public class TutorialManager: MonoBehaviour {
 
+	/// <summary>
+	/// Tutorial indexes of the line-up screen: its forced step and its on-demand help.
+	/// </summary>
+	public static class Step {
+		public const int TEAM_LIST = Consts.FORCED_TUTORIAL_LINEUP;
+		public const int TEAM_PLAYERS_SHORT = Consts.ONDEMAND_TUTORIAL_LINEUP;
+	}
+
+	/// <summary>
+	/// On-demand tutorial index by scene.
+	/// </summary>
+	public enum TutorialScene {
+		SuperCup = Consts.ONDEMAND_TUTORIAL_SUPERCUP
+	}
 
 	private TutorialOnDemand[] tutorialsOnDemand;
 	private ForcedTutorial forcedTutorial;
