@@ -77,7 +77,7 @@ public class CompetitionBehaviourBase : MonoBehaviour
         // taken this status. The rival is reported only while the tutorial is unfinished.
         if (!Account.Instance.IsTutorialFinished && onRivalFound != null)
         {
-            onRivalFound(this.matchDayPanel.UserRival);
+            onRivalFound((UserStory)this.matchDayPanel.UserRival);
         }
 
         this.classificationPanel.Init(competitionStatus);
@@ -159,7 +159,7 @@ public class CompetitionBehaviourBase : MonoBehaviour
         storyMatchInfo.FetchUserInfo(
             () =>
             {
-                storyMatchInfo.SetRivalInfoStory(matchDayPanel.UserRival);
+                storyMatchInfo.SetRivalInfoStory((UserStory)matchDayPanel.UserRival);
 
                 // The match info is stored before the scene change so the pre-game scene can read
                 // the rival.

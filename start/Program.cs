@@ -24,6 +24,10 @@ public static class Program
                 + " ErrorHandler AudioManager InfoStorageManager LoadingPopupBehaviour WarningPopupBehaviour PredefinedWarningPopups",
                 "LoadBundlesSceneBehaviour" },
         new[] { "StartScene", "StartSceneBehaviour" },
+        new[] { "StoryScene", "StorySceneBehaviour: StoryChapterBehaviour StoryChapterBehaviour",
+                "CompetitionBehaviourBase: ThreeTeamsMatchDayBehaviour ThreeTeamsClassificationBehaviour",
+                "StoryMatchDayScoreboardBehaviour: StoryScoreboardBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
+        new[] { "PreGameScene" },
     };
 
     public static int Main(string[] args)
