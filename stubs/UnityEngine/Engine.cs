@@ -23,6 +23,10 @@ namespace UnityEngine
         private static string sPendingScene;
         private static bool sBuilding;
 
+        /// <summary>The values the unwritten scenes would hold in serialized fields, by "Type.field" (set on each
+        /// object a scene builds, before its Awake).</summary>
+        public static readonly Dictionary<string, object> SceneValues = new Dictionary<string, object>();
+
         /// <summary>What the game's code threw while the engine ran it, as Unity would log it.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
         public static bool QuitRequested { get; internal set; }
@@ -32,7 +36,8 @@ namespace UnityEngine
         /// <summary>Forgets every object, the time and the scene list, as a new run of the player would start.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in sObjects.ToList()) MarkDestroyed(go);
+            // As a quitting player does: every object gets its OnDisable and OnDestroy.
+            foreach (GameObject go in sObjects.Where(g => !g.mDestroyed && g.transform.parent == null).ToList()) Guard(() => DestroyNow(go));
             sObjects.Clear(); sToDestroy.Clear(); sLater.Clear(); Errors.Clear();
             sPendingScene = null; CurrentScene = ""; CurrentSceneIndex = -1; QuitRequested = false;
             Time.Reset();
@@ -264,11 +269,19 @@ namespace UnityEngine
                         all.Add(child);
                     }
                 }
-                foreach (GameObject go in all) foreach (Component c in go.mComponents.ToList()) Blank.Fill(c);
+                foreach (GameObject go in all) foreach (Component c in go.mComponents.ToList()) { SetSceneValues(c); Blank.Fill(c); }
             }
             finally { sBuilding = false; }
             foreach (GameObject go in built) Guard(() => Activate(go));
             SceneManagement.SceneManager.SceneLoaded(name, index);
+        }
+
+        private static void SetSceneValues(Component c)
+        {
+            foreach (FieldInfo f in InstanceFields(c.GetType()))
+            {
+                if (SceneValues.TryGetValue(c.GetType().Name + "." + f.Name, out object value)) f.SetValue(c, value);
+            }
         }
 
         // ---- reflection ----
