@@ -40,12 +40,14 @@ public class ScenesManagerBehaviour : MonoBehaviour {
 	public string PostGameScene { get { return "PostGameScene"; } }
 
 	/// <summary>
-	/// The scene each step of the forced tutorial leads to, by the tutorial progress reached.
+	/// The scene each step of the forced tutorial leads to, by the tutorial progress reached. The pre-game
+	/// and post-game steps (4, 5) need the match the story scene stores, so a login there resumes at the
+	/// story's match or at the envelopes the post-game leads to.
 	/// </summary>
 	private string[] TutorialScenes {
 		get {
-			return new string[] { CreateCrestScene, LineUpScene, TrainningScene, StoryScene, PreGameScene,
-				PostGameScene, PacketsScene, PacketsScene, SignedUpScene, StartScene };
+			return new string[] { CreateCrestScene, LineUpScene, TrainningScene, StoryScene, StoryScene,
+				PacketsScene, PacketsScene, PacketsScene, SignedUpScene, StartScene };
 		}
 	}
 
