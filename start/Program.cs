@@ -25,10 +25,9 @@ public static class Program
                 "LoadBundlesSceneBehaviour" },
         new[] { "StartScene", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
         new[] { "ManagerScene", "ManagerSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
-        new[] { "StoryScene", "StorySceneBehaviour: StoryChapterBehaviour StoryChapterBehaviour",
+        new[] { "StoryScene", "SceneContent", "StorySceneBehaviour: StoryChapterBehaviour StoryChapterBehaviour",
                 "CompetitionBehaviourBase: ThreeTeamsMatchDayBehaviour ThreeTeamsClassificationBehaviour",
-                "StoryMatchDayScoreboardBehaviour: StoryScoreboardBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial",
-                "MenusButtonBehaviour", "HeaderBehaviour" },
+                "TutorialManager: TutorialOnDemand ForcedTutorial", "MenusButtonBehaviour", "HeaderBehaviour" },
         new[] { "PreGameScene" },
     };
 

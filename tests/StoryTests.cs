@@ -1,0 +1,166 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Story mode and tutorials (issue 11): the story scene from the start's menu, its trophy, and the tutorials.</summary>
+public class StoryTests
+{
+    /// <summary>The shipped data with the player at this step of the forced tutorial.</summary>
+    private static string NewPlayerAt(int step, params (string, string)[] more)
+    {
+        return GameRun.Data(more.Append(Shipped("getme", "\"tutorial\": 9", "\"tutorial\": " + step)).ToArray());
+    }
+
+    /// <summary>A shipped reply with one part changed.</summary>
+    private static (string, string) Shipped(string eventKey, string part, string by)
+    {
+        string reply = File.ReadAllText(Path.Combine(GameRun.ShippedData, "events", eventKey + ".json"));
+        Assert.Contains(part, reply);
+        return ("events/" + eventKey + ".json", reply.Replace(part, by));
+    }
+
+    /// <summary>Taps the current trophy of the chapter shown.</summary>
+    private static void OpenTrophy()
+    {
+        GameRun.Find<StoryTrophyBehaviour>().GetComponent<Button>().Press();
+        Engine.Settle();
+    }
+
+    private static bool Shown<T>() where T : Component
+    {
+        T found = GameRun.Find<T>();
+        return found != null && found.gameObject.activeInHierarchy;
+    }
+
+    /// <summary>A label's text, shown or not.</summary>
+    private static string Label(string name)
+    {
+        GameObject go = Engine.AllObjects(true).First(g => g.name == name);
+        return go.GetComponents<TMPro.TextMeshProUGUI>().Select(t => t.text).Concat(go.GetComponents<Text>().Select(t => t.text)).First();
+    }
+
+    [Fact]
+    public void TheStoryShowsItsChaptersAndTrophyAndPlaysTheTrophysMatch()
+    {
+        GameRun.Start();
+        GameRun.Call("StoryClick");
+        Assert.Single(GameRun.Sent("statuslegends"));
+        StoryChapterBehaviour[] chapters = GameRun.Find<StorySceneBehaviour>().GetComponentsInChildren<StoryChapterBehaviour>(true);
+        Assert.Equal(new[] { StoryTrophyBehaviour.trophy_state.current, StoryTrophyBehaviour.trophy_state.blocked },
+            chapters[0].GetComponentsInChildren<StoryTrophyBehaviour>().Select(t => t.State));
+        Assert.True(chapters[0].gameObject.activeSelf && !chapters[1].gameObject.activeSelf);
+        GameRun.Call("StorySceneBehaviour.OnNextButtonClicked");
+        Assert.True(chapters[1].gameObject.activeSelf && !chapters[0].gameObject.activeSelf);
+        GameRun.Call("StorySceneBehaviour.OnPreviousButtonClicked");
+        Assert.True(chapters[0].gameObject.activeSelf);
+
+        OpenTrophy();
+        string screen = GameRun.Screen;
+        Assert.Contains("trophyNameLabel: FRIENDLY TOURNAMENT", screen);
+        Assert.Contains("rival2NameLabel: Unión Valle", screen);
+        Assert.Contains("userPositionLabel: 1", screen);
+        GameRun.Call("ShowPrizes");
+        Assert.Equal(2, GameRun.Find<StoryTrophyRewardsInfoPopupBehaviour>().GetComponentsInChildren<RewardItem>().Length);
+        GameRun.Call("OnDaysTabClicked");
+        Assert.Contains("matchDayLabel: MATCHDAY 2", GameRun.Screen);
+
+        GameRun.Call("CompetitionBehaviourBase.OnPlayButton");
+        Assert.Equal("PreGameScene", GameRun.Scene);
+        Assert.Equal("Unión Valle", InfoStorageManager.Instance.StoredMatchInfo.Rival.TeamName);
+        GameRun.NoErrors();
+    }
+
+    [Fact]
+    public void AResetIsSavedOnlyOnceConfirmed()
+    {
+        GameRun.Start();
+        GameRun.Call("StoryClick");
+        OpenTrophy();
+        GameRun.Call("OnResetButtonClicked");
+        GameRun.Call("WarningPopupBehaviour.Cancel");
+        Assert.Empty(GameRun.Sent("setlegends"));
+
+        GameRun.Call("OnResetButtonClicked");
+        GameRun.Call("WarningPopupBehaviour.Accept");
+        var sent = GameRun.Sent("setlegends").Single().Attributes;
+        Assert.Equal((1L, 0L), ((long)sent["reset"], (long)sent["reward"]));
+        Assert.False(Shown<CompetitionBehaviourBase>());
+        Assert.Equal("MATCHDAY 1", Label("matchDayLabel"));
+        GameRun.NoErrors();
+    }
+
+    [Fact]
+    public void AnEndedTrophyShowsItsRewardsCreditsThemAndStartsAgain()
+    {
+        GameRun.Start(GameRun.Data(Shipped("statuslegends", "\"end\": null", "\"end\": \"lose\"")));
+        GameRun.Call("StoryClick");
+        OpenTrophy();
+        int credits = Account.Instance.Credits;
+        Assert.False(Shown<StoryTrophyRewardsBehaviour>());
+
+        GameRun.Call("OnEndTrophyButtonClicked");
+        Assert.True(Shown<StoryTrophyRewardsBehaviour>());
+        Assert.Empty(GameRun.Sent("setlegends"));
+        GameRun.Call("StoryTrophyRewardsBehaviour.OnAcceptClicked");
+        Assert.Equal(1L, GameRun.Sent("setlegends").Single().Attributes["reward"]);
+        Assert.Equal(credits + 20, Account.Instance.Credits);
+        Assert.Equal("MATCHDAY 1", Label("matchDayLabel"));
+        GameRun.NoErrors();
+    }
+
+    [Fact]
+    public void TheForcedTutorialRunsForANewPlayerAndSavesItsStep()
+    {
+        GameRun.Start(NewPlayerAt(3));
+        Assert.Equal("StoryScene", GameRun.Scene);
+        Assert.True(Shown<ForcedTutorial>());
+        // one tutorial at a time: the help does not open over it
+        GameRun.Call("StorySceneBehaviour.ShowTutorialOnDemand");
+        Assert.False(Shown<TutorialOnDemand>());
+
+        GameRun.Call("OnFinishedButtonClicked");
+        Assert.Equal(4L, GameRun.Sent("settutorial").Single().Attributes["scene"]);
+        Assert.Equal(4, Account.Instance.TutorialProgressBackend);
+        Assert.Equal("PreGameScene", GameRun.Scene);
+        Assert.Equal("Unión Valle", InfoStorageManager.Instance.StoredMatchInfo.Rival.TeamName);
+        GameRun.NoErrors();
+    }
+
+    [Fact]
+    public void ALoginAtThePreGameStepResumesAtTheStorysMatch()
+    {
+        GameRun.Start(NewPlayerAt(4));
+        Assert.Equal("StoryScene", GameRun.Scene);
+        Assert.True(Shown<ForcedTutorial>());
+    }
+
+    [Fact]
+    public void AFailedTutorialSaveShowsItsErrorAndTheTutorialGoesOn()
+    {
+        GameRun.Start(NewPlayerAt(3, ("events/settutorial.json", "{\"error\": {\"code\": \"ERR001\"}}")));
+        GameRun.Call("OnFinishedButtonClicked");
+        Assert.Equal("StoryScene", GameRun.Scene);
+        Assert.Equal((4, 3), (Account.Instance.TutorialProgressLocal, Account.Instance.TutorialProgressBackend));
+        GameRun.Call("WarningPopupBehaviour.Accept");
+        Assert.Equal("PreGameScene", GameRun.Scene);
+        GameRun.NoErrors();
+    }
+
+    [Fact]
+    public void TheHelpOpensOnDemandAndClosingItFreesTheScreen()
+    {
+        GameRun.Start();
+        GameRun.Call("StoryClick");
+        Assert.False(Shown<ForcedTutorial>());
+        GameRun.Call("StorySceneBehaviour.ShowTutorialOnDemand");
+        Assert.True(Shown<TutorialOnDemand>() && GameRun.Find<TutorialManager>().IsTutorialActive);
+
+        GameRun.Call("TutorialOnDemand.OnCloseButtonClicked");
+        Assert.False(Shown<TutorialOnDemand>() || GameRun.Find<TutorialManager>().IsTutorialActive);
+        GameRun.Call("StorySceneBehaviour.ShowTutorialOnDemand");
+        Assert.True(Shown<TutorialOnDemand>());
+        GameRun.NoErrors();
+    }
+}
