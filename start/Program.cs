@@ -72,6 +72,7 @@ public static class Program
     {
         Engine.Reset();
         foreach (var pair in SceneValues) Engine.SceneValues[pair.Key] = pair.Value;
+        Resources.PrefabContent = SceneContent.Prefab;
         Engine.SetScenes(SceneList.Select(s => new KeyValuePair<string, Type[][]>(s[0], s.Skip(1).Select(Root).Where(r => r.Length > 0).ToArray())));
         SceneManager.LoadScene(SceneList[0][0]);
         Engine.Settle();

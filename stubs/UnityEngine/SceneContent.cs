@@ -29,20 +29,18 @@ public class SceneContent : MonoBehaviour
 		{ "LineUpBehaviour", c => Many(c.transform, "Slot", LINE_UP_SLOTS, T("PreGameLineupPlayerBehaviour")) },
 		{ "PacketsSceneBehaviour", Packets },
 		{ "AchievementsCompBehaviour", c => Set(c, "gridRectTransList", Many(c.transform, "Row", 2, typeof(RectTransform))) },
+		{ "ConfigSceneBehaviour", ConfigScene },
+		{ "ConfigComponentBehaviour", ConfigOptions },
+		{ "CreateCrestBehaviour", c => Set(c, "colorTabsParamLabels", Many(c.transform, "ColorTabLabel", 2, typeof(Text))) },
+		{ "ConfirmationPopupBehaviour", c => Set(c, "items", new GameObject[0]) },
+		{ "FriendsPrizesPopupBehaviour", FriendsPrizes },
+		{ "StadiumsBehaviour", Stadiums },
 		{ "TutorialOnDemand", c => Put(c.transform, N("Page", T("TutorialPageBehaviour"))) },
 		{ "ForcedTutorial", c => Put(c.transform, N("Page", T("TutorialPageBehaviour"))) },
 		{ "StoryChapterBehaviour", Trophies },
 		{ "CompetitionBehaviourBase", c => c.gameObject.SetActive(false) },
 		{ "StoryMatchDayScoreboardBehaviour", MatchDayScoreboard },
 		{ "ThreeTeamsClassificationBehaviour", ThreeTeamsGroup },
-		{ "ConfigSceneBehaviour", ConfigScene },
-		{ "ConfigComponentBehaviour", ConfigOptions },
-		{ "CreateCrestBehaviour", c => Set(c, "colorTabsParamLabels", Many(c.transform, "ColorTabLabel", 2, typeof(Text))) },
-		{ "ShopSceneBehaviour", ShopGroups },
-		{ "ConfirmationPopupBehaviour", c => Set(c, "items", new GameObject[0]) },
-		{ "FriendsPrizesPopupBehaviour", FriendsPrizes },
-		{ "StadiumsBehaviour", Stadiums },
-		{ "UserPopupBehaviour", c => Set(c, "tacticName", Put(c.transform, N("tacticName", T("UILocalize"))).GetComponent(T("UILocalize"))) },
 	};
 
 	private static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>
@@ -161,6 +159,58 @@ public class SceneContent : MonoBehaviour
 		}
 	}
 
+	/// <summary>The tabs switch between the options and the help beside them.</summary>
+	private static void ConfigScene(Component scene)
+	{
+		Set(scene, "optionsComponent", scene.GetComponentsInChildren(T("ConfigComponentBehaviour"), true)[0].gameObject);
+		Set(scene, "helpComponent", scene.GetComponentsInChildren(T("HelpComponentBehaviour"), true)[0].gameObject);
+	}
+
+	/// <summary>Sound and music step between the keys "yes" and "no".</summary>
+	private static void ConfigOptions(Component config)
+	{
+		foreach (string option in new[] { "soundOption", "musicOption" })
+		{
+			Set(Get<Component>(config, option), "optionValues", new[] { "yes", "no" });
+		}
+	}
+
+	/// <summary>A milestone and a progress bar for each of the three friends prizes; a milestone's icons are the
+	/// seven rewards' (credits, tickets, energy drinks, then the four envelopes).</summary>
+	private static void FriendsPrizes(Component popup)
+	{
+		for (int i = 0; i < 3; i++)
+		{
+			Component milestone = Put(popup.transform, N("Milestone" + i, T("FriendPrizeMilestoneBehaviour"))).GetComponent(T("FriendPrizeMilestoneBehaviour"));
+			Set(milestone, "numOrder", i);
+			Set(milestone, "rewardSprites", Enumerable.Range(0, 7).Select(r => Sprite.Blank("reward" + r)).ToList());
+			Put(popup.transform, N("Progress" + i, T("FriendPrizesProgressItemBehaviour")));
+		}
+	}
+
+	/// <summary>The carousel holds a stadium for each of the three stadium cards, a hundred apart.</summary>
+	private static void Stadiums(Component stadiums)
+	{
+		Transform carousel = Get<Component>(stadiums, "carousel").transform;
+		for (int i = 0; i < 3; i++)
+		{
+			Put(carousel, N("Stadium" + i, T("StadiumComponent"))).transform.localPosition = new Vector3(100 * i, 0, 0);
+		}
+	}
+
+	/// <summary>A tile's three layers: filling, pattern and frame.</summary>
+	private static void CrestElement(GameObject template)
+	{
+		var images = new List<Image>();
+		for (int i = 0; i < 3; i++)
+		{
+			var layer = new GameObject("Layer" + i, false) { mBlank = true, mPrefab = true };
+			layer.transform.SetParent(template.transform, false);
+			images.Add(layer.AddComponent<Image>());
+		}
+		Set(template.AddComponent(T("CrestElementBehaviour")), "elementImages", images);
+	}
+
 	/// <summary>A chapter's two trophies, each with its current, blocked and completed icons (in trophy_state's order).</summary>
 	private static void Trophies(Component chapter)
 	{
@@ -205,70 +255,6 @@ public class SceneContent : MonoBehaviour
 			Set(score, "awaySymbols", Many(score.transform, "AwaySymbol", 2, typeof(Image)));
 		}
 		return scores;
-	/// <summary>The tabs switch between the options and the help beside them.</summary>
-	private static void ConfigScene(Component scene)
-	{
-		Set(scene, "optionsComponent", scene.GetComponentsInChildren(T("ConfigComponentBehaviour"), true)[0].gameObject);
-		Set(scene, "helpComponent", scene.GetComponentsInChildren(T("HelpComponentBehaviour"), true)[0].gameObject);
-	}
-
-	/// <summary>Three options of their own, each with its label; sound and music step between the keys "yes" and "no".</summary>
-	private static void ConfigOptions(Component config)
-	{
-		DestroyImmediate(Get<Component>(config, "languageOption").gameObject);
-		foreach (string option in new[] { "languageOption", "soundOption", "musicOption" })
-		{
-			GameObject go = Put(config.transform, N(option, N("Value", T("UILocalize")), T("ConfigOptionBehaviour")));
-			Component c = go.GetComponent(T("ConfigOptionBehaviour"));
-			Set(c, "optionValue", go.GetComponentsInChildren(T("UILocalize"), true)[0]);
-			if (option != "languageOption") Set(c, "optionValues", new[] { "yes", "no" });
-			Set(config, option, c);
-		}
-	}
-
-	private static void ShopGroups(Component shop)
-	{
-		DestroyImmediate(Get<Component>(shop, "creditsShopGroup").gameObject);
-		foreach (string group in new[] { "creditsShopGroup", "resourcesShopGroup", "envelopesShopGroup", "helpersShopGroup" })
-		{
-			Set(shop, group, Put(shop.transform, N(group, T("ShopGroupBehaviour"))).GetComponent(T("ShopGroupBehaviour")));
-		}
-	}
-
-	/// <summary>A milestone and a progress bar for each of the three friends prizes; a milestone's icons are the
-	/// seven rewards' (credits, tickets, energy drinks, then the four envelopes).</summary>
-	private static void FriendsPrizes(Component popup)
-	{
-		for (int i = 0; i < 3; i++)
-		{
-			Component milestone = Put(popup.transform, N("Milestone" + i, T("FriendPrizeMilestoneBehaviour"))).GetComponent(T("FriendPrizeMilestoneBehaviour"));
-			Set(milestone, "numOrder", i);
-			Set(milestone, "rewardSprites", Enumerable.Range(0, 7).Select(r => Sprite.Blank("reward" + r)).ToList());
-			Put(popup.transform, N("Progress" + i, T("FriendPrizesProgressItemBehaviour")));
-		}
-	}
-
-	/// <summary>The carousel holds a stadium for each of the three stadium cards, a hundred apart.</summary>
-	private static void Stadiums(Component stadiums)
-	{
-		Transform carousel = Get<Component>(stadiums, "carousel").transform;
-		for (int i = 0; i < 3; i++)
-		{
-			Put(carousel, N("Stadium" + i, T("StadiumComponent"))).transform.localPosition = new Vector3(100 * i, 0, 0);
-		}
-	}
-
-	/// <summary>A tile's three layers: filling, pattern and frame.</summary>
-	private static void CrestElement(GameObject template)
-	{
-		var images = new List<Image>();
-		for (int i = 0; i < 3; i++)
-		{
-			var layer = new GameObject("Layer" + i, false) { mBlank = true, mPrefab = true };
-			layer.transform.SetParent(template.transform, false);
-			images.Add(layer.AddComponent<Image>());
-		}
-		Set(template.AddComponent(T("CrestElementBehaviour")), "elementImages", images);
 	}
 
 	// ---- building ----
