@@ -35,6 +35,10 @@ public static class Program
         new[] { "FriendsScene", "SceneContent", "FriendsComponentBehaviour: FriendsBehaviour UserSearchBehaviour FriendsPrizesPopupBehaviour",
                 "UserPopupBehaviour", "MenusButtonBehaviour" },
         new[] { "CreateCrestScene", "SceneContent", "CreateCrestBehaviour", "MenusButtonBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
+        new[] { "StoryScene", "SceneContent", "StorySceneBehaviour: StoryChapterBehaviour StoryChapterBehaviour",
+                "CompetitionBehaviourBase: ThreeTeamsMatchDayBehaviour ThreeTeamsClassificationBehaviour",
+                "TutorialManager: TutorialOnDemand ForcedTutorial", "MenusButtonBehaviour", "HeaderBehaviour" },
+        new[] { "PreGameScene" },
     };
 
     /// <summary>What the scenes hold in serialized fields that the game's jobs need, by "Behaviour.field".</summary>
