@@ -143,6 +143,16 @@ public class Enums
 		TOTAL_FOOTBALL = 5
 	};
 
+	/// <summary>
+	/// SCRENARIO: the request a server error came from, as ErrorHandler.ServerError logs it
+	/// (other callers pass the plain numbers 0 to 5).
+	/// </summary>
+	public static class SCRENARIO
+	{
+		public const int SCR_GET_ACHIEVEMENTS = 6;
+		public const int SCR_GET_USER_INFO = 7;
+	};
+
 	public enum match_result
 	{
 		home_wins = 0,
@@ -152,6 +162,7 @@ public class Enums
 		/// </summary>
 		away_wins,
 		tie,
-		not_played
+		not_played,
+		home_won = home_wins
 	};
 }
