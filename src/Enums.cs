@@ -165,4 +165,10 @@ public class Enums
 		not_played,
 		home_won = home_wins
 	};
+
+	public enum ACHIEVEMENT_TYPE
+	{
+		TRIGGERED = 0,
+		INCREMENTAL = 1
+	};
 }
