@@ -1,8 +1,8 @@
 /// <summary>
-/// Indexes of the on-demand tutorials under the training scene's TutorialManager, in their child
-/// order: the trainings help first, then the tactics help.
+/// Indexes of the training scene's on-demand tutorials (Consts): the trainings help, then the
+/// tactics help.
 /// </summary>
 public class ChapterOnDemandsManager {
-	public const int ON_DEMAND_TRAINING_1 = 0;
-	public const int ON_DEMAND_TRAINING_2 = 1;
+	public const int ON_DEMAND_TRAINING_1 = Consts.ONDEMAND_TUTORIAL_TRAINING;
+	public const int ON_DEMAND_TRAINING_2 = Consts.ONDEMAND_TUTORIAL_TRAINING_TACTICS;
 }
