@@ -139,7 +139,7 @@ public class TraininSceneBehaviour : MonoBehaviour {
 			if (Account.Instance.Tactic != tacticsComp.SelectedTactic) {
 				BackendRequests.SetTactic(tacticsComp.SelectedTactic, (bool success, object data) => {
 					if (success) {
-						int tactic = Convert.ToInt32(data);
+						int tactic = Convert.ToInt32(((Dictionary<string, object>)data)["tacticId"]);
 						// The account is updated from the tactic the server returns, not from the
 						// local selection.
 						Account.Instance.Tactic = tactic;

@@ -21,10 +21,19 @@ public static class Program
     public static readonly string[][] SceneList =
     {
         new[] { "LoginScene", "DontDestroyOnLoad: ScenesManagerBehaviour GameSparksUnity AssetManagerGD Account CacheBehaviour Localization"
-                + " ConfigBehaviour AudioManager HelperPopsUpManager LoadingPopupBehaviour WarningPopupBehaviour",
+                + " ConfigBehaviour AudioManager HelperPopsUpManager LoadingPopupBehaviour WarningPopupBehaviour RewardsNotificationManager",
                 "LoadBundlesSceneBehaviour" },
-        new[] { "StartScene", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
+        new[] { "StartScene", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour", "CompetitionsBehaviour", "RankingCompBehaviour",
+                "SupercupCompBehaviour", "StartTrainingsBehaviour: LineUpStatisticsBehaviour LineUpStatisticsBehaviour LineUpStatisticsBehaviour LineUpStatisticsBehaviour" },
         new[] { "ManagerScene", "ManagerSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
+        new[] { "RankingScene", "RankingSceneBehaviour", "RankingComponentBehaviour", "RankingChallengeBehaviour: RankingRivalBehaviour RankingRivalBehaviour",
+                "SeasonComponentBehaviour: SeasonWeekBehaviour SeasonWeekBehaviour SeasonWeekBehaviour SeasonWeekBehaviour SeasonPrizesBehaviour SeasonPrizesBehaviour SeasonPrizesBehaviour",
+                "MenusButtonBehaviour" },
+        new[] { "SuperCupScene", "SceneContent", "SuperCupSceneBehaviour", "MenusButtonBehaviour" },
+        new[] { "TrainningScene", "SceneContent", "TraininSceneBehaviour", "MenusButtonBehaviour" },
+        new[] { "CalendarScene", "CalendarSceneBehaviour", "MenusButtonBehaviour" },
+        new[] { "LeagueScene", "LeagueSceneBehaviour", "LeagueComponentBehaviour", "LeaguePrizesComponentBehaviour" },
+        new[] { "ChampionsScene", "ChampionsSceneBehaviour" },
     };
 
     /// <summary>What the scenes hold in serialized fields that the game's jobs need, by "Behaviour.field".</summary>
