@@ -80,7 +80,7 @@ public class RankingCompBehaviour : MonoBehaviour
 						string localPushMessage = Localization.Instance.Get("ranking_local_push_title");
 						// Runs on every poll, so a new schedule call is made each repeateRate
 						// seconds.
-						UTNotifications.Manager.Instance.ScheduleNotification(seconds, localPushTitle, localPushMessage);
+						UTNotifications.Manager.Instance.ScheduleNotification(seconds, localPushTitle, localPushMessage, Consts.RANKING_LOCAL_PUSH_ID);
 					}
 				}
 			}

@@ -76,7 +76,7 @@ public class StartTrainingsBehaviour : MonoBehaviour
                     var title = Localization.Instance.Get(TRAINING_LOCAL_PUSH_TITLE);
                     var message = Localization.Instance.Get(TRAINING_LOCAL_PUSH_MESSAGE);
                     int seconds = System.Convert.ToInt32(timespan.TotalSeconds);
-                    UTNotifications.Manager.Instance.ScheduleNotification(seconds, title, message, 0);
+                    UTNotifications.Manager.Instance.ScheduleNotification(seconds, title, message, Consts.TRAINING_LOCAL_PUSH_ID);
                 }
             }
             else
