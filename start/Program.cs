@@ -26,7 +26,7 @@ public static class Program
         new[] { "StartScene", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour", "CompetitionsBehaviour", "RankingCompBehaviour",
                 "SupercupCompBehaviour", "StartTrainingsBehaviour: LineUpStatisticsBehaviour LineUpStatisticsBehaviour LineUpStatisticsBehaviour LineUpStatisticsBehaviour" },
         new[] { "ManagerScene", "ManagerSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
-        new[] { "RankingScene", "RankingSceneBehaviour", "RankingComponentBehaviour", "RankingChallengeBehaviour: RankingRivalBehaviour RankingRivalBehaviour",
+        new[] { "RankingScene", "SceneContent", "RankingSceneBehaviour", "RankingComponentBehaviour", "RankingChallengeBehaviour: RankingRivalBehaviour RankingRivalBehaviour",
                 "SeasonComponentBehaviour: SeasonWeekBehaviour SeasonWeekBehaviour SeasonWeekBehaviour SeasonWeekBehaviour SeasonPrizesBehaviour SeasonPrizesBehaviour SeasonPrizesBehaviour",
                 "TutorialManager: TutorialOnDemand", "MenusButtonBehaviour" },
         new[] { "SuperCupScene", "SceneContent", "SuperCupSceneBehaviour", "TutorialManager: TutorialOnDemand", "MenusButtonBehaviour" },
