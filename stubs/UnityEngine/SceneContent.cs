@@ -4,6 +4,7 @@
 // below the part of its scene that it needs, in its Awake, before they wake, as loading the scene file would have.
 // Prefab parts are kept by the prefab's name, for Resources.Load to build (Prefab).
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -29,6 +30,11 @@ public class SceneContent : MonoBehaviour
 		{ "LineUpBehaviour", c => Many(c.transform, "Slot", LINE_UP_SLOTS, T("PreGameLineupPlayerBehaviour")) },
 		{ "PacketsSceneBehaviour", Packets },
 		{ "AchievementsCompBehaviour", c => Set(c, "gridRectTransList", Many(c.transform, "Row", 2, typeof(RectTransform))) },
+		{ "SuperCupPlayPanelBehaviour", SuperCupPlayPanel },
+		{ "TrainingsCompBehaviour", TrainingBars },
+		{ "TraininSceneBehaviour", c => { Tactics(Get<Component>(c, "tacticsComp")); TutorialPages(Get<Component>(c, "tutorial")); } },
+		{ "RankingSceneBehaviour", c => TutorialPages(Get<Component>(c, "tutorial")) },
+		{ "SuperCupSceneBehaviour", c => TutorialPages(Get<Component>(c, "tutorialManager")) },
 	};
 
 	private static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>
@@ -144,6 +150,76 @@ public class SceneContent : MonoBehaviour
 			card.AddComponent<BoxCollider>();
 			Set(card.AddComponent(T("PacketCardBehaviour")), "animClips", new[] { "open", "select", "float", "leave" }.Select(n => new AnimationClip { name = "card_" + n }).ToArray());
 		}
+	}
+
+	/// <summary>The cup's play panel: a foot and a prize popup for the won cup and for the lost one, the user's
+	/// match and the final on boards of their own, each board with its four team slots and both legs' scores.</summary>
+	private static void SuperCupPlayPanel(Component panel)
+	{
+		var taken = new HashSet<Component>();
+		Own(panel, "winFoot", taken);
+		Own(panel, "loseFoot", taken);
+		foreach (string popup in new[] { "rewardsPopupWin", "rewardsPopupLose" }) Set(Own(panel, popup, taken), "packetMaterials", Materials("Packet"));
+		Component[] boards = { Own(Get<Component>(panel, "matchDayPanel"), "userMatch", taken), Own(Get<Component>(panel, "classificationPanel"), "finalScoreboard", taken) };
+		foreach (Component board in boards)
+		{
+			foreach (string team in new[] { "userHomeResult", "userAwayResult", "botHomeResult", "botAwayResult" }) Own(board, team, taken);
+			foreach (Component score in Many(board.transform, "Scoreboard", 2, T("StoryScoreboardBehaviour")))
+			{
+				Set(score, "homeSymbols", Many(score.transform, "HomeSymbol", 2, typeof(Image)));
+				Set(score, "awaySymbols", Many(score.transform, "AwaySymbol", 2, typeof(Image)));
+			}
+		}
+	}
+
+	/// <summary>The four bars, each of four segments with a milestone at its end and the empty state's icon first.</summary>
+	private static void TrainingBars(Component trainings)
+	{
+		var taken = new HashSet<Component>();
+		foreach (string name in new[] { "recuperationBar", "progressionBar", "definitionBar", "physicalBar" })
+		{
+			Component bar = Own(trainings, name, taken);
+			Set(bar, "milestoneGlowList", Many(bar.transform, "Glow", 4, typeof(Image)).Cast<Image>().ToList());
+			Set(bar, "barFillingList", Many(bar.transform, "Filling", 4, typeof(Image)).Cast<Image>().ToList());
+			Set(bar, "milestoneIcon", Many(bar.transform, "Icon", 5, typeof(Image)).Cast<Image>().ToList());
+			Set(bar, "milestoneTitleList", Enumerable.Repeat("", 5).ToList());
+			Set(bar, "milestoneDescriptionsList", Enumerable.Repeat("", 5).ToList());
+		}
+	}
+
+	/// <summary>The five tactics, in their ids' order, each with its name's text key.</summary>
+	private static void Tactics(Component tactics)
+	{
+		Type type = T("TacticBehaviour");
+		IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(type));
+		for (int i = 1; i <= 5; i++)
+		{
+			GameObject go = N("Tactic" + i, type);
+			Component tactic = go.GetComponent(type);
+			Set(tactic, "id", i);
+			Set(tactic, "tacticName", "tactic_" + i);
+			list.Add(Put(tactics.transform, go).GetComponent(type));
+		}
+		Set(tactics, "tacticsList", list);
+	}
+
+	/// <summary>A page in each of a scene's tutorials.</summary>
+	private static void TutorialPages(Component tutorials)
+	{
+		foreach (Component tutorial in tutorials.GetComponentsInChildren(T("TutorialBase"), true)) Many(tutorial.transform, "Page", 1, T("TutorialPageBehaviour"));
+	}
+
+	/// <summary>The part a field names, made its own where the blank scene gave one object to several fields of its type.</summary>
+	private static Component Own(Component c, string field, HashSet<Component> taken)
+	{
+		Component part = Get<Component>(c, field);
+		if (!taken.Add(part))
+		{
+			part = Put(c.transform, N(field, part.GetType())).GetComponent(part.GetType());
+			Set(c, field, part);
+			taken.Add(part);
+		}
+		return part;
 	}
 
 	// ---- building ----
