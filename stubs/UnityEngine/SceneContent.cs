@@ -30,6 +30,12 @@ public class SceneContent : MonoBehaviour
 		{ "LineUpBehaviour", c => Many(c.transform, "Slot", LINE_UP_SLOTS, T("PreGameLineupPlayerBehaviour")) },
 		{ "PacketsSceneBehaviour", Packets },
 		{ "AchievementsCompBehaviour", c => Set(c, "gridRectTransList", Many(c.transform, "Row", 2, typeof(RectTransform))) },
+		{ "ConfigSceneBehaviour", ConfigScene },
+		{ "ConfigComponentBehaviour", ConfigOptions },
+		{ "CreateCrestBehaviour", c => Set(c, "colorTabsParamLabels", Many(c.transform, "ColorTabLabel", 2, typeof(Text))) },
+		{ "ConfirmationPopupBehaviour", c => Set(c, "items", new GameObject[0]) },
+		{ "FriendsPrizesPopupBehaviour", FriendsPrizes },
+		{ "StadiumsBehaviour", Stadiums },
 		{ "SuperCupPlayPanelBehaviour", SuperCupPlayPanel },
 		{ "TrainingsCompBehaviour", TrainingBars },
 		{ "TraininSceneBehaviour", c => { Tactics(Get<Component>(c, "tacticsComp")); TutorialPages(Get<Component>(c, "tutorial")); } },
@@ -40,6 +46,7 @@ public class SceneContent : MonoBehaviour
 	private static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>
 	{
 		{ "Packet", Packet },
+		{ "CrestElement", CrestElement },
 	};
 
 	private void Awake()
@@ -152,18 +159,64 @@ public class SceneContent : MonoBehaviour
 		}
 	}
 
-	/// <summary>The cup's play panel: a foot and a prize popup for the won cup and for the lost one, the user's
-	/// match and the final on boards of their own, each board with its four team slots and both legs' scores.</summary>
+	/// <summary>The tabs switch between the options and the help beside them.</summary>
+	private static void ConfigScene(Component scene)
+	{
+		Set(scene, "optionsComponent", scene.GetComponentsInChildren(T("ConfigComponentBehaviour"), true)[0].gameObject);
+		Set(scene, "helpComponent", scene.GetComponentsInChildren(T("HelpComponentBehaviour"), true)[0].gameObject);
+	}
+
+	/// <summary>Sound and music step between the keys "yes" and "no".</summary>
+	private static void ConfigOptions(Component config)
+	{
+		foreach (string option in new[] { "soundOption", "musicOption" })
+		{
+			Set(Get<Component>(config, option), "optionValues", new[] { "yes", "no" });
+		}
+	}
+
+	/// <summary>A milestone and a progress bar for each of the three friends prizes; a milestone's icons are the
+	/// seven rewards' (credits, tickets, energy drinks, then the four envelopes).</summary>
+	private static void FriendsPrizes(Component popup)
+	{
+		for (int i = 0; i < 3; i++)
+		{
+			Component milestone = Put(popup.transform, N("Milestone" + i, T("FriendPrizeMilestoneBehaviour"))).GetComponent(T("FriendPrizeMilestoneBehaviour"));
+			Set(milestone, "numOrder", i);
+			Set(milestone, "rewardSprites", Enumerable.Range(0, 7).Select(r => Sprite.Blank("reward" + r)).ToList());
+			Put(popup.transform, N("Progress" + i, T("FriendPrizesProgressItemBehaviour")));
+		}
+	}
+
+	/// <summary>The carousel holds a stadium for each of the three stadium cards, a hundred apart.</summary>
+	private static void Stadiums(Component stadiums)
+	{
+		Transform carousel = Get<Component>(stadiums, "carousel").transform;
+		for (int i = 0; i < 3; i++)
+		{
+			Put(carousel, N("Stadium" + i, T("StadiumComponent"))).transform.localPosition = new Vector3(100 * i, 0, 0);
+		}
+	}
+
+	/// <summary>A tile's three layers: filling, pattern and frame.</summary>
+	private static void CrestElement(GameObject template)
+	{
+		var images = new List<Image>();
+		for (int i = 0; i < 3; i++)
+		{
+			var layer = new GameObject("Layer" + i, false) { mBlank = true, mPrefab = true };
+			layer.transform.SetParent(template.transform, false);
+			images.Add(layer.AddComponent<Image>());
+		}
+		Set(template.AddComponent(T("CrestElementBehaviour")), "elementImages", images);
+	}
+
+	/// <summary>The cup's prize popups' envelopes; both legs' scores on the user's match and on the final.</summary>
 	private static void SuperCupPlayPanel(Component panel)
 	{
-		var taken = new HashSet<Component>();
-		Own(panel, "winFoot", taken);
-		Own(panel, "loseFoot", taken);
-		foreach (string popup in new[] { "rewardsPopupWin", "rewardsPopupLose" }) Set(Own(panel, popup, taken), "packetMaterials", Materials("Packet"));
-		Component[] boards = { Own(Get<Component>(panel, "matchDayPanel"), "userMatch", taken), Own(Get<Component>(panel, "classificationPanel"), "finalScoreboard", taken) };
-		foreach (Component board in boards)
+		foreach (string popup in new[] { "rewardsPopupWin", "rewardsPopupLose" }) Set(Get<Component>(panel, popup), "packetMaterials", Materials("Packet"));
+		foreach (Component board in new[] { Get<Component>(Get<Component>(panel, "matchDayPanel"), "userMatch"), Get<Component>(Get<Component>(panel, "classificationPanel"), "finalScoreboard") })
 		{
-			foreach (string team in new[] { "userHomeResult", "userAwayResult", "botHomeResult", "botAwayResult" }) Own(board, team, taken);
 			foreach (Component score in Many(board.transform, "Scoreboard", 2, T("StoryScoreboardBehaviour")))
 			{
 				Set(score, "homeSymbols", Many(score.transform, "HomeSymbol", 2, typeof(Image)));
@@ -175,10 +228,9 @@ public class SceneContent : MonoBehaviour
 	/// <summary>The four bars, each of four segments with a milestone at its end and the empty state's icon first.</summary>
 	private static void TrainingBars(Component trainings)
 	{
-		var taken = new HashSet<Component>();
 		foreach (string name in new[] { "recuperationBar", "progressionBar", "definitionBar", "physicalBar" })
 		{
-			Component bar = Own(trainings, name, taken);
+			Component bar = Get<Component>(trainings, name);
 			Set(bar, "milestoneGlowList", Many(bar.transform, "Glow", 4, typeof(Image)).Cast<Image>().ToList());
 			Set(bar, "barFillingList", Many(bar.transform, "Filling", 4, typeof(Image)).Cast<Image>().ToList());
 			Set(bar, "milestoneIcon", Many(bar.transform, "Icon", 5, typeof(Image)).Cast<Image>().ToList());
@@ -207,19 +259,6 @@ public class SceneContent : MonoBehaviour
 	private static void TutorialPages(Component tutorials)
 	{
 		foreach (Component tutorial in tutorials.GetComponentsInChildren(T("TutorialBase"), true)) Many(tutorial.transform, "Page", 1, T("TutorialPageBehaviour"));
-	}
-
-	/// <summary>The part a field names, made its own where the blank scene gave one object to several fields of its type.</summary>
-	private static Component Own(Component c, string field, HashSet<Component> taken)
-	{
-		Component part = Get<Component>(c, field);
-		if (!taken.Add(part))
-		{
-			part = Put(c.transform, N(field, part.GetType())).GetComponent(part.GetType());
-			Set(c, field, part);
-			taken.Add(part);
-		}
-		return part;
 	}
 
 	// ---- building ----
