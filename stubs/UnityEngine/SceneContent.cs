@@ -261,11 +261,11 @@ public class SceneContent : MonoBehaviour
 		return scores;
 	}
 
-	/// <summary>The cup's prize popups' envelopes; the final's second leg's score (the match row has the first).</summary>
+	/// <summary>The cup's prize popups' envelopes; a second score on the final, which plays two legs (the match row has one).</summary>
 	private static void SuperCupPlayPanel(Component panel)
 	{
 		foreach (string popup in new[] { "rewardsPopupWin", "rewardsPopupLose" }) Set(Get<Component>(panel, popup), "packetMaterials", Materials("Packet"));
-		Scoreboards(Get<Component>(Get<Component>(panel, "classificationPanel"), "finalScoreboard").transform, "SecondLeg", 1);
+		Scoreboards(Get<Component>(Get<Component>(panel, "classificationPanel"), "finalScoreboard").transform, "LegScore", 1);
 	}
 
 	/// <summary>The four bars, each of four segments with a milestone at its end and the empty state's icon first.</summary>
