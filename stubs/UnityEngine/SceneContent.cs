@@ -1,0 +1,208 @@
+// Stand-in for the Unity engine: what the game's scene files hold beyond what the start's scene list can say (a
+// behaviour an object, one level of children): objects with several behaviours, children further down, and the
+// serialized arrays a scene fills. Listed first in a scene's line, SceneContent gives each of the scene's behaviours
+// below the part of its scene that it needs, in its Awake, before they wake, as loading the scene file would have.
+// Prefab parts are kept by the prefab's name, for Resources.Load to build (Prefab).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SceneContent : MonoBehaviour
+{
+	private const int LINE_UP_SLOTS = 26;
+
+	private static readonly Dictionary<string, Action<Component>> Parts = new Dictionary<string, Action<Component>>
+	{
+		{ "AlbumPageBehaviour", AlbumPage },
+		{ "SignedUpAlbumManager", SignedUpAlbum },
+		{ "SignedUpLinedUpManager", SignedUpLinedUp },
+		{ "SignedUpCardPopupBehaviour", Stars },
+		{ "PlayerPopupBehaviour", Stars },
+		{ "LineupManager", c => Set(c, "statistics", Many(c.transform, "Statistic", 4, T("LineUpStatisticsBehaviour"))) },
+		{ "FieldManager", Field },
+		{ "BenchManager", c => Bench(c, 6) },
+		{ "CalledUpManager", c => Bench(c, 8) },
+		{ "EnergyDrinkDragBehaviour", c => c.gameObject.tag = "Energy Drink" },
+		{ "LineUpBehaviour", c => Many(c.transform, "Slot", LINE_UP_SLOTS, T("PreGameLineupPlayerBehaviour")) },
+		{ "PacketsSceneBehaviour", Packets },
+	};
+
+	private static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>
+	{
+		{ "Packet", Packet },
+	};
+
+	private void Awake()
+	{
+		foreach (Component c in Engine.AllObjects(true).Where(g => !g.transform.root.gameObject.mPersistent).SelectMany(g => g.GetComponents<Component>()).ToList())
+		{
+			Action<Component> part;
+			if (Parts.TryGetValue(c.GetType().Name, out part)) part(c);
+		}
+	}
+
+	/// <summary>A prefab's part, built into the template Resources.Load gives for it.</summary>
+	public static void Prefab(GameObject template)
+	{
+		Action<GameObject> part;
+		if (Prefabs.TryGetValue(template.name, out part)) part(template);
+	}
+
+	// ---- the parts ----
+
+	private static void AlbumPage(Component page)
+	{
+		// 15 cards a page on a portrait screen; each slot's element holds the player, stadium and equipment views in this order.
+		Transform container = Get<Transform>(page, "cardsContainer");
+		for (int i = 0; i < 15; i++)
+		{
+			Put(container, N("Slot" + i, T("CardSlotBehaviour"), N("Element", T("AlbumPageElementBehaviour"),
+				N("Player", T("VisualCardPlayer")), N("Stadium", T("VisualCardStadium")), N("Equipment", T("VisualCardEquipment")))));
+		}
+		foreach (string tabs in new[] { "filterTabsOn", "filterTabsOff", "filterLabels" })
+		{
+			Set(page, tabs, Many(page.transform, tabs, 5, typeof(Transform)).Select(t => t.gameObject).ToArray());
+		}
+	}
+
+	private static void SignedUpAlbum(Component window)
+	{
+		Buttons(Get<Transform>(window, "filtersButtonHolder"), 4);
+		for (int i = 0; i < 10; i++) Put(window.transform, Slot(i));
+	}
+
+	private static void SignedUpLinedUp(Component window)
+	{
+		// 6 slots for the substitutes, 2 more in the columns for the not summoned, 5 more in the one for the line-up.
+		Buttons(Get<Transform>(window, "benchsButtonHolder"), 3);
+		for (int i = 0; i < 6; i++) Put(window.transform, Slot(i));
+		Set(window, "lineupExtraColumns", new[] { Put(window.transform, N("LineUpColumn", Enumerable.Range(6, 5).Select(Slot).ToArray())) });
+		Set(window, "notSummonedExtraColumns", new[] { Put(window.transform, N("NotSummonedColumn", Enumerable.Range(11, 2).Select(Slot).ToArray())) });
+		Set(window, "emptySlotsLabels", Enumerable.Range(0, 3).Select(i => Put(window.transform, N("EmptySlots" + i, N("Label", typeof(Text)))).GetComponentInChildren<Text>(true)).ToArray());
+		// A 4-4-2 on the pitch's slots: keeper, four defenders, four midfielders in the middle row, two strikers.
+		Set(window, "clearLineUpPositions", new List<int> { 0, 1, 2, 4, 5, 11, 12, 14, 15, 22, 24 });
+	}
+
+	private static void Stars(Component popup)
+	{
+		Set(popup, "starImages", Many(popup.transform, "Star", 3, typeof(Image)));
+		foreach (string tier in new[] { "bronzeStars", "silverStars", "goldenStars" })
+		{
+			Set(popup, tier, new[] { Sprite.Blank(tier + "Off"), Sprite.Blank(tier + "On") });
+		}
+	}
+
+	private static void Field(Component field)
+	{
+		Many(field.transform, "FieldSlot", LINE_UP_SLOTS, T("FieldSlotBehaviour"));
+		Many(field.transform, "FieldCard", 11, T("LineUpCard"));
+	}
+
+	/// <summary>The bench's cards sit in the carousel of its "Cards" child; seven slots, five of them shown.</summary>
+	private static void Bench(Component bench, int cards)
+	{
+		bench.gameObject.AddComponent(T("ElementMovement"));
+		GameObject carousel = N("Cards", T("Carousel"), T("CarouselElementsTransformer"));
+		Component c = carousel.GetComponent(T("Carousel"));
+		Many(Get<Transform>(c, "carouselContent"), "Card", cards, T("LineUpCard"));
+		Many(Get<Transform>(c, "slotsContent"), "CarouselSlot", 7, typeof(Image));
+		Set(c, "interactableSlots", new[] { true, true, true, true, true });
+		Put(bench.transform, carousel);
+	}
+
+	private static void Packets(Component scene)
+	{
+		Many(Get<Transform>(scene, "slotsContent"), "PacketSlot", 5, typeof(Transform));
+		Set(scene, "packetMaterials", Materials("Packet"));
+		Set(scene, "backMaterials", Materials("Back"));
+	}
+
+	private static void Packet(GameObject template)
+	{
+		Set(template.AddComponent(T("PacketBehaviour")), "cardBackMaterials", Materials("CardBack"));
+		for (int i = 0; i < 5; i++)
+		{
+			var card = new GameObject("Card" + i, false) { mBlank = true, mPrefab = true };
+			card.transform.SetParent(template.transform, false);
+			card.AddComponent<BoxCollider>();
+			Set(card.AddComponent(T("PacketCardBehaviour")), "animClips", new[] { "open", "select", "float", "leave" }.Select(n => new AnimationClip { name = "card_" + n }).ToArray());
+		}
+	}
+
+	// ---- building ----
+
+	/// <summary>A blank object, inactive until put in place, with its children and then its behaviours (GameObject,
+	/// GameObject[] and Type parts).</summary>
+	private static GameObject N(string name, params object[] parts)
+	{
+		var go = new GameObject(name) { mBlank = true };
+		go.SetActive(false);
+		foreach (GameObject child in parts.SelectMany(p => p as GameObject[] ?? (p is GameObject g ? new[] { g } : new GameObject[0])))
+		{
+			child.transform.SetParent(go.transform, false);
+			child.SetActive(true);
+		}
+		foreach (Type type in parts.OfType<Type>()) go.AddComponent(type);
+		return go;
+	}
+
+	private static GameObject Put(Transform parent, GameObject node)
+	{
+		node.transform.SetParent(parent, false);
+		node.SetActive(true);
+		return node;
+	}
+
+	private static Component[] Many(Transform parent, string name, int count, Type type)
+	{
+		return Enumerable.Range(0, count).Select(i => Put(parent, N(name + i, type)).GetComponent(type)).ToArray();
+	}
+
+	private static GameObject Slot(int i)
+	{
+		return N("Slot" + i, T("WindowSlotBehaviour"), N("Player", T("SignedUpPlayerBehaviour"), T("VisualCardLineUpField")));
+	}
+
+	private static void Buttons(Transform holder, int count)
+	{
+		Component[] buttons = Many(holder, "Button", count, T("IdentifiableButtonBehaviour"));
+		for (int i = 0; i < count; i++) buttons[i].GetType().GetProperty("ButtonId").SetValue(buttons[i], i);
+	}
+
+	private static Material[] Materials(string name)
+	{
+		return Enumerable.Range(0, 4).Select(i => new Material { name = name + i }).ToArray();
+	}
+
+	private static T Get<T>(Component c, string field) where T : class
+	{
+		return Member(c, field).GetValue(c) as T;
+	}
+
+	/// <summary>Sets a serialized field; an array is copied into one of the field's element type.</summary>
+	private static void Set(Component c, string field, object value)
+	{
+		FieldInfo f = Member(c, field);
+		Array array = value as Array;
+		if (array != null && array.GetType() != f.FieldType)
+		{
+			value = Array.CreateInstance(f.FieldType.GetElementType(), array.Length);
+			Array.Copy(array, (Array)value, array.Length);
+		}
+		f.SetValue(c, value);
+	}
+
+	/// <summary>A behaviour of the game by its name (the parts name them so, as the game's files may be out of the build).</summary>
+	private static Type T(string name)
+	{
+		return typeof(SceneContent).Assembly.GetType(name);
+	}
+
+	private static FieldInfo Member(Component c, string field)
+	{
+		return c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+	}
+}
