@@ -310,8 +310,7 @@ public class NoHelperPopup : MonoBehaviour
 					typeEnvelope = (Packet.Packet_t)Convert.ToInt32(auxShopItem["typeEnvelope"]);
 				}
 				
-				item = new ShopItem(id, tier:price, name:name, description:description, quantity:quantity, texture:texture, 
-				                    credits:credits, stock:stock, actionId:actionId, typeEnvelope:typeEnvelope, type:type);
+				item = new ShopItem(id, string.Empty, name, description, quantity, price, credits, 0, actionId, typeEnvelope, type);
 				                                   
 				find = true;
 			}
