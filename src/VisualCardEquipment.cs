@@ -10,7 +10,6 @@ public class VisualCardEquipment : VisualCardAbstract
 	[SerializeField] private Image positionColor;
 	[SerializeField] private Text attackLabel;
 	[SerializeField] private Text defenseLabel;
-	[SerializeField] private GameObject tokens;
 	[SerializeField] private Text tokensLabel;
 
 	private int mNumTokens;
@@ -30,7 +29,7 @@ public class VisualCardEquipment : VisualCardAbstract
 		SetPicture(AssetManagerGD.Instance.GetAssetFromBundle(AssetManagerGD.Instance.equipmentsBundle, equipment.Sprite) as Texture2D, shadowed);
 		SetRarity(equipment.Rarity);
 
-		tokens.SetActive(drawRep && !shadowed);
+		tokensLabel.gameObject.SetActive(drawRep && !shadowed);
 		tokensLabel.text = mNumTokens.ToString();
 	}
 }

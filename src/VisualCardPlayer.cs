@@ -15,7 +15,6 @@ public class VisualCardPlayer : VisualCardAbstract
 	[SerializeField] private Image conditionBar;
 	[SerializeField] private GameObject injuredIcon;
 	[SerializeField] private GameObject sanctionedIcon;
-	[SerializeField] private GameObject tokens;
 	[SerializeField] private Text tokensLabel;
 	[SerializeField] private GameObject inTeamMark;
 
@@ -53,7 +52,7 @@ public class VisualCardPlayer : VisualCardAbstract
 		SetPicture(AssetManagerGD.Instance.GetAssetFromPlayerBundles(player.Sprite) as Texture2D, shadowed);
 		SetRarity(player.Rarity);
 
-		tokens.SetActive(drawRep && !shadowed);
+		tokensLabel.gameObject.SetActive(drawRep && !shadowed);
 		tokensLabel.text = mNumTokens.ToString();
 	}
 

@@ -23,7 +23,14 @@ public static class Program
         new[] { "LoginScene", "DontDestroyOnLoad: ScenesManagerBehaviour GameSparksUnity AssetManagerGD Account CacheBehaviour Localization"
                 + " ConfigBehaviour AudioManager HelperPopsUpManager LoadingPopupBehaviour WarningPopupBehaviour",
                 "LoadBundlesSceneBehaviour" },
-        new[] { "StartScene", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
+        new[] { "StartScene", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour", "PacketsButtonBehaviour" },
+        new[] { "AlbumScene", "SceneContent", "AlbumSceneBehaviour", "AlbumPageBehaviour", "CardPopupBehaviour", "MenusButtonBehaviour" },
+        new[] { "PacketsScene", "SceneContent", "PacketsSceneBehaviour", "MenusButtonBehaviour" },
+        new[] { "SignedUpScene", "SceneContent", "SignedUpManager", "SignedUpAlbumManager", "SignedUpLinedUpManager", "SignedUpCardPopupBehaviour",
+                "InvalidChangePopupBehaviour", "MenusButtonBehaviour" },
+        new[] { "LineUpScene", "SceneContent", "LineupManager", "FieldManager", "BenchManager", "CalledUpManager", "PlayerPopupBehaviour",
+                "NoEnergyDrinksPopup", "EnergyDrinkDragBehaviour", "MenusButtonBehaviour" },
+        new[] { "ManagerScene", "SceneContent", "ManagerSceneBehaviour", "ManagerCompBehaviour", "AchievementsCompBehaviour", "MenusButtonBehaviour" },
     };
 
     /// <summary>What the scenes hold in serialized fields that the game's jobs need, by "Behaviour.field".</summary>

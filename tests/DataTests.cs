@@ -21,7 +21,7 @@ public class DataTests
     public void CacheLoadsTheShippedMasterDataAndAnswersForKnownAndUnknownPlayers()
     {
         GameRun.Start();
-        Assert.Equal(12, CacheBehaviour.Instance.PlayerCardsList.Count);
+        Assert.Equal(30, CacheBehaviour.Instance.PlayerCardsList.Count);
         PlayerCard card = CacheBehaviour.Instance.GetPlayerCard("p1", 2);
         Assert.Equal("p1", card.Id);
         Assert.Null(CacheBehaviour.Instance.GetPlayerCard("nobody", 1));

@@ -81,7 +81,8 @@ public class SceneContent : MonoBehaviour
 		for (int i = 0; i < 6; i++) Put(window.transform, Slot(i));
 		Set(window, "lineupExtraColumns", new[] { Put(window.transform, N("LineUpColumn", Enumerable.Range(6, 5).Select(Slot).ToArray())) });
 		Set(window, "notSummonedExtraColumns", new[] { Put(window.transform, N("NotSummonedColumn", Enumerable.Range(11, 2).Select(Slot).ToArray())) });
-		Set(window, "emptySlotsLabels", Enumerable.Range(0, 3).Select(i => Put(window.transform, N("EmptySlots" + i, N("Label", typeof(Text)))).GetComponentInChildren<Text>(true)).ToArray());
+		// Each label sits in a badge that the window switches.
+		Set(window, "emptySlotsLabels", Enumerable.Range(0, 3).Select(i => Many(Put(window.transform, N("EmptySlots" + i)).transform, "Label", 1, typeof(Text))[0]).ToArray());
 		// A 4-4-2 on the pitch's slots: keeper, four defenders, four midfielders in the middle row, two strikers.
 		Set(window, "clearLineUpPositions", new List<int> { 0, 1, 2, 4, 5, 11, 12, 14, 15, 22, 24 });
 	}
