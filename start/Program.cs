@@ -30,7 +30,8 @@ public static class Program
                 "InvalidChangePopupBehaviour", "MenusButtonBehaviour" },
         new[] { "LineUpScene", "SceneContent", "LineupManager", "FieldManager", "BenchManager", "CalledUpManager", "PlayerPopupBehaviour",
                 "NoEnergyDrinksPopup", "EnergyDrinkDragBehaviour", "MenusButtonBehaviour" },
-        new[] { "ManagerScene", "SceneContent", "ManagerSceneBehaviour", "ManagerCompBehaviour", "AchievementsCompBehaviour", "MenusButtonBehaviour" },
+        new[] { "ManagerScene", "SceneContent", "ManagerSceneBehaviour", "ManagerCompBehaviour", "AchievementsCompBehaviour", "MenusButtonBehaviour",
+                "HeaderBehaviour" },
     };
 
     /// <summary>What the scenes hold in serialized fields that the game's jobs need, by "Behaviour.field".</summary>

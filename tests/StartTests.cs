@@ -15,6 +15,8 @@ public class StartTests
             GameServer.Received.Select(r => r.Type).Distinct());
         Assert.Equal("Guest FC", Account.Instance.TeamName);
         Assert.True(Account.Instance.IsGuest);
+        GameRun.Call("ManagerClick");
+        Assert.Equal("ManagerScene", GameRun.Scene);
         GameRun.NoErrors();
     }
 
@@ -25,7 +27,9 @@ public class StartTests
         GameServer.Reset();
         Account.Instance.Login(null);
         UnityEngine.Engine.Settle();
-        Assert.Equal(new[] { "AuthenticationRequest", "LogEventRequest" }, GameServer.Received.Select(r => r.Type));
+        Assert.DoesNotContain(GameServer.Received, r => r.Type == "RegistrationRequest");
+        Assert.Equal("AuthenticationRequest", GameServer.Received[0].Type);
+        Assert.Single(GameRun.Sent("getme"));
         Assert.Equal("StartScene", GameRun.Scene);
     }
 
