@@ -28,7 +28,7 @@ public static class Program
         new[] { "PacketsScene", "SceneContent", "PacketsSceneBehaviour", "MenusButtonBehaviour" },
         new[] { "SignedUpScene", "SceneContent", "SignedUpManager", "SignedUpAlbumManager", "SignedUpLinedUpManager", "SignedUpCardPopupBehaviour",
                 "InvalidChangePopupBehaviour", "MenusButtonBehaviour" },
-        new[] { "LineUpScene", "SceneContent", "LineupManager", "FieldManager", "BenchManager", "CalledUpManager", "PlayerPopupBehaviour",
+        new[] { "LineUpScene", "SceneContent", "Carousel", "Carousel", "LineupManager", "FieldManager", "BenchManager", "CalledUpManager", "PlayerPopupBehaviour",
                 "NoEnergyDrinksPopup", "EnergyDrinkDragBehaviour", "MenusButtonBehaviour" },
         new[] { "ManagerScene", "SceneContent", "ManagerSceneBehaviour", "ManagerCompBehaviour", "AchievementsCompBehaviour", "MenusButtonBehaviour",
                 "HeaderBehaviour" },

@@ -28,6 +28,7 @@ public class SceneContent : MonoBehaviour
 		{ "EnergyDrinkDragBehaviour", c => c.gameObject.tag = "Energy Drink" },
 		{ "LineUpBehaviour", c => Many(c.transform, "Slot", LINE_UP_SLOTS, T("PreGameLineupPlayerBehaviour")) },
 		{ "PacketsSceneBehaviour", Packets },
+		{ "AchievementsCompBehaviour", c => Set(c, "gridRectTransList", Many(c.transform, "Row", 2, typeof(RectTransform))) },
 	};
 
 	private static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>
@@ -96,22 +97,34 @@ public class SceneContent : MonoBehaviour
 		}
 	}
 
+	/// <summary>The pitch's slots, and its eleven cards, whose pitch face carries the drag.</summary>
 	private static void Field(Component field)
 	{
 		Many(field.transform, "FieldSlot", LINE_UP_SLOTS, T("FieldSlotBehaviour"));
-		Many(field.transform, "FieldCard", 11, T("LineUpCard"));
+		for (int i = 0; i < 11; i++)
+		{
+			GameObject card = N("FieldCard" + i, T("LineUpCard"));
+			GameObject face = Get<GameObject>(card.GetComponent(T("LineUpCard")), "lineUpFieldCard");
+			face.AddComponent(T("VisualCardLineUpField"));
+			face.AddComponent(T("FieldCardBehaviour"));
+			Put(field.transform, card);
+		}
 	}
 
-	/// <summary>The bench's cards sit in the carousel of its "Cards" child; seven slots, five of them shown.</summary>
+	/// <summary>The bench's cards sit in the carousel of its "Cards" child: seven slots, a glow on the five shown. The
+	/// carousel is a root of the scene's line listed before the benches, so it starts before them, as the game's script
+	/// order has it.</summary>
 	private static void Bench(Component bench, int cards)
 	{
 		bench.gameObject.AddComponent(T("ElementMovement"));
-		GameObject carousel = N("Cards", T("Carousel"), T("CarouselElementsTransformer"));
-		Component c = carousel.GetComponent(T("Carousel"));
-		Many(Get<Transform>(c, "carouselContent"), "Card", cards, T("LineUpCard"));
-		Many(Get<Transform>(c, "slotsContent"), "CarouselSlot", 7, typeof(Image));
-		Set(c, "interactableSlots", new[] { true, true, true, true, true });
-		Put(bench.transform, carousel);
+		Component carousel = Engine.AllObjects(true).Where(g => g.transform.parent == null).SelectMany(g => g.GetComponents(T("Carousel"))).First();
+		carousel.gameObject.AddComponent(T("CarouselElementsTransformer"));
+		carousel.name = "Cards";
+		Many(Get<Transform>(carousel, "carouselContent"), "Card", cards, T("LineUpCard"));
+		Transform slots = Get<Transform>(carousel, "slotsContent");
+		for (int i = 0; i < 7; i++) Put(slots, i >= 1 && i <= 5 ? N("CarouselSlot" + i, typeof(Image)) : N("CarouselSlot" + i));
+		Set(carousel, "interactableSlots", new[] { true, true, true, true, true });
+		carousel.transform.SetParent(bench.transform, false);
 	}
 
 	private static void Packets(Component scene)
