@@ -29,11 +29,18 @@ public class SceneContent : MonoBehaviour
 		{ "LineUpBehaviour", c => Many(c.transform, "Slot", LINE_UP_SLOTS, T("PreGameLineupPlayerBehaviour")) },
 		{ "PacketsSceneBehaviour", Packets },
 		{ "AchievementsCompBehaviour", c => Set(c, "gridRectTransList", Many(c.transform, "Row", 2, typeof(RectTransform))) },
+		{ "ConfigSceneBehaviour", ConfigScene },
+		{ "ConfigComponentBehaviour", ConfigOptions },
+		{ "CreateCrestBehaviour", c => Set(c, "colorTabsParamLabels", Many(c.transform, "ColorTabLabel", 2, typeof(Text))) },
+		{ "ConfirmationPopupBehaviour", c => Set(c, "items", new GameObject[0]) },
+		{ "FriendsPrizesPopupBehaviour", FriendsPrizes },
+		{ "StadiumsBehaviour", Stadiums },
 	};
 
 	private static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>
 	{
 		{ "Packet", Packet },
+		{ "CrestElement", CrestElement },
 	};
 
 	private void Awake()
@@ -101,14 +108,19 @@ public class SceneContent : MonoBehaviour
 	private static void Field(Component field)
 	{
 		Many(field.transform, "FieldSlot", LINE_UP_SLOTS, T("FieldSlotBehaviour"));
-		for (int i = 0; i < 11; i++)
-		{
-			GameObject card = N("FieldCard" + i, T("LineUpCard"));
-			GameObject face = Get<GameObject>(card.GetComponent(T("LineUpCard")), "lineUpFieldCard");
-			face.AddComponent(T("VisualCardLineUpField"));
-			face.AddComponent(T("FieldCardBehaviour"));
-			Put(field.transform, card);
-		}
+		for (int i = 0; i < 11; i++) Put(field.transform, LineUpCard("FieldCard" + i, T("FieldCardBehaviour")));
+	}
+
+	/// <summary>A line-up card with its two faces, the player card and the pitch card (and what else the pitch face holds).</summary>
+	private static GameObject LineUpCard(string name, params Type[] pitchFace)
+	{
+		GameObject card = N(name, T("LineUpCard"));
+		Component lineUpCard = card.GetComponent(T("LineUpCard"));
+		Get<GameObject>(lineUpCard, "playerCard").AddComponent(T("VisualCardPlayer"));
+		GameObject face = Get<GameObject>(lineUpCard, "lineUpFieldCard");
+		face.AddComponent(T("VisualCardLineUpField"));
+		foreach (Type type in pitchFace) face.AddComponent(type);
+		return card;
 	}
 
 	/// <summary>The bench's cards sit in the carousel of its "Cards" child: seven slots, a glow on the five shown. The
@@ -120,7 +132,7 @@ public class SceneContent : MonoBehaviour
 		Component carousel = Engine.AllObjects(true).Where(g => g.transform.parent == null).SelectMany(g => g.GetComponents(T("Carousel"))).First();
 		carousel.gameObject.AddComponent(T("CarouselElementsTransformer"));
 		carousel.name = "Cards";
-		Many(Get<Transform>(carousel, "carouselContent"), "Card", cards, T("LineUpCard"));
+		for (int i = 0; i < cards; i++) Put(Get<Transform>(carousel, "carouselContent"), LineUpCard("Card" + i));
 		Transform slots = Get<Transform>(carousel, "slotsContent");
 		for (int i = 0; i < 7; i++) Put(slots, i >= 1 && i <= 5 ? N("CarouselSlot" + i, typeof(Image)) : N("CarouselSlot" + i));
 		Set(carousel, "interactableSlots", new[] { true, true, true, true, true });
@@ -144,6 +156,58 @@ public class SceneContent : MonoBehaviour
 			card.AddComponent<BoxCollider>();
 			Set(card.AddComponent(T("PacketCardBehaviour")), "animClips", new[] { "open", "select", "float", "leave" }.Select(n => new AnimationClip { name = "card_" + n }).ToArray());
 		}
+	}
+
+	/// <summary>The tabs switch between the options and the help beside them.</summary>
+	private static void ConfigScene(Component scene)
+	{
+		Set(scene, "optionsComponent", scene.GetComponentsInChildren(T("ConfigComponentBehaviour"), true)[0].gameObject);
+		Set(scene, "helpComponent", scene.GetComponentsInChildren(T("HelpComponentBehaviour"), true)[0].gameObject);
+	}
+
+	/// <summary>Sound and music step between the keys "yes" and "no".</summary>
+	private static void ConfigOptions(Component config)
+	{
+		foreach (string option in new[] { "soundOption", "musicOption" })
+		{
+			Set(Get<Component>(config, option), "optionValues", new[] { "yes", "no" });
+		}
+	}
+
+	/// <summary>A milestone and a progress bar for each of the three friends prizes; a milestone's icons are the
+	/// seven rewards' (credits, tickets, energy drinks, then the four envelopes).</summary>
+	private static void FriendsPrizes(Component popup)
+	{
+		for (int i = 0; i < 3; i++)
+		{
+			Component milestone = Put(popup.transform, N("Milestone" + i, T("FriendPrizeMilestoneBehaviour"))).GetComponent(T("FriendPrizeMilestoneBehaviour"));
+			Set(milestone, "numOrder", i);
+			Set(milestone, "rewardSprites", Enumerable.Range(0, 7).Select(r => Sprite.Blank("reward" + r)).ToList());
+			Put(popup.transform, N("Progress" + i, T("FriendPrizesProgressItemBehaviour")));
+		}
+	}
+
+	/// <summary>The carousel holds a stadium for each of the three stadium cards, a hundred apart.</summary>
+	private static void Stadiums(Component stadiums)
+	{
+		Transform carousel = Get<Component>(stadiums, "carousel").transform;
+		for (int i = 0; i < 3; i++)
+		{
+			Put(carousel, N("Stadium" + i, T("StadiumComponent"))).transform.localPosition = new Vector3(100 * i, 0, 0);
+		}
+	}
+
+	/// <summary>A tile's three layers: filling, pattern and frame.</summary>
+	private static void CrestElement(GameObject template)
+	{
+		var images = new List<Image>();
+		for (int i = 0; i < 3; i++)
+		{
+			var layer = new GameObject("Layer" + i, false) { mBlank = true, mPrefab = true };
+			layer.transform.SetParent(template.transform, false);
+			images.Add(layer.AddComponent<Image>());
+		}
+		Set(template.AddComponent(T("CrestElementBehaviour")), "elementImages", images);
 	}
 
 	// ---- building ----
