@@ -33,12 +33,17 @@ public static class Program
         new[] { "FriendsScene", "SceneContent", "FriendsComponentBehaviour: FriendsBehaviour UserSearchBehaviour FriendsPrizesPopupBehaviour",
                 "UserPopupBehaviour", "MenusButtonBehaviour" },
         new[] { "CreateCrestScene", "SceneContent", "CreateCrestBehaviour", "MenusButtonBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
-        new[] { "AlbumScene", "SceneContent", "AlbumSceneBehaviour", "AlbumPageBehaviour", "CardPopupBehaviour", "MenusButtonBehaviour" },
-        new[] { "PacketsScene", "SceneContent", "PacketsSceneBehaviour", "MenusButtonBehaviour" },
+        new[] { "StoryScene", "SceneContent", "StorySceneBehaviour: StoryChapterBehaviour StoryChapterBehaviour",
+                "CompetitionBehaviourBase: ThreeTeamsMatchDayBehaviour ThreeTeamsClassificationBehaviour",
+                "TutorialManager: TutorialOnDemand ForcedTutorial", "MenusButtonBehaviour", "HeaderBehaviour" },
+        new[] { "PreGameScene" },
+        new[] { "AlbumScene", "SceneContent", "AlbumSceneBehaviour", "AlbumPageBehaviour", "CardPopupBehaviour", "MenusButtonBehaviour",
+                "TutorialManager: TutorialOnDemand ForcedTutorial" },
+        new[] { "PacketsScene", "SceneContent", "PacketsSceneBehaviour", "MenusButtonBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
         new[] { "SignedUpScene", "SceneContent", "SignedUpManager", "SignedUpAlbumManager", "SignedUpLinedUpManager", "SignedUpCardPopupBehaviour",
-                "InvalidChangePopupBehaviour", "MenusButtonBehaviour" },
+                "InvalidChangePopupBehaviour", "MenusButtonBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
         new[] { "LineUpScene", "SceneContent", "Carousel", "Carousel", "LineupManager", "FieldManager", "BenchManager", "CalledUpManager", "PlayerPopupBehaviour",
-                "NoEnergyDrinksPopup", "EnergyDrinkDragBehaviour", "MenusButtonBehaviour" },
+                "NoEnergyDrinksPopup", "EnergyDrinkDragBehaviour", "MenusButtonBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
     };
 
     /// <summary>What the scenes hold in serialized fields that the game's jobs need, by "Behaviour.field".</summary>
