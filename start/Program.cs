@@ -22,7 +22,7 @@ public static class Program
     {
         new[] { "LoginScene", "DontDestroyOnLoad: ScenesManagerBehaviour GameSparksUnity AssetManagerGD Account CacheBehaviour Localization"
                 + " ConfigBehaviour AudioManager HelperPopsUpManager LoadingPopupBehaviour WarningPopupBehaviour"
-                + " StoreManager OffersPopupBehaviour",
+                + " StoreManager OffersPopupBehaviour RewardsNotificationManager LevelUpQueueBehaviour LevelUpPopupBehaviour",
                 "SceneContent", "LoadBundlesSceneBehaviour", "ConfigSceneBehaviour: ConfigComponentBehaviour HelpComponentBehaviour RecoverPopupBehaviour" },
         new[] { "StartScene", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour", "PacketsButtonBehaviour" },
         new[] { "ManagerScene", "SceneContent", "ManagerSceneBehaviour", "ManagerCompBehaviour", "AchievementsCompBehaviour", "MenusButtonBehaviour",
