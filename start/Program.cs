@@ -3,7 +3,8 @@
 // reads typed lines, each naming a public method of a behaviour of the open screen and its arguments (what a button
 // wired in the scene would call), calls it, runs the frames and prints the screen again. End of input ends it.
 //   dotnet run --project Game.csproj [-- --server DIR]
-//   a line:  [Behaviour.]Method [argument ...]     e.g.  GoToManager   or   MenusButtonBehaviour.GoToManager
+//   a line:  [Behaviour.]Method [argument ...]     e.g.  ManagerClick   or   MenusButtonBehaviour.ManagerClick
+//            (an event's data argument, such as a tap's, is typed as "-")
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -107,10 +108,16 @@ public static class Program
             foreach (Component c in go.GetComponents<Component>())
             {
                 string text = (c as UnityEngine.UI.Text)?.text ?? (c as TMPro.TextMeshProUGUI)?.text;
-                if (!string.IsNullOrEmpty(text) && ((Behaviour)c).enabled) sb.Append(go.transform.Path()).Append(": ").Append(text.Replace("\n", " | ")).Append('\n');
+                if (!string.IsNullOrEmpty(text) && ((Behaviour)c).enabled && !Faded(go)) sb.Append(go.transform.Path()).Append(": ").Append(text.Replace("\n", " | ")).Append('\n');
             }
         }
         return sb.ToString();
+    }
+
+    /// <summary>Hidden by a fully transparent CanvasGroup above it.</summary>
+    private static bool Faded(GameObject go)
+    {
+        return go.GetComponentsInParent<CanvasGroup>().Any(g => g.alpha <= 0f);
     }
 
     /// <summary>Calls "[Behaviour.]Method args" on the first active behaviour of the open screen that has it.
@@ -143,6 +150,8 @@ public static class Program
     private static object Convert(string word, Type type)
     {
         if (type == typeof(string)) return word;
+        // An event's data (a tap, a drag): a fresh one, whatever is typed in its place.
+        if (typeof(UnityEngine.EventSystems.BaseEventData).IsAssignableFrom(type)) return Activator.CreateInstance(type);
         if (type.IsEnum) return Enum.Parse(type, word, true);
         return System.Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
     }
