@@ -118,14 +118,19 @@ public class SceneContent : MonoBehaviour
 	private static void Field(Component field)
 	{
 		Many(field.transform, "FieldSlot", LINE_UP_SLOTS, T("FieldSlotBehaviour"));
-		for (int i = 0; i < 11; i++)
-		{
-			GameObject card = N("FieldCard" + i, T("LineUpCard"));
-			GameObject face = Get<GameObject>(card.GetComponent(T("LineUpCard")), "lineUpFieldCard");
-			face.AddComponent(T("VisualCardLineUpField"));
-			face.AddComponent(T("FieldCardBehaviour"));
-			Put(field.transform, card);
-		}
+		for (int i = 0; i < 11; i++) Put(field.transform, LineUpCard("FieldCard" + i, T("FieldCardBehaviour")));
+	}
+
+	/// <summary>A line-up card with its two faces, the player card and the pitch card (and what else the pitch face holds).</summary>
+	private static GameObject LineUpCard(string name, params Type[] pitchFace)
+	{
+		GameObject card = N(name, T("LineUpCard"));
+		Component lineUpCard = card.GetComponent(T("LineUpCard"));
+		Get<GameObject>(lineUpCard, "playerCard").AddComponent(T("VisualCardPlayer"));
+		GameObject face = Get<GameObject>(lineUpCard, "lineUpFieldCard");
+		face.AddComponent(T("VisualCardLineUpField"));
+		foreach (Type type in pitchFace) face.AddComponent(type);
+		return card;
 	}
 
 	/// <summary>The bench's cards sit in the carousel of its "Cards" child: seven slots, a glow on the five shown. The
@@ -137,7 +142,7 @@ public class SceneContent : MonoBehaviour
 		Component carousel = Engine.AllObjects(true).Where(g => g.transform.parent == null).SelectMany(g => g.GetComponents(T("Carousel"))).First();
 		carousel.gameObject.AddComponent(T("CarouselElementsTransformer"));
 		carousel.name = "Cards";
-		Many(Get<Transform>(carousel, "carouselContent"), "Card", cards, T("LineUpCard"));
+		for (int i = 0; i < cards; i++) Put(Get<Transform>(carousel, "carouselContent"), LineUpCard("Card" + i));
 		Transform slots = Get<Transform>(carousel, "slotsContent");
 		for (int i = 0; i < 7; i++) Put(slots, i >= 1 && i <= 5 ? N("CarouselSlot" + i, typeof(Image)) : N("CarouselSlot" + i));
 		Set(carousel, "interactableSlots", new[] { true, true, true, true, true });
