@@ -64,6 +64,7 @@ public class RewardsTests
     public void TheLevelUpsOfAReplyShowOneAfterAnotherWithWhatEachLevelUnlocks()
     {
         GameRun.Start();
+        int medics = Account.Instance.Medics;
         // As the post-game hands them on once its rewards are shown.
         LevelUpQueueBehaviour.Instance.GetLevelUps((List<object>)Json.Deserialize(LEVEL_UPS), true);
         Engine.Settle();
@@ -75,7 +76,7 @@ public class RewardsTests
         Assert.Contains("LevelUpPopupBehaviour/level: 3", GameRun.Screen);
         Assert.Contains("medicAmountLabel: x2", GameRun.Screen);
         Assert.False(popup.transform.Find("friendsPanel").gameObject.activeSelf);
-        Assert.Equal(2, Account.Instance.Medics);
+        Assert.Equal(medics + 2, Account.Instance.Medics);
 
         GameRun.Call("LevelUpPopupBehaviour.Accept");
         Assert.False(popup.gameObject.activeSelf);

@@ -4,6 +4,7 @@
 // below the part of its scene that it needs, in its Awake, before they wake, as loading the scene file would have.
 // Prefab parts are kept by the prefab's name, for Resources.Load to build (Prefab).
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -44,6 +45,9 @@ public class SceneContent : MonoBehaviour
 		{ "CompetitionBehaviourBase", c => c.gameObject.SetActive(false) },
 		{ "StoryMatchDayScoreboardBehaviour", MatchDayScoreboard },
 		{ "ThreeTeamsClassificationBehaviour", ThreeTeamsGroup },
+		{ "SuperCupPlayPanelBehaviour", SuperCupPlayPanel },
+		{ "TrainingsCompBehaviour", TrainingBars },
+		{ "TraininSceneBehaviour", c => Tactics(Get<Component>(c, "tacticsComp")) },
 	};
 
 	private static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>
@@ -117,14 +121,19 @@ public class SceneContent : MonoBehaviour
 	private static void Field(Component field)
 	{
 		Many(field.transform, "FieldSlot", LINE_UP_SLOTS, T("FieldSlotBehaviour"));
-		for (int i = 0; i < 11; i++)
-		{
-			GameObject card = N("FieldCard" + i, T("LineUpCard"));
-			GameObject face = Get<GameObject>(card.GetComponent(T("LineUpCard")), "lineUpFieldCard");
-			face.AddComponent(T("VisualCardLineUpField"));
-			face.AddComponent(T("FieldCardBehaviour"));
-			Put(field.transform, card);
-		}
+		for (int i = 0; i < 11; i++) Put(field.transform, LineUpCard("FieldCard" + i, T("FieldCardBehaviour")));
+	}
+
+	/// <summary>A line-up card with its two faces, the player card and the pitch card (and what else the pitch face holds).</summary>
+	private static GameObject LineUpCard(string name, params Type[] pitchFace)
+	{
+		GameObject card = N(name, T("LineUpCard"));
+		Component lineUpCard = card.GetComponent(T("LineUpCard"));
+		Get<GameObject>(lineUpCard, "playerCard").AddComponent(T("VisualCardPlayer"));
+		GameObject face = Get<GameObject>(lineUpCard, "lineUpFieldCard");
+		face.AddComponent(T("VisualCardLineUpField"));
+		foreach (Type type in pitchFace) face.AddComponent(type);
+		return card;
 	}
 
 	/// <summary>The bench's cards sit in the carousel of its "Cards" child: seven slots, a glow on the five shown. The
@@ -136,7 +145,7 @@ public class SceneContent : MonoBehaviour
 		Component carousel = Engine.AllObjects(true).Where(g => g.transform.parent == null).SelectMany(g => g.GetComponents(T("Carousel"))).First();
 		carousel.gameObject.AddComponent(T("CarouselElementsTransformer"));
 		carousel.name = "Cards";
-		Many(Get<Transform>(carousel, "carouselContent"), "Card", cards, T("LineUpCard"));
+		for (int i = 0; i < cards; i++) Put(Get<Transform>(carousel, "carouselContent"), LineUpCard("Card" + i));
 		Transform slots = Get<Transform>(carousel, "slotsContent");
 		for (int i = 0; i < 7; i++) Put(slots, i >= 1 && i <= 5 ? N("CarouselSlot" + i, typeof(Image)) : N("CarouselSlot" + i));
 		Set(carousel, "interactableSlots", new[] { true, true, true, true, true });
@@ -258,6 +267,43 @@ public class SceneContent : MonoBehaviour
 			Set(score, "awaySymbols", Many(score.transform, "AwaySymbol", 2, typeof(Image)));
 		}
 		return scores;
+	}
+
+	/// <summary>The cup's prize popups' envelopes; a second score on the final, which plays two legs (the match row has one).</summary>
+	private static void SuperCupPlayPanel(Component panel)
+	{
+		foreach (string popup in new[] { "rewardsPopupWin", "rewardsPopupLose" }) Set(Get<Component>(panel, popup), "packetMaterials", Materials("Packet"));
+		Scoreboards(Get<Component>(Get<Component>(panel, "classificationPanel"), "finalScoreboard").transform, "LegScore", 1);
+	}
+
+	/// <summary>The four bars, each of four segments with a milestone at its end and the empty state's icon first.</summary>
+	private static void TrainingBars(Component trainings)
+	{
+		foreach (string name in new[] { "recuperationBar", "progressionBar", "definitionBar", "physicalBar" })
+		{
+			Component bar = Get<Component>(trainings, name);
+			Set(bar, "milestoneGlowList", Many(bar.transform, "Glow", 4, typeof(Image)).Cast<Image>().ToList());
+			Set(bar, "barFillingList", Many(bar.transform, "Filling", 4, typeof(Image)).Cast<Image>().ToList());
+			Set(bar, "milestoneIcon", Many(bar.transform, "Icon", 5, typeof(Image)).Cast<Image>().ToList());
+			Set(bar, "milestoneTitleList", Enumerable.Repeat("", 5).ToList());
+			Set(bar, "milestoneDescriptionsList", Enumerable.Repeat("", 5).ToList());
+		}
+	}
+
+	/// <summary>The five tactics, in their ids' order, each with its name's text key.</summary>
+	private static void Tactics(Component tactics)
+	{
+		Type type = T("TacticBehaviour");
+		IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(type));
+		for (int i = 1; i <= 5; i++)
+		{
+			GameObject go = N("Tactic" + i, type);
+			Component tactic = go.GetComponent(type);
+			Set(tactic, "id", i);
+			Set(tactic, "tacticName", "tactic_" + i);
+			list.Add(Put(tactics.transform, go).GetComponent(type));
+		}
+		Set(tactics, "tacticsList", list);
 	}
 
 	/// <summary>A quest's three reward slots, each with an icon for every reward type, in reward_t's order.</summary>
