@@ -137,6 +137,14 @@ public class CacheBehaviour : MonoBehaviour
 		return StadiumCardsList.Find(card => card.Num == num);
 	}
 
+	/// <summary>
+	/// By stadium id ("s" and its number); null when there is none.
+	/// </summary>
+	public StadiumCard GetStadiumCard(string id)
+	{
+		return StadiumCardsList.Find(card => card.Id == id);
+	}
+
 	public Achievement GetAchievement(string id)
 	{
 		Load();

@@ -25,6 +25,7 @@ public static class Program
                 "LoadBundlesSceneBehaviour" },
         new[] { "StartScene", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
         new[] { "ManagerScene", "ManagerSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
+        new[] { "GameScene", "SceneContent", "GameManager" },
     };
 
     /// <summary>What the scenes hold in serialized fields that the game's jobs need, by "Behaviour.field".</summary>
