@@ -10,14 +10,13 @@ using UnityEngine.UI;
 public class NarrationBehaviour : MonoBehaviour
 {
     [SerializeField]
-    ScoreboardBehaviour scoreboard;
-    [SerializeField]
     Text commentText;
     [SerializeField]
     float commentTime = 1.5f;
     [SerializeField]
     float fadeTime = 0.5f;
 
+    ScoreboardBehaviour scoreboard;
     GameInfoStore matchInfo;
     List<GameInfoEvent> events;
     int nextEvent;
@@ -27,6 +26,8 @@ public class NarrationBehaviour : MonoBehaviour
 
     public void StartNarration()
     {
+        // The scoreboard sits beside the narration, under the game manager.
+        scoreboard = transform.parent.FindChild("Scoreboard").GetComponent<ScoreboardBehaviour>();
         matchInfo = InfoStorageManager.Instance.StoredMatchInfo;
         events = matchInfo.GameEventsList;
         nextEvent = 0;

@@ -35,6 +35,10 @@ public class SceneContent : MonoBehaviour
 		{ "ConfirmationPopupBehaviour", c => Set(c, "items", new GameObject[0]) },
 		{ "FriendsPrizesPopupBehaviour", FriendsPrizes },
 		{ "StadiumsBehaviour", Stadiums },
+		{ "PreGameSceneBehaviour", PreGameScene },
+		{ "PreGamePlayerBehaviour", PreGameSide },
+		{ "TacticsCompBehaviour", Tactics },
+		{ "GameManager", Match },
 	};
 
 	private static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>
@@ -203,6 +207,53 @@ public class SceneContent : MonoBehaviour
 			images.Add(layer.AddComponent<Image>());
 		}
 		Set(template.AddComponent(T("CrestElementBehaviour")), "elementImages", images);
+	}
+
+	/// <summary>The line-up opens over the pre-game in a panel of its own, which it shows and hides.</summary>
+	private static void PreGameScene(Component scene)
+	{
+		Component manager = Engine.AllObjects(true).SelectMany(g => g.GetComponents<Component>()).FirstOrDefault(c => c.GetType() == T("LineupManager"));
+		if (manager != null)
+		{
+			GameObject panel = N("LineUpPanel");
+			manager.transform.SetParent(panel.transform, false);
+			panel.SetActive(true);
+		}
+	}
+
+	/// <summary>A side of the pre-game: its four statistic bars, and its line-up's pitch of slots with the rarities' sprites.</summary>
+	private static void PreGameSide(Component side)
+	{
+		Component statistics = Get<Component>(side, "statisticsBehaviour");
+		Set(statistics, "statisticBars", Many(statistics.transform, "Bar", 4, T("LineUpStatisticsBehaviour")));
+		Component lineup = Get<Component>(side, "lineupBehaviour");
+		Set(lineup, "lineupRarities", new[] { "BRONZE", "SILVER", "GOLD", "NONE" }.Select(Sprite.Blank).ToArray());
+		Many(lineup.transform, "Slot", LINE_UP_SLOTS, T("PreGameLineupPlayerBehaviour"));
+	}
+
+	/// <summary>The five tactics to pick from, by their number and name.</summary>
+	private static void Tactics(Component popup)
+	{
+		var tactics = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(T("TacticBehaviour")));
+		for (int i = 1; i <= 5; i++)
+		{
+			GameObject node = N("Tactic" + i, T("TacticBehaviour"));
+			Component tactic = node.GetComponent(T("TacticBehaviour"));
+			Set(tactic, "id", i);
+			Set(tactic, "tacticName", "tactic_" + i);
+			tactics.Add(Put(popup.transform, node).GetComponent(T("TacticBehaviour")));
+		}
+		Set(popup, "tacticsList", tactics);
+	}
+
+	/// <summary>The match: the header's animated child, and the tactic names that show once the cards are turned.</summary>
+	private static void Match(Component game)
+	{
+		Put(game.transform, N("Header", N("Formations", typeof(Animator))));
+		foreach (string name in new[] { "team1TacticName", "team2TacticName" })
+		{
+			Get<Component>(game, name).gameObject.SetActive(false);
+		}
 	}
 
 	// ---- building ----
