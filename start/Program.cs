@@ -32,6 +32,10 @@ public static class Program
         new[] { "FriendsScene", "SceneContent", "FriendsComponentBehaviour: FriendsBehaviour UserSearchBehaviour FriendsPrizesPopupBehaviour",
                 "UserPopupBehaviour", "MenusButtonBehaviour" },
         new[] { "CreateCrestScene", "SceneContent", "CreateCrestBehaviour", "MenusButtonBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
+        new[] { "StoryScene", "SceneContent", "StorySceneBehaviour: StoryChapterBehaviour StoryChapterBehaviour",
+                "CompetitionBehaviourBase: ThreeTeamsMatchDayBehaviour ThreeTeamsClassificationBehaviour",
+                "TutorialManager: TutorialOnDemand ForcedTutorial", "MenusButtonBehaviour", "HeaderBehaviour" },
+        new[] { "PreGameScene" },
         new[] { "GameScene", "SceneContent", "GameManager" },
     };
 

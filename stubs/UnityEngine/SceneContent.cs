@@ -39,6 +39,12 @@ public class SceneContent : MonoBehaviour
 		{ "PreGamePlayerBehaviour", PreGameSide },
 		{ "TacticsCompBehaviour", Tactics },
 		{ "GameManager", Match },
+		{ "TutorialOnDemand", c => Put(c.transform, N("Page", T("TutorialPageBehaviour"))) },
+		{ "ForcedTutorial", c => Put(c.transform, N("Page", T("TutorialPageBehaviour"))) },
+		{ "StoryChapterBehaviour", Trophies },
+		{ "CompetitionBehaviourBase", c => c.gameObject.SetActive(false) },
+		{ "StoryMatchDayScoreboardBehaviour", MatchDayScoreboard },
+		{ "ThreeTeamsClassificationBehaviour", ThreeTeamsGroup },
 	};
 
 	private static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>
@@ -254,6 +260,52 @@ public class SceneContent : MonoBehaviour
 		{
 			Get<Component>(game, name).gameObject.SetActive(false);
 		}
+	}
+
+	/// <summary>A chapter's two trophies, each with its current, blocked and completed icons (in trophy_state's order).</summary>
+	private static void Trophies(Component chapter)
+	{
+		foreach (Component trophy in Many(chapter.transform, "Trophy", 2, T("StoryTrophyBehaviour")))
+		{
+			Set(trophy, "iconList", Many(trophy.transform, "Icon", 3, typeof(Transform)).Select(t => t.gameObject).ToArray());
+		}
+	}
+
+	/// <summary>A match row: the user's and the bot's team at home and away, and its score.</summary>
+	private static void MatchDayScoreboard(Component row)
+	{
+		foreach (string slot in new[] { "userHomeResult", "userAwayResult", "botHomeResult", "botAwayResult" })
+		{
+			Set(row, slot, Many(row.transform, slot, 1, T("StoryMatchDayResultTeamBehaviour"))[0]);
+		}
+		Scoreboards(row.transform, "Score", 1);
+	}
+
+	/// <summary>The three teams' crests, and the three matches' scores seen from the home and from the away side.</summary>
+	private static void ThreeTeamsGroup(Component group)
+	{
+		foreach (string crest in new[] { "userCrest", "rival1Crest", "rival2Crest" })
+		{
+			Set(group, crest, Many(group.transform, crest, 1, T("CrestVisualBehaviour")));
+		}
+		foreach (string scores in new[] { "scoreboardListNormal", "scoreboardListInverse" })
+		{
+			var list = (System.Collections.IList)Activator.CreateInstance(Member(group, scores).FieldType);
+			foreach (Component score in Scoreboards(group.transform, scores, 3)) list.Add(score);
+			Set(group, scores, list);
+		}
+	}
+
+	/// <summary>Scores, each with the two symbols a side that a missed match shows.</summary>
+	private static Component[] Scoreboards(Transform parent, string name, int count)
+	{
+		Component[] scores = Many(parent, name, count, T("StoryScoreboardBehaviour"));
+		foreach (Component score in scores)
+		{
+			Set(score, "homeSymbols", Many(score.transform, "HomeSymbol", 2, typeof(Image)));
+			Set(score, "awaySymbols", Many(score.transform, "AwaySymbol", 2, typeof(Image)));
+		}
+		return scores;
 	}
 
 	// ---- building ----
