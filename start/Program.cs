@@ -22,7 +22,8 @@ public static class Program
     {
         new[] { "LoginScene", "DontDestroyOnLoad: ScenesManagerBehaviour GameSparksUnity AssetManagerGD Account CacheBehaviour Localization"
                 + " ConfigBehaviour AudioManager HelperPopsUpManager LoadingPopupBehaviour WarningPopupBehaviour"
-                + " StoreManager OffersPopupBehaviour",
+                + " StoreManager OffersPopupBehaviour"
+                + " RewardsNotificationManager LevelUpQueueBehaviour LevelUpPopupBehaviour",
                 "SceneContent", "LoadBundlesSceneBehaviour", "ConfigSceneBehaviour: ConfigComponentBehaviour HelpComponentBehaviour RecoverPopupBehaviour" },
         new[] { "StartScene", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
         new[] { "ManagerScene", "ManagerSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
@@ -37,6 +38,7 @@ public static class Program
                 "TutorialManager: TutorialOnDemand ForcedTutorial", "MenusButtonBehaviour", "HeaderBehaviour" },
         new[] { "PreGameScene" },
         new[] { "GameScene", "SceneContent", "GameManager" },
+        new[] { "PostGameScene", "SceneContent", "PostGameSceneBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
     };
 
     /// <summary>What the scenes hold in serialized fields that the game's jobs need, by "Behaviour.field".</summary>
