@@ -3,7 +3,8 @@
 // reads typed lines, each naming a public method of a behaviour of the open screen and its arguments (what a button
 // wired in the scene would call), calls it, runs the frames and prints the screen again. End of input ends it.
 //   dotnet run --project Game.csproj [-- --server DIR]
-//   a line:  [Behaviour.]Method [argument ...]     e.g.  GoToManager   or   MenusButtonBehaviour.GoToManager
+//   a line:  [Behaviour.]Method [argument ...]     e.g.  ManagerClick   or   MenusButtonBehaviour.ManagerClick
+//            (an event's data argument, such as a tap's, is typed as "-")
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -22,11 +23,13 @@ public static class Program
     {
         new[] { "LoginScene", "DontDestroyOnLoad: ScenesManagerBehaviour GameSparksUnity AssetManagerGD Account CacheBehaviour Localization"
                 + " ConfigBehaviour AudioManager HelperPopsUpManager LoadingPopupBehaviour WarningPopupBehaviour"
-                + " StoreManager OffersPopupBehaviour"
-                + " RewardsNotificationManager LevelUpQueueBehaviour LevelUpPopupBehaviour",
+                + " StoreManager OffersPopupBehaviour RewardsNotificationManager LevelUpQueueBehaviour LevelUpPopupBehaviour",
                 "SceneContent", "LoadBundlesSceneBehaviour", "ConfigSceneBehaviour: ConfigComponentBehaviour HelpComponentBehaviour RecoverPopupBehaviour" },
-        new[] { "StartScene", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
-        new[] { "ManagerScene", "ManagerSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
+        new[] { "StartScene", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour", "PacketsButtonBehaviour", "CompetitionsBehaviour",
+                "RankingCompBehaviour", "SupercupCompBehaviour",
+                "StartTrainingsBehaviour: LineUpStatisticsBehaviour LineUpStatisticsBehaviour LineUpStatisticsBehaviour LineUpStatisticsBehaviour" },
+        new[] { "ManagerScene", "SceneContent", "ManagerSceneBehaviour", "ManagerCompBehaviour", "AchievementsCompBehaviour", "MenusButtonBehaviour",
+                "HeaderBehaviour" },
         new[] { "ShopScene", "SceneContent", "ShopSceneBehaviour", "ConfirmationPopupBehaviour", "StadiumsGroupBehaviour",
                 "StadiumConfirmationPopupBehaviour", "MenusButtonBehaviour" },
         new[] { "StadiumsScene", "SceneContent", "StadiumsBehaviour", "MenusButtonBehaviour" },
@@ -37,6 +40,22 @@ public static class Program
                 "CompetitionBehaviourBase: ThreeTeamsMatchDayBehaviour ThreeTeamsClassificationBehaviour",
                 "TutorialManager: TutorialOnDemand ForcedTutorial", "MenusButtonBehaviour", "HeaderBehaviour" },
         new[] { "PreGameScene" },
+        new[] { "AlbumScene", "SceneContent", "AlbumSceneBehaviour", "AlbumPageBehaviour", "CardPopupBehaviour", "MenusButtonBehaviour",
+                "TutorialManager: TutorialOnDemand ForcedTutorial" },
+        new[] { "PacketsScene", "SceneContent", "PacketsSceneBehaviour", "MenusButtonBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
+        new[] { "SignedUpScene", "SceneContent", "SignedUpManager", "SignedUpAlbumManager", "SignedUpLinedUpManager", "SignedUpCardPopupBehaviour",
+                "InvalidChangePopupBehaviour", "MenusButtonBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
+        new[] { "LineUpScene", "SceneContent", "Carousel", "Carousel", "LineupManager", "FieldManager", "BenchManager", "CalledUpManager", "PlayerPopupBehaviour",
+                "NoEnergyDrinksPopup", "EnergyDrinkDragBehaviour", "MenusButtonBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
+        new[] { "RankingScene", "SceneContent", "RankingSceneBehaviour", "RankingComponentBehaviour", "RankingChallengeBehaviour: RankingRivalBehaviour RankingRivalBehaviour",
+                "SeasonComponentBehaviour: SeasonWeekBehaviour SeasonWeekBehaviour SeasonWeekBehaviour SeasonWeekBehaviour SeasonPrizesBehaviour SeasonPrizesBehaviour SeasonPrizesBehaviour",
+                "TutorialManager: TutorialOnDemand", "MenusButtonBehaviour" },
+        new[] { "SuperCupScene", "SceneContent", "SuperCupSceneBehaviour", "TutorialManager: TutorialOnDemand", "MenusButtonBehaviour" },
+        new[] { "TrainningScene", "SceneContent", "TraininSceneBehaviour", "TutorialManager: TutorialOnDemand TutorialOnDemand ForcedTutorial",
+                "MenusButtonBehaviour" },
+        new[] { "CalendarScene", "CalendarSceneBehaviour", "MenusButtonBehaviour" },
+        new[] { "LeagueScene", "LeagueSceneBehaviour", "LeagueComponentBehaviour", "LeaguePrizesComponentBehaviour" },
+        new[] { "ChampionsScene", "ChampionsSceneBehaviour" },
         new[] { "GameScene", "SceneContent", "GameManager" },
         new[] { "PostGameScene", "SceneContent", "PostGameSceneBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
     };
@@ -102,10 +121,16 @@ public static class Program
             foreach (Component c in go.GetComponents<Component>())
             {
                 string text = (c as UnityEngine.UI.Text)?.text ?? (c as TMPro.TextMeshProUGUI)?.text;
-                if (!string.IsNullOrEmpty(text) && ((Behaviour)c).enabled) sb.Append(go.transform.Path()).Append(": ").Append(text.Replace("\n", " | ")).Append('\n');
+                if (!string.IsNullOrEmpty(text) && ((Behaviour)c).enabled && !Faded(go)) sb.Append(go.transform.Path()).Append(": ").Append(text.Replace("\n", " | ")).Append('\n');
             }
         }
         return sb.ToString();
+    }
+
+    /// <summary>Hidden by a fully transparent CanvasGroup above it.</summary>
+    private static bool Faded(GameObject go)
+    {
+        return go.GetComponentsInParent<CanvasGroup>().Any(g => g.alpha <= 0f);
     }
 
     /// <summary>Calls "[Behaviour.]Method args" on the first active behaviour of the open screen that has it.
@@ -138,6 +163,8 @@ public static class Program
     private static object Convert(string word, Type type)
     {
         if (type == typeof(string)) return word;
+        // An event's data (a tap, a drag): a fresh one, whatever is typed in its place.
+        if (typeof(UnityEngine.EventSystems.BaseEventData).IsAssignableFrom(type)) return Activator.CreateInstance(type);
         if (type.IsEnum) return Enum.Parse(type, word, true);
         return System.Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
     }
