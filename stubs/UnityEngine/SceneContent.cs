@@ -38,7 +38,7 @@ public class SceneContent : MonoBehaviour
 		{ "StadiumsBehaviour", Stadiums },
 		{ "PreGameSceneBehaviour", PreGameScene },
 		{ "PreGamePlayerBehaviour", PreGameSide },
-		{ "TacticsCompBehaviour", Tactics },
+		{ "PreGameTacticsBehaviour", c => Tactics(Get<Component>(c, "tacticsPopup")) },
 		{ "GameManager", Match },
 		{ "TutorialOnDemand", c => Put(c.transform, N("Page", T("TutorialPageBehaviour"))) },
 		{ "ForcedTutorial", c => Put(c.transform, N("Page", T("TutorialPageBehaviour"))) },
@@ -224,16 +224,18 @@ public class SceneContent : MonoBehaviour
 		Set(template.AddComponent(T("CrestElementBehaviour")), "elementImages", images);
 	}
 
-	/// <summary>The line-up opens over the pre-game in a panel of its own, which it shows and hides.</summary>
+	/// <summary>The line-up (its manager, pitch, benches, carousels and popups) opens over the pre-game in a panel of its own,
+	/// which its manager shows and hides.</summary>
 	private static void PreGameScene(Component scene)
 	{
-		Component manager = Engine.AllObjects(true).SelectMany(g => g.GetComponents<Component>()).FirstOrDefault(c => c.GetType() == T("LineupManager"));
-		if (manager != null)
+		string[] lineUp = { "LineupManager", "FieldManager", "BenchManager", "CalledUpManager", "Carousel", "PlayerPopupBehaviour",
+			"NoEnergyDrinksPopup", "EnergyDrinkDragBehaviour" };
+		GameObject panel = N("LineUpPanel");
+		foreach (GameObject root in Engine.AllObjects(true).Where(g => g.mListed && g.transform.parent == null).ToList())
 		{
-			GameObject panel = N("LineUpPanel");
-			manager.transform.SetParent(panel.transform, false);
-			panel.SetActive(true);
+			if (root.GetComponents<Component>().Any(c => lineUp.Contains(c.GetType().Name))) root.transform.SetParent(panel.transform, false);
 		}
+		panel.SetActive(true);
 	}
 
 	/// <summary>A side of the pre-game: its four statistic bars, and its line-up's pitch of slots with the rarities' sprites.</summary>
@@ -244,21 +246,6 @@ public class SceneContent : MonoBehaviour
 		Component lineup = Get<Component>(side, "lineupBehaviour");
 		Set(lineup, "lineupRarities", new[] { "BRONZE", "SILVER", "GOLD", "NONE" }.Select(Sprite.Blank).ToArray());
 		Many(lineup.transform, "Slot", LINE_UP_SLOTS, T("PreGameLineupPlayerBehaviour"));
-	}
-
-	/// <summary>The five tactics to pick from, by their number and name.</summary>
-	private static void Tactics(Component popup)
-	{
-		var tactics = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(T("TacticBehaviour")));
-		for (int i = 1; i <= 5; i++)
-		{
-			GameObject node = N("Tactic" + i, T("TacticBehaviour"));
-			Component tactic = node.GetComponent(T("TacticBehaviour"));
-			Set(tactic, "id", i);
-			Set(tactic, "tacticName", "tactic_" + i);
-			tactics.Add(Put(popup.transform, node).GetComponent(T("TacticBehaviour")));
-		}
-		Set(popup, "tacticsList", tactics);
 	}
 
 	/// <summary>The match: the header's animated child, and the tactic names that show once the cards are turned.</summary>
