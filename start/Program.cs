@@ -21,9 +21,12 @@ public static class Program
     public static readonly string[][] SceneList =
     {
         new[] { "LoginScene", "DontDestroyOnLoad: ScenesManagerBehaviour GameSparksUnity AssetManagerGD Account CacheBehaviour Localization"
-                + " ErrorHandler AudioManager InfoStorageManager LoadingPopupBehaviour WarningPopupBehaviour PredefinedWarningPopups",
+                + " ErrorHandler AudioManager InfoStorageManager LoadingPopupBehaviour WarningPopupBehaviour PredefinedWarningPopups"
+                + " NotificationPopupBehaviour",
                 "LoadBundlesSceneBehaviour" },
         new[] { "StartScene", "StartSceneBehaviour" },
+        new[] { "NotificationsScene", "NotificationsSceneBehaviour", "NotificationsTopBarBehaviour", "MyTeamNotificationsBehaviour",
+                "FriendsNotificationsBehaviour", "GenericNotificationsBehaviour" },
     };
 
     public static int Main(string[] args)
