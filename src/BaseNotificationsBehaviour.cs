@@ -55,13 +55,13 @@ public abstract class BaseNotificationsBehaviour : MonoBehaviour
             {
                 topBar.MyTeamNotRead = value;
             }
-            else if (this is FriendsNotificationsBehaviour)
+            else if (this is GenericNotificationsBehaviour)
             {
-                topBar.FriendsNotRead = value;
+                topBar.GeneralNotRead = value;
             }
             else
             {
-                topBar.GeneralNotRead = value;
+                topBar.FriendsNotRead = value;
             }
         }
     }

@@ -1,0 +1,58 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Notifications and news (issue 9), from the start through the menu's notifications button.</summary>
+public class NotificationsTests
+{
+    private const string Error = "{\"error\": {\"error\": \"ERR010\"}}";
+    private const string Row = "{\"_id\": {\"$oid\": \"my1\"}, \"subjectText\": \"notif_injury_title\", \"subjectParams\": [],"
+        + " \"bodyText\": \"notif_injury_msg\", \"bodyParams\": [], \"date\": 1700000000000, \"read\": false, \"type\": 4}";
+
+    private static void OpenNotifications(string data = null)
+    {
+        GameRun.Start(data);
+        GameRun.Call("MenusButtonBehaviour.NotificationsClick");
+        Assert.Equal("NotificationsScene", GameRun.Scene);
+    }
+
+    private static string MyTeamReply(int perPage, int total, string rows)
+    {
+        return "{\"scriptData\": {\"itemsPerPage\": " + perPage + ", \"numNotifications\": " + total + ", \"unread\": 1, \"notifications\": [" + rows + "]}}";
+    }
+
+    /// <summary>Presses a button of a row of the open tab, as the row's button would call it.</summary>
+    private static void PressRow<T>(string method, int row = 0) where T : BaseNotificationItemBehaviour
+    {
+        T item = Engine.AllObjects(false).SelectMany(g => g.GetComponentsInChildren<T>()).Distinct().ElementAt(row);
+        typeof(T).GetMethod(method).Invoke(item, null);
+        Engine.Settle();
+    }
+
+    private static object LastSent(string key, string attribute) { return GameRun.Sent(key).Last().Attributes[attribute]; }
+
+    [Fact]
+    public void PagesRoundUpAndDeletingTheLastRowOfTheFirstPageFetchesItAgain()
+    {
+        OpenNotifications(GameRun.Data(("events/getmynotificationsx.json", MyTeamReply(10, 21, Row))));
+        Assert.Contains("MyTeamNotificationsBehaviour/pageText: 1/3", GameRun.Screen);
+        PressRow<MyTeamNotificationItemBehaviour>("Delete");
+        Assert.Equal(0L, LastSent("getmynotificationsx", "page"));
+
+        OpenNotifications(GameRun.Data(("events/getmynotificationsx.json", MyTeamReply(10, 0, ""))));
+        Assert.Contains("MyTeamNotificationsBehaviour/pageText: 1/1", GameRun.Screen);
+        GameRun.NoErrors();
+    }
+
+    [Fact]
+    public void FailedRequestsShowTheErrorAndLeaveTheListAsItWas()
+    {
+        OpenNotifications(GameRun.Data(("events/readmynotification.json", Error), ("events/deleteallmynotifications.json", Error)));
+        PressRow<MyTeamNotificationItemBehaviour>("ShowNotificationPopup");
+        GameRun.Call("MyTeamNotificationsBehaviour.DeleteAll");
+        Assert.True(WarningPopupBehaviour.Instance.gameObject.activeSelf);
+        Assert.Contains("myTeamNotReadLabelOn: 1", GameRun.Screen);
+        Assert.Contains("MyTeamNotificationItem", GameRun.Screen);
+        Assert.Single(GameRun.Sent("getmynotificationsx"));
+    }
+}
