@@ -22,11 +22,17 @@ public static class Program
     {
         new[] { "LoginScene", "DontDestroyOnLoad: ScenesManagerBehaviour GameSparksUnity AssetManagerGD Account CacheBehaviour Localization"
                 + " ConfigBehaviour AudioManager HelperPopsUpManager LoadingPopupBehaviour WarningPopupBehaviour"
-                + " NotificationPopupBehaviour",
-                "LoadBundlesSceneBehaviour" },
+                + " StoreManager OffersPopupBehaviour NotificationPopupBehaviour",
+                "SceneContent", "LoadBundlesSceneBehaviour", "ConfigSceneBehaviour: ConfigComponentBehaviour HelpComponentBehaviour RecoverPopupBehaviour" },
         new[] { "StartScene", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
         new[] { "ManagerScene", "ManagerSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
-        new[] { "NotificationsScene", "NotificationsSceneBehaviour", "NotificationsTopBarBehaviour", "MyTeamNotificationsBehaviour",
+        new[] { "ShopScene", "SceneContent", "ShopSceneBehaviour", "ConfirmationPopupBehaviour", "StadiumsGroupBehaviour",
+                "StadiumConfirmationPopupBehaviour", "MenusButtonBehaviour" },
+        new[] { "StadiumsScene", "SceneContent", "StadiumsBehaviour", "MenusButtonBehaviour" },
+        new[] { "FriendsScene", "SceneContent", "FriendsComponentBehaviour: FriendsBehaviour UserSearchBehaviour FriendsPrizesPopupBehaviour",
+                "UserPopupBehaviour", "MenusButtonBehaviour" },
+        new[] { "CreateCrestScene", "SceneContent", "CreateCrestBehaviour", "MenusButtonBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
+        new[] { "NotificationsScene", "SceneContent", "NotificationsSceneBehaviour", "NotificationsTopBarBehaviour", "MyTeamNotificationsBehaviour",
                 "FriendsNotificationsBehaviour", "GenericNotificationsBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
     };
 
@@ -35,7 +41,7 @@ public static class Program
     {
         { "AssetManagerGD.achievementsBundle", "achievements" }, { "AssetManagerGD.equipmentsBundle", "equipments" },
         { "AssetManagerGD.languagesBundle", "languages" }, { "AssetManagerGD.mastersBundle", "masters" },
-        { "AssetManagerGD.crestsBundle", "crests" },
+        { "AssetManagerGD.crestsBundle", "crests" }, { "AssetManagerGD.offerItemsBundle", "offeritems" },
     };
 
     public static int Main(string[] args)
@@ -64,6 +70,7 @@ public static class Program
     {
         Engine.Reset();
         foreach (var pair in SceneValues) Engine.SceneValues[pair.Key] = pair.Value;
+        Resources.PrefabContent = SceneContent.Prefab;
         Engine.SetScenes(SceneList.Select(s => new KeyValuePair<string, Type[][]>(s[0], s.Skip(1).Select(Root).Where(r => r.Length > 0).ToArray())));
         SceneManager.LoadScene(SceneList[0][0]);
         Engine.Settle();

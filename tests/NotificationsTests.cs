@@ -21,14 +21,6 @@ public class NotificationsTests
         return "{\"scriptData\": {\"itemsPerPage\": " + perPage + ", \"numNotifications\": " + total + ", \"unread\": 1, \"notifications\": [" + rows + "]}}";
     }
 
-    /// <summary>Presses a button of a row of the open tab, as the row's button would call it.</summary>
-    private static void PressRow<T>(string method, int row = 0) where T : BaseNotificationItemBehaviour
-    {
-        T item = Engine.AllObjects(false).SelectMany(g => g.GetComponentsInChildren<T>()).Distinct().ElementAt(row);
-        typeof(T).GetMethod(method).Invoke(item, null);
-        Engine.Settle();
-    }
-
     private static object LastSent(string key, string attribute) { return GameRun.Sent(key).Last().Attributes[attribute]; }
 
     [Fact]
@@ -36,7 +28,7 @@ public class NotificationsTests
     {
         OpenNotifications(GameRun.Data(("events/getmynotificationsx.json", MyTeamReply(10, 21, Row))));
         Assert.Contains("MyTeamNotificationsBehaviour/pageText: 1/3", GameRun.Screen);
-        PressRow<MyTeamNotificationItemBehaviour>("Delete");
+        GameRun.Call("MyTeamNotificationItemBehaviour.Delete");
         Assert.Equal(0L, LastSent("getmynotificationsx", "page"));
 
         OpenNotifications(GameRun.Data(("events/getmynotificationsx.json", MyTeamReply(10, 0, ""))));
@@ -48,7 +40,7 @@ public class NotificationsTests
     public void FailedRequestsShowTheErrorAndLeaveTheListAsItWas()
     {
         OpenNotifications(GameRun.Data(("events/readmynotification.json", Error), ("events/deleteallmynotifications.json", Error)));
-        PressRow<MyTeamNotificationItemBehaviour>("ShowNotificationPopup");
+        GameRun.Call("MyTeamNotificationItemBehaviour.ShowNotificationPopup");
         GameRun.Call("MyTeamNotificationsBehaviour.DeleteAll");
         Assert.True(WarningPopupBehaviour.Instance.gameObject.activeSelf);
         Assert.Contains("myTeamNotReadLabelOn: 1", GameRun.Screen);
