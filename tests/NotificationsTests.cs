@@ -24,6 +24,45 @@ public class NotificationsTests
     private static object LastSent(string key, string attribute) { return GameRun.Sent(key).Last().Attributes[attribute]; }
 
     [Fact]
+    public void TheTabsListReadDeleteAndActOnTheirNotifications()
+    {
+        OpenNotifications();
+        Assert.Contains("MyTeamNotificationsBehaviour/pageText: 1/2", GameRun.Screen);
+        Assert.Contains("myTeamNotReadLabelOn: 1", GameRun.Screen);
+        GameRun.Call("MyTeamNotificationsBehaviour.ShowNextPage");
+        Assert.Equal(1L, LastSent("getmynotificationsx", "page"));
+        Assert.Contains("MyTeamNotificationsBehaviour/pageText: 2/2", GameRun.Screen);
+
+        GameRun.Call("MyTeamNotificationItemBehaviour.ShowNotificationPopup");
+        Assert.Equal("my1", LastSent("readmynotification", "idNotification"));
+        Assert.Contains("myTeamNotReadLabelOn: 0", GameRun.Screen);
+        Assert.Contains("NotificationPopupBehaviour/titleText: Injured players", GameRun.Screen);
+        GameRun.Call("MyTeamNotificationItemBehaviour.Delete");
+        Assert.Equal("my1", LastSent("deletemynotification", "idNotification"));
+        Assert.Equal(3, GameRun.Sent("getmynotificationsx").Count);
+        GameRun.Call("MyTeamNotificationsBehaviour.DeleteAll");
+        Assert.Single(GameRun.Sent("deleteallmynotifications"));
+        Assert.DoesNotContain("MyTeamNotificationItem", GameRun.Screen);
+
+        GameRun.Call("NotificationsSceneBehaviour.OnFriendsClick");
+        GameRun.Call("FriendsNotificationItemBehaviour.ShowNotificationPopup");
+        GameRun.Call("NotificationPopupBehaviour.Action1");
+        Assert.Equal(1L, LastSent("acceptfriend", "accept"));
+        Assert.Contains("Friend added", GameRun.Screen);
+        Assert.Equal(2, GameRun.Sent("getfriendsnotificationsx").Count);
+
+        GameRun.Call("NotificationsSceneBehaviour.OnGenericClick");
+        Assert.Contains("GenericNotificationItem(Clone)/title: New in the shop", GameRun.Screen);
+        GameRun.Call("GenericNotificationsBehaviour.ReadAll");
+        Assert.Single(GameRun.Sent("readallnotifications"));
+        Assert.Contains("generalNotReadLabelOn: 0", GameRun.Screen);
+        GameRun.Call("GenericNotificationItemBehaviour.ShowNotificationPopup");
+        GameRun.Call("NotificationPopupBehaviour.Action1");
+        Assert.Equal("ShopScene", GameRun.Scene);
+        GameRun.NoErrors();
+    }
+
+    [Fact]
     public void PagesRoundUpAndDeletingTheLastRowOfTheFirstPageFetchesItAgain()
     {
         OpenNotifications(GameRun.Data(("events/getmynotificationsx.json", MyTeamReply(10, 21, Row))));
