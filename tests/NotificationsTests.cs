@@ -63,6 +63,35 @@ public class NotificationsTests
     }
 
     [Fact]
+    public void TheNewsShowAtTheStartAndAcceptingThemGoesOn()
+    {
+        GameRun.Start();
+        Assert.Contains("newsPopup/newsTitle: Season two", GameRun.Screen);
+        Assert.Empty(GameRun.Sent("getfidalization"));
+        GameRun.Call("NewsPopupBehaviour.OnAccept");
+        Assert.DoesNotContain("newsTitle", GameRun.Screen);
+        Assert.Single(GameRun.Sent("getfidalization"));
+    }
+
+    [Fact]
+    public void NoNewsOrAFailedFetchGoStraightOnAndACriticalNewsQuits()
+    {
+        GameRun.Start(GameRun.Data(("events/getnews.json", "{\"scriptData\": {\"notifications\": []}}")));
+        Assert.DoesNotContain("newsTitle", GameRun.Screen);
+        Assert.Single(GameRun.Sent("getfidalization"));
+
+        GameRun.Start(GameRun.Data(("events/getnews.json", Error)));
+        Assert.True(WarningPopupBehaviour.Instance.gameObject.activeSelf);
+        Assert.Single(GameRun.Sent("getfidalization"));
+
+        GameRun.Start(GameRun.Data(("events/getnews.json", "{\"scriptData\": {\"notifications\": [{\"subjectText\": \"Update\","
+            + " \"bodyText\": \"Update the game\", \"exit\": true}]}}")));
+        GameRun.Call("NewsPopupBehaviour.OnAccept");
+        Assert.True(Engine.QuitRequested);
+        Assert.Empty(GameRun.Sent("getfidalization"));
+    }
+
+    [Fact]
     public void PagesRoundUpAndDeletingTheLastRowOfTheFirstPageFetchesItAgain()
     {
         OpenNotifications(GameRun.Data(("events/getmynotificationsx.json", MyTeamReply(10, 21, Row))));
