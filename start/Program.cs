@@ -23,7 +23,7 @@ public static class Program
     {
         new[] { "LoginScene", "DontDestroyOnLoad: ScenesManagerBehaviour GameSparksUnity AssetManagerGD Account CacheBehaviour Localization"
                 + " ConfigBehaviour AudioManager HelperPopsUpManager LoadingPopupBehaviour WarningPopupBehaviour"
-                + " StoreManager OffersPopupBehaviour RewardsNotificationManager LevelUpQueueBehaviour LevelUpPopupBehaviour",
+                + " StoreManager OffersPopupBehaviour RewardsNotificationManager LevelUpQueueBehaviour LevelUpPopupBehaviour NotificationPopupBehaviour",
                 "SceneContent", "LoadBundlesSceneBehaviour", "ConfigSceneBehaviour: ConfigComponentBehaviour HelpComponentBehaviour RecoverPopupBehaviour" },
         new[] { "StartScene", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour", "PacketsButtonBehaviour", "CompetitionsBehaviour",
                 "RankingCompBehaviour", "SupercupCompBehaviour",
@@ -58,6 +58,8 @@ public static class Program
         new[] { "CalendarScene", "CalendarSceneBehaviour", "MenusButtonBehaviour" },
         new[] { "LeagueScene", "LeagueSceneBehaviour", "LeagueComponentBehaviour", "LeaguePrizesComponentBehaviour" },
         new[] { "ChampionsScene", "ChampionsSceneBehaviour" },
+        new[] { "NotificationsScene", "SceneContent", "NotificationsSceneBehaviour", "NotificationsTopBarBehaviour", "MyTeamNotificationsBehaviour",
+                "FriendsNotificationsBehaviour", "GenericNotificationsBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
         new[] { "GameScene", "SceneContent", "GameManager" },
         new[] { "PostGameScene", "SceneContent", "PostGameSceneBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
     };

@@ -29,6 +29,7 @@ public class SceneContent : MonoBehaviour
 		{ "EnergyDrinkDragBehaviour", c => c.gameObject.tag = "Energy Drink" },
 		{ "LineUpBehaviour", c => Many(c.transform, "Slot", LINE_UP_SLOTS, T("PreGameLineupPlayerBehaviour")) },
 		{ "PacketsSceneBehaviour", Packets },
+		{ "NotificationsSceneBehaviour", c => { Tab(c, "myTeam", "MyTeam"); Tab(c, "friends", "Friends"); Tab(c, "generic", "Generic"); } },
 		{ "AchievementsCompBehaviour", c => Set(c, "gridRectTransList", Many(c.transform, "Row", 2, typeof(RectTransform))) },
 		{ "ConfigSceneBehaviour", ConfigScene },
 		{ "ConfigComponentBehaviour", ConfigOptions },
@@ -151,6 +152,12 @@ public class SceneContent : MonoBehaviour
 		for (int i = 0; i < 7; i++) Put(slots, i >= 1 && i <= 5 ? N("CarouselSlot" + i, typeof(Image)) : N("CarouselSlot" + i));
 		Set(carousel, "interactableSlots", new[] { true, true, true, true, true });
 		carousel.transform.SetParent(bench.transform, false);
+	}
+
+	/// <summary>A notifications tab's panel is the object its list sits on.</summary>
+	private static void Tab(Component scene, string tab, string list)
+	{
+		Set(scene, tab + "Component", Engine.AllObjects(true).First(g => g.GetComponents(T(list + "NotificationsBehaviour")).Length > 0));
 	}
 
 	private static void Packets(Component scene)
