@@ -23,16 +23,15 @@ public static class Program
     {
         new[] { "LoginScene", "DontDestroyOnLoad: ScenesManagerBehaviour GameSparksUnity AssetManagerGD Account CacheBehaviour Localization"
                 + " ConfigBehaviour AudioManager HelperPopsUpManager LoadingPopupBehaviour WarningPopupBehaviour"
-                + " StoreManager OffersPopupBehaviour RewardsNotificationManager LevelUpQueueBehaviour LevelUpPopupBehaviour",
+                + " StoreManager OffersPopupBehaviour RewardsNotificationManager LevelUpQueueBehaviour LevelUpPopupBehaviour NotificationPopupBehaviour",
                 "SceneContent", "LoadBundlesSceneBehaviour", "ConfigSceneBehaviour: ConfigComponentBehaviour HelpComponentBehaviour RecoverPopupBehaviour" },
-        new[] { "StartScene", "SceneContent", "StartSceneBehaviour", "MenusButtonBehaviour", "HeaderBehaviour", "PacketsButtonBehaviour", "CompetitionsBehaviour",
+        new[] { "StartScene", "SceneContent", "StartSceneBehaviour", "MenusButtonBehaviour", "PacketsButtonBehaviour", "CompetitionsBehaviour",
                 "RankingCompBehaviour", "SupercupCompBehaviour",
                 "StartTrainingsBehaviour: LineUpStatisticsBehaviour LineUpStatisticsBehaviour LineUpStatisticsBehaviour LineUpStatisticsBehaviour",
                 "StartDailyPrizesBehaviour: DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour",
                 "DailyPrizesPopupBehaviour: DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour" },
-        new[] { "ManagerScene", "SceneContent", "ManagerSceneBehaviour", "ManagerCompBehaviour", "AchievementsCompBehaviour", "MenusButtonBehaviour",
-                "HeaderBehaviour" },
-        new[] { "QuestsScene", "SceneContent", "QuestSceneBehaviour: QuestInfoBehaviour QuestInfoBehaviour QuestInfoBehaviour", "MenusButtonBehaviour", "HeaderBehaviour" },
+        new[] { "ManagerScene", "SceneContent", "ManagerSceneBehaviour", "ManagerCompBehaviour", "AchievementsCompBehaviour", "MenusButtonBehaviour" },
+        new[] { "QuestsScene", "SceneContent", "QuestSceneBehaviour: QuestInfoBehaviour QuestInfoBehaviour QuestInfoBehaviour", "MenusButtonBehaviour" },
         new[] { "ShopScene", "SceneContent", "ShopSceneBehaviour", "ConfirmationPopupBehaviour", "StadiumsGroupBehaviour",
                 "StadiumConfirmationPopupBehaviour", "MenusButtonBehaviour" },
         new[] { "StadiumsScene", "SceneContent", "StadiumsBehaviour", "MenusButtonBehaviour" },
@@ -41,8 +40,10 @@ public static class Program
         new[] { "CreateCrestScene", "SceneContent", "CreateCrestBehaviour", "MenusButtonBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
         new[] { "StoryScene", "SceneContent", "StorySceneBehaviour: StoryChapterBehaviour StoryChapterBehaviour",
                 "CompetitionBehaviourBase: ThreeTeamsMatchDayBehaviour ThreeTeamsClassificationBehaviour",
-                "TutorialManager: TutorialOnDemand ForcedTutorial", "MenusButtonBehaviour", "HeaderBehaviour" },
-        new[] { "PreGameScene" },
+                "TutorialManager: TutorialOnDemand ForcedTutorial", "MenusButtonBehaviour" },
+        new[] { "PreGameScene", "SceneContent", "Carousel", "Carousel", "LineupManager", "FieldManager", "BenchManager", "CalledUpManager",
+                "PlayerPopupBehaviour", "NoEnergyDrinksPopup", "EnergyDrinkDragBehaviour", "PreGameSceneBehaviour", "PreGamePanelBehaviour",
+                "TutorialManager: TutorialOnDemand ForcedTutorial" },
         new[] { "AlbumScene", "SceneContent", "AlbumSceneBehaviour", "AlbumPageBehaviour", "CardPopupBehaviour", "MenusButtonBehaviour",
                 "TutorialManager: TutorialOnDemand ForcedTutorial" },
         new[] { "PacketsScene", "SceneContent", "PacketsSceneBehaviour", "MenusButtonBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
@@ -59,6 +60,10 @@ public static class Program
         new[] { "CalendarScene", "CalendarSceneBehaviour", "MenusButtonBehaviour" },
         new[] { "LeagueScene", "LeagueSceneBehaviour", "LeagueComponentBehaviour", "LeaguePrizesComponentBehaviour" },
         new[] { "ChampionsScene", "ChampionsSceneBehaviour" },
+        new[] { "NotificationsScene", "SceneContent", "NotificationsSceneBehaviour", "NotificationsTopBarBehaviour", "MyTeamNotificationsBehaviour",
+                "FriendsNotificationsBehaviour", "GenericNotificationsBehaviour", "MenusButtonBehaviour" },
+        new[] { "GameScene", "SceneContent", "GameManager" },
+        new[] { "PostGameScene", "SceneContent", "PostGameSceneBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
     };
 
     /// <summary>What the scenes hold in serialized fields that the game's jobs need, by "Behaviour.field".</summary>

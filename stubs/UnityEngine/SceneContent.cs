@@ -29,6 +29,7 @@ public class SceneContent : MonoBehaviour
 		{ "EnergyDrinkDragBehaviour", c => c.gameObject.tag = "Energy Drink" },
 		{ "LineUpBehaviour", c => Many(c.transform, "Slot", LINE_UP_SLOTS, T("PreGameLineupPlayerBehaviour")) },
 		{ "PacketsSceneBehaviour", Packets },
+		{ "NotificationsSceneBehaviour", c => { Tab(c, "myTeam", "MyTeam"); Tab(c, "friends", "Friends"); Tab(c, "generic", "Generic"); } },
 		{ "AchievementsCompBehaviour", c => Set(c, "gridRectTransList", Many(c.transform, "Row", 2, typeof(RectTransform))) },
 		{ "AchievementCategoryInfoBehaviour", AchievementRewards },
 		{ "QuestInfoBehaviour", QuestRewards },
@@ -39,6 +40,10 @@ public class SceneContent : MonoBehaviour
 		{ "ConfirmationPopupBehaviour", c => Set(c, "items", new GameObject[0]) },
 		{ "FriendsPrizesPopupBehaviour", FriendsPrizes },
 		{ "StadiumsBehaviour", Stadiums },
+		{ "PreGameSceneBehaviour", PreGameScene },
+		{ "PreGamePlayerBehaviour", PreGameSide },
+		{ "PreGameTacticsBehaviour", c => Tactics(Get<Component>(c, "tacticsPopup")) },
+		{ "GameManager", Match },
 		{ "TutorialOnDemand", c => Put(c.transform, N("Page", T("TutorialPageBehaviour"))) },
 		{ "ForcedTutorial", c => Put(c.transform, N("Page", T("TutorialPageBehaviour"))) },
 		{ "StoryChapterBehaviour", Trophies },
@@ -152,6 +157,12 @@ public class SceneContent : MonoBehaviour
 		carousel.transform.SetParent(bench.transform, false);
 	}
 
+	/// <summary>A notifications tab's panel is the object its list sits on.</summary>
+	private static void Tab(Component scene, string tab, string list)
+	{
+		Set(scene, tab + "Component", Engine.AllObjects(true).First(g => g.GetComponents(T(list + "NotificationsBehaviour")).Length > 0));
+	}
+
 	private static void Packets(Component scene)
 	{
 		Many(Get<Transform>(scene, "slotsContent"), "PacketSlot", 5, typeof(Transform));
@@ -221,6 +232,40 @@ public class SceneContent : MonoBehaviour
 			images.Add(layer.AddComponent<Image>());
 		}
 		Set(template.AddComponent(T("CrestElementBehaviour")), "elementImages", images);
+	}
+
+	/// <summary>The line-up (its manager, pitch, benches, carousels and popups) opens over the pre-game in a panel of its own,
+	/// which its manager shows and hides.</summary>
+	private static void PreGameScene(Component scene)
+	{
+		string[] lineUp = { "LineupManager", "FieldManager", "BenchManager", "CalledUpManager", "Carousel", "PlayerPopupBehaviour",
+			"NoEnergyDrinksPopup", "EnergyDrinkDragBehaviour" };
+		GameObject panel = N("LineUpPanel");
+		foreach (GameObject root in Engine.AllObjects(true).Where(g => g.mListed && g.transform.parent == null).ToList())
+		{
+			if (root.GetComponents<Component>().Any(c => lineUp.Contains(c.GetType().Name))) root.transform.SetParent(panel.transform, false);
+		}
+		panel.SetActive(true);
+	}
+
+	/// <summary>A side of the pre-game: its four statistic bars, and its line-up's pitch of slots with the rarities' sprites.</summary>
+	private static void PreGameSide(Component side)
+	{
+		Component statistics = Get<Component>(side, "statisticsBehaviour");
+		Set(statistics, "statisticBars", Many(statistics.transform, "Bar", 4, T("LineUpStatisticsBehaviour")));
+		Component lineup = Get<Component>(side, "lineupBehaviour");
+		Set(lineup, "lineupRarities", new[] { "BRONZE", "SILVER", "GOLD", "NONE" }.Select(Sprite.Blank).ToArray());
+		Many(lineup.transform, "Slot", LINE_UP_SLOTS, T("PreGameLineupPlayerBehaviour"));
+	}
+
+	/// <summary>The match: the header's animated child, and the tactic names that show once the cards are turned.</summary>
+	private static void Match(Component game)
+	{
+		Put(game.transform, N("Header", N("Formations", typeof(Animator))));
+		foreach (string name in new[] { "team1TacticName", "team2TacticName" })
+		{
+			Get<Component>(game, name).gameObject.SetActive(false);
+		}
 	}
 
 	/// <summary>A chapter's two trophies, each with its current, blocked and completed icons (in trophy_state's order).</summary>
