@@ -1,10 +1,92 @@
+using System.Collections.Generic;
 using System.Linq;
 using GameSparks;
+using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>Crest editor and configuration (issue 13), from the start scene through the menu.</summary>
 public class CrestConfigTests
 {
+    static BaseEventData Press(int buttonId)
+    {
+        var button = new GameObject("button").AddComponent<IdentifiableButtonBehaviour>();
+        button.ButtonId = buttonId;
+        return new BaseEventData { selectedObject = button.gameObject };
+    }
+
+    static List<T> Shown<T>() where T : Component
+    {
+        return Engine.AllObjects(false).SelectMany(g => g.GetComponents<T>()).ToList();
+    }
+
+    static Dictionary<string, object> Part(Dictionary<string, object> info, string part)
+    {
+        return (Dictionary<string, object>)info[part];
+    }
+
+    [Fact]
+    public void TheEditorPicksElementsAndColoursAndSavesCrestJerseyAndNameOnLeaving()
+    {
+        GameRun.Start();
+        GameRun.Call("CreateCrestClick");
+        var editor = GameRun.Find<CreateCrestBehaviour>();
+        Assert.Equal(9, Shown<CrestElementBehaviour>().Count);
+        GameRun.Call("OnRandomCrestClicked");
+        editor.OnCrestsConfigButtonPressed(Press((int)CreateCrestBehaviour.crest_modes.head));
+        Engine.Settle();
+        Assert.Equal(3, Shown<CrestElementBehaviour>().Count);
+        Shown<CrestElementBehaviour>()[2].OnElementClick();
+        Shown<CrestColorItemBehaviour>().First(c => c.ColorId == "5").OnColorClicked();
+        editor.OnJerseyConfigButtonPressed(Press((int)Jersey.jersey_element.arms));
+        Shown<CrestColorItemBehaviour>().First(c => c.ColorId == "3").OnColorClicked();
+        editor.OnTeamNameChanged("Harbour_United");
+
+        GameRun.Call("StartClick");
+        Assert.Equal("StartScene", GameRun.Scene);
+        var sent = GameRun.Sent("setcrest").Single().Attributes;
+        Assert.Equal("Harbour_United", sent["teamName"]);
+        Assert.Equal("3", Part(sent, "jersey")["arms"]);
+        var head = Part(Part(sent, "crest"), "head");
+        Assert.Equal(("3", "5"), ((string)head["id"], (string)head["color"]));
+        Assert.Equal(("Harbour_United", "3"), (Account.Instance.TeamName, Account.Instance.Crest.Head.Id));
+        GameRun.NoErrors();
+    }
+
+    [Fact]
+    public void ATeamNameIsCheckedForLengthCharactersAndFirstLetterAndABadOneSavesTheAccountName()
+    {
+        GameRun.Start();
+        Assert.False(CreateCrestBehaviour.ValidateName("abc"));
+        Assert.Contains("between 4 and 20", GameRun.Screen);
+        Assert.False(CreateCrestBehaviour.ValidateName("a.b.c.d"));
+        Assert.Contains("only have letters", GameRun.Screen);
+        Assert.False(CreateCrestBehaviour.ValidateName("9lives"));
+        Assert.Contains("start with a letter", GameRun.Screen);
+        Assert.True(CreateCrestBehaviour.ValidateName("Red Lions"));
+        GameRun.Call("WarningPopupBehaviour.Accept");
+
+        GameRun.Call("CreateCrestClick");
+        GameRun.Find<CreateCrestBehaviour>().OnTeamNameChanged("FC");
+        GameRun.Call("StartClick");
+        Assert.Equal("guest", GameRun.Sent("setcrest").Single().Attributes["teamName"]);
+        Assert.Equal("guest", Account.Instance.TeamName);
+    }
+
+    [Fact]
+    public void WhenTheServerRefusesTheSaveTheErrorShowsTheAccountKeepsItsNameAndTheMoveGoesOn()
+    {
+        GameRun.Start(GameRun.Data(("events/setcrest.json", "{\"error\": {\"error\": \"server_error\"}}")));
+        GameRun.Call("CreateCrestClick");
+        GameRun.Find<CreateCrestBehaviour>().OnTeamNameChanged("Harbour_United");
+        GameRun.Call("StartClick");
+        Assert.Equal("CreateCrestScene", GameRun.Scene);
+        Assert.True(WarningPopupBehaviour.Instance.gameObject.activeSelf);
+        GameRun.Call("WarningPopupBehaviour.Accept");
+        Assert.Equal("StartScene", GameRun.Scene);
+        Assert.Equal("Guest FC", Account.Instance.TeamName);
+    }
+
     [Fact]
     public void TheSettingsChangeLanguageSoundAndMusicShowHelpLinkTheGuestChangeThePasswordAndLogOut()
     {
