@@ -140,8 +140,8 @@ public static class Program
         return go.GetComponentsInParent<CanvasGroup>().Any(g => g.alpha <= 0f);
     }
 
-    /// <summary>Calls "[Behaviour.]Method args" on the first active behaviour of the open screen that has it.
-    /// Gives null when called, or why not.</summary>
+    /// <summary>Calls "[Behaviour.]Method args" on the first active behaviour of the open screen that has it (or, named in
+    /// full, on an inactive one). Gives null when called, or why not.</summary>
     public static string Call(string line)
     {
         List<string> words = Split(line);
@@ -150,21 +150,21 @@ public static class Program
         string typeName = dot < 0 ? null : target.Substring(0, dot);
         if (dot >= 0) method = target.Substring(dot + 1);
         string[] args = words.Skip(1).ToArray();
-        foreach (GameObject go in Engine.AllObjects(false))
+        // A behaviour named in full may be inactive, as a button wired in the scene calls it all the same.
+        IEnumerable<MonoBehaviour> behaviours = Engine.AllObjects(typeName != null).SelectMany(go => go.GetComponents<MonoBehaviour>())
+            .OrderBy(mb => mb.isActiveAndEnabled ? 0 : 1);
+        foreach (MonoBehaviour mb in behaviours)
         {
-            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-            {
-                if (!mb.isActiveAndEnabled || (typeName != null && mb.GetType().Name != typeName)) continue;
-                MethodInfo m = mb.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                    .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
-                if (m == null) continue;
-                object[] values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
-                try { m.Invoke(mb, values); }
-                catch (TargetInvocationException e) { Engine.Errors.Add(e.InnerException); return "error: " + e.InnerException; }
-                return null;
-            }
+            if ((typeName == null && !mb.isActiveAndEnabled) || (typeName != null && mb.GetType().Name != typeName)) continue;
+            MethodInfo m = mb.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+            if (m == null) continue;
+            object[] values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+            try { m.Invoke(mb, values); }
+            catch (TargetInvocationException e) { Engine.Errors.Add(e.InnerException); return "error: " + e.InnerException; }
+            return null;
         }
-        return "no active behaviour here has a public " + target + " taking " + args.Length + " argument(s)";
+        return "no behaviour here has a public " + target + " taking " + args.Length + " argument(s)";
     }
 
     private static object Convert(string word, Type type)
