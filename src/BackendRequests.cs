@@ -76,6 +76,7 @@ public class BackendRequests {
     private const string SET_READ_FRIEND_NOTIFICATION = "readfriendnotification";
     private const string SET_READ_MY_NOTIFICATION = "readmynotification";
     private const string SET_READ_GENERIC_NOTIFICATION = "readnotification";
+    private const string RESET_PASSWORD = "resetpassword";
     private const string RESET_TRAINING = "resettraining";
     private const string SEARCH_USER = "searchuser";
     private const string SET_TEAM_INFO = "setcrest";
@@ -692,6 +693,15 @@ public class BackendRequests {
         // SET_LANGUAGE constant.
         parameters.Add("languaje", language);
         GenericRequest(SET_LANGUAGE, parameters, onDone, false);
+    }
+
+    /// <summary>
+    /// Sends the password recovery to the account's email.
+    /// </summary>
+    public static void ResetPassword(string email, Action<bool, object> onDone) {
+        var parameters = new Dictionary<string, object>();
+        parameters.Add("email", email);
+        GenericRequest(RESET_PASSWORD, parameters, onDone, false);
     }
 
     /// <summary>

@@ -23,6 +23,7 @@ public class RecoverPopupBehaviour : MonoBehaviour
         if (LoginValidations.ValidateEmail(mEmail))
         {
             LoadingPopupBehaviour.Instance.Show(false, null);
+            BackendRequests.ResetPassword(mEmail, (success, data) => OnResetPasswordDone(success));
         }
     }
 

@@ -133,7 +133,7 @@ public class CrestConfigTests
     }
 
     [Fact]
-    public void BadInputSendsNothingARefusedPasswordChangeSaysSoAndRecoveryWaitsOnAGoodEmail()
+    public void BadInputSendsNothingARefusedPasswordChangeSaysSoAndRecoverySendsAGoodEmail()
     {
         GameRun.Start(GameRun.Data(("requests/ChangeUserDetailsRequest.json", "{\"error\": {\"oldPassword\": \"WRONG\"}}")));
         GameRun.Call("ConfigClick");
@@ -162,6 +162,8 @@ public class CrestConfigTests
         GameRun.Call("WarningPopupBehaviour.Accept");
         GameRun.Call("RecoverPopupBehaviour.SetEmail coach@club.com");
         GameRun.Call("RecoverPopupBehaviour.Recover");
-        Assert.True(GameRun.Find<ShortLoadingPopupBehaviour>().IsActive);
+        Assert.Equal("coach@club.com", GameRun.Sent("resetpassword").Single().Attributes["email"]);
+        Assert.False(GameRun.Find<ShortLoadingPopupBehaviour>().IsActive);
+        Assert.Contains(Localization.Instance.Get("reset_password_success"), GameRun.Screen);
     }
 }
