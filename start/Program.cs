@@ -39,7 +39,6 @@ public static class Program
                 "UserPopupBehaviour", "MenusButtonBehaviour" },
         new[] { "CreateCrestScene", "SceneContent", "CreateCrestBehaviour", "MenusButtonBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
         new[] { "StoryScene", "SceneContent", "StorySceneBehaviour: StoryChapterBehaviour StoryChapterBehaviour",
-                "CompetitionBehaviourBase: ThreeTeamsMatchDayBehaviour ThreeTeamsClassificationBehaviour",
                 "TutorialManager: TutorialOnDemand ForcedTutorial", "MenusButtonBehaviour" },
         new[] { "PreGameScene", "SceneContent", "Carousel", "Carousel", "LineupManager", "FieldManager", "BenchManager", "CalledUpManager",
                 "PlayerPopupBehaviour", "NoEnergyDrinksPopup", "EnergyDrinkDragBehaviour", "PreGameSceneBehaviour", "PreGamePanelBehaviour",

@@ -21,10 +21,10 @@ public class StoryTests
         return ("events/" + eventKey + ".json", reply.Replace(part, by));
     }
 
-    /// <summary>Taps the current trophy of the chapter shown.</summary>
-    private static void OpenTrophy()
+    /// <summary>Taps the current trophy of the chapter shown (the first chapter's first, unless another is named).</summary>
+    private static void OpenTrophy(int trophy = 0)
     {
-        GameRun.Find<StoryTrophyBehaviour>().GetComponent<Button>().Press();
+        GameRun.Find<StoryChapterBehaviour>().GetComponentsInChildren<StoryTrophyBehaviour>()[trophy].GetComponent<Button>().Press();
         Engine.Settle();
     }
 
@@ -68,6 +68,37 @@ public class StoryTests
 
         GameRun.Call("CompetitionBehaviourBase.OnPlayButton");
         Assert.Equal("PreGameScene", GameRun.Scene);
+        Assert.Equal("Unión Valle", InfoStorageManager.Instance.StoredMatchInfo.Rival.TeamName);
+        GameRun.NoErrors();
+    }
+
+    /// <summary>A standings row of the league's classification.</summary>
+    private static string Row(string id, int won, int lost, int points)
+    {
+        return "{\"idUser\": \"" + id + "\", \"matchesPlayed\": 1, \"win\": " + won + ", \"lose\": " + lost + ", \"draw\": 0, \"goalsFor\": " + won
+            + ", \"goalsAgainst\": " + lost + ", \"points\": " + 3 * won + "}";
+    }
+
+    [Fact]
+    public void TheChaptersLeagueShowsItsClassificationAndMatchDay()
+    {
+        // The second trophy of the first chapter is a league of four: the first round played, the second to come.
+        GameRun.Start(GameRun.Data(("events/statuslegends.json", "{\"scriptData\": {\"normal\": {\"level\": 0, \"phase\": {\"progress\": 1, \"end\": null, \"state\": {"
+            + "\"matchesPlayed\": 1, \"matches\": ["
+            + "[{\"idUser1\": \"u1\", \"idUser2\": \"bot1\", \"result\": [1, 0]}, {\"idUser1\": \"bot2\", \"idUser2\": \"bot3\", \"result\": [1, 0]}],"
+            + "[{\"idUser1\": \"bot2\", \"idUser2\": \"u1\"}, {\"idUser1\": \"bot1\", \"idUser2\": \"bot3\"}]],"
+            + "\"classification\": [" + Row("u1", 1, 0, 3) + ", " + Row("bot2", 1, 0, 3) + ", " + Row("bot1", 0, 1, 0) + ", " + Row("bot3", 0, 1, 0) + "]}}}}}")));
+        GameRun.Call("StoryClick");
+        OpenTrophy(1);
+        Assert.True(Shown<LeagueClassificationBehaviour>());
+        Assert.Equal(new[] { "Guest FC", "Unión Valle", "Atlético Ribera" },
+            GameRun.Find<LeagueClassificationBehaviour>().GetComponentsInChildren<LeagueClassificationItemBehaviour>().Take(3).Select(r => r.GetComponentsInChildren<Text>().First(t => t.name == "teamNameLabel").text));
+        Assert.Contains("trophyNameLabel: TOWN LEAGUE", GameRun.Screen);
+
+        GameRun.Call("OnDaysTabClicked");
+        Assert.Contains("matchDayLabel: MATCHDAY 2", GameRun.Screen);
+        Assert.Equal(2, GameRun.Find<LeagueMatchDayBehaviour>().GetComponentsInChildren<StoryMatchDayScoreboardBehaviour>().Length);
+        GameRun.Call("CompetitionBehaviourBase.OnPlayButton");
         Assert.Equal("Unión Valle", InfoStorageManager.Instance.StoredMatchInfo.Rival.TeamName);
         GameRun.NoErrors();
     }

@@ -47,6 +47,7 @@ public class SceneContent : MonoBehaviour
 		{ "TutorialOnDemand", c => Put(c.transform, N("Page", T("TutorialPageBehaviour"))) },
 		{ "ForcedTutorial", c => Put(c.transform, N("Page", T("TutorialPageBehaviour"))) },
 		{ "StoryChapterBehaviour", Trophies },
+		{ "StorySceneBehaviour", StoryPanels },
 		{ "CompetitionBehaviourBase", c => c.gameObject.SetActive(false) },
 		{ "StoryMatchDayScoreboardBehaviour", MatchDayScoreboard },
 		{ "ThreeTeamsClassificationBehaviour", ThreeTeamsGroup },
@@ -59,11 +60,17 @@ public class SceneContent : MonoBehaviour
 	{
 		{ "Packet", Packet },
 		{ "CrestElement", CrestElement },
+		{ "MatchDayScoreboardItem", t => MatchDayScoreboard(t.AddComponent(T("StoryMatchDayScoreboardBehaviour"))) },
 	};
 
 	private void Awake()
 	{
-		foreach (Component c in Engine.AllObjects(true).Where(g => !g.transform.root.gameObject.mPersistent).SelectMany(g => g.GetComponents<Component>()).ToList())
+		Apply(Engine.AllObjects(true).Where(g => !g.transform.root.gameObject.mPersistent).SelectMany(g => g.GetComponents<Component>()).ToList());
+	}
+
+	private static void Apply(List<Component> components)
+	{
+		foreach (Component c in components)
 		{
 			Action<Component> part;
 			if (Parts.TryGetValue(c.GetType().Name, out part)) part(c);
@@ -274,6 +281,19 @@ public class SceneContent : MonoBehaviour
 		foreach (Component trophy in Many(chapter.transform, "Trophy", 2, T("StoryTrophyBehaviour")))
 		{
 			Set(trophy, "iconList", Many(trophy.transform, "Icon", 3, typeof(Transform)).Select(t => t.gameObject).ToArray());
+		}
+	}
+
+	/// <summary>Each trophy type's panel holds its match days and its classification (with their own parts).</summary>
+	private static void StoryPanels(Component scene)
+	{
+		foreach (var panel in new[] { ("threeTeamsPanel", "ThreeTeams"), ("leaguePanel", "League"), ("cupPanel", "Cup"), ("twoMatchesCupPanel", "TwoMatchesCup") })
+		{
+			Transform holder = Get<Component>(scene, panel.Item1).transform;
+			foreach (string part in new[] { "MatchDayBehaviour", "ClassificationBehaviour" })
+			{
+				Apply(Put(holder, N(panel.Item2 + part, T(panel.Item2 + part))).GetComponentsInChildren<Component>(true).ToList());
+			}
 		}
 	}
 
