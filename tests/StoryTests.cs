@@ -73,7 +73,7 @@ public class StoryTests
     }
 
     /// <summary>A standings row of the league's classification.</summary>
-    private static string Row(string id, int won, int lost, int points)
+    private static string Row(string id, int won, int lost)
     {
         return "{\"idUser\": \"" + id + "\", \"matchesPlayed\": 1, \"win\": " + won + ", \"lose\": " + lost + ", \"draw\": 0, \"goalsFor\": " + won
             + ", \"goalsAgainst\": " + lost + ", \"points\": " + 3 * won + "}";
@@ -87,7 +87,7 @@ public class StoryTests
             + "\"matchesPlayed\": 1, \"matches\": ["
             + "[{\"idUser1\": \"u1\", \"idUser2\": \"bot1\", \"result\": [1, 0]}, {\"idUser1\": \"bot2\", \"idUser2\": \"bot3\", \"result\": [1, 0]}],"
             + "[{\"idUser1\": \"bot2\", \"idUser2\": \"u1\"}, {\"idUser1\": \"bot1\", \"idUser2\": \"bot3\"}]],"
-            + "\"classification\": [" + Row("u1", 1, 0, 3) + ", " + Row("bot2", 1, 0, 3) + ", " + Row("bot1", 0, 1, 0) + ", " + Row("bot3", 0, 1, 0) + "]}}}}}")));
+            + "\"classification\": [" + Row("u1", 1, 0) + ", " + Row("bot2", 1, 0) + ", " + Row("bot1", 0, 1) + ", " + Row("bot3", 0, 1) + "]}}}}}")));
         GameRun.Call("StoryClick");
         OpenTrophy(1);
         Assert.True(Shown<LeagueClassificationBehaviour>());
