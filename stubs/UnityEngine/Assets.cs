@@ -137,7 +137,7 @@ namespace UnityEngine
         public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
         public static Object[] FindObjectsOfTypeAll(Type type)
         {
-            return Engine.AllLiveObjects(true).SelectMany(g => type == typeof(GameObject) ? new Object[] { g } : g.mComponents.Where(type.IsInstanceOfType).Cast<Object>()).ToArray();
+            return Engine.OfType(type, true);
         }
         public static T[] FindObjectsOfTypeAll<T>() where T : Object { return FindObjectsOfTypeAll(typeof(T)).Cast<T>().ToArray(); }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }

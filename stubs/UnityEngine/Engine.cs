@@ -59,11 +59,11 @@ namespace UnityEngine
 
         internal static void Register(GameObject go) { sObjects.Add(go); }
         internal static IEnumerable<GameObject> Roots() { return sObjects.Where(g => !g.mDestroyed && g.transform.parent == null).ToList(); }
-        internal static IEnumerable<GameObject> AllLiveObjects(bool includeInactive)
+        /// <summary>The objects of the open scene and the kept ones (no prefab templates).</summary>
+        public static IEnumerable<GameObject> AllObjects(bool includeInactive)
         {
             return sObjects.Where(g => !g.mDestroyed && !g.mPrefab && (includeInactive || g.activeInHierarchy)).ToList();
         }
-        public static IEnumerable<GameObject> AllObjects(bool includeInactive) { return AllLiveObjects(includeInactive); }
 
         private static IEnumerable<MonoBehaviour> Behaviours()
         {
@@ -284,6 +284,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The live objects, or their components, of a type: what FindObjectsOfType and its kin give.</summary>
+        internal static Object[] OfType(Type type, bool includeInactive)
+        {
+            return AllObjects(includeInactive).SelectMany(g => type == typeof(GameObject) ? new Object[] { g } : g.mComponents.Where(type.IsInstanceOfType).Cast<Object>()).ToArray();
+        }
+
         // ---- reflection ----
 
         private static readonly Dictionary<string, MethodInfo> sMethods = new Dictionary<string, MethodInfo>();
@@ -330,12 +336,9 @@ namespace UnityEngine
 
         private static void Log(Exception e)
         {
-            if (e is QuitException) throw e;
             Errors.Add(e);
             Debug.LogException(e);
         }
-
-        internal class QuitException : Exception { }
 
         internal static IEnumerable<FieldInfo> InstanceFields(Type type)
         {
@@ -405,7 +408,7 @@ namespace UnityEngine
                 if (ownType && !template)
                 {
                     // A field of a type that the scene list names points at that object; other parts are each their own.
-                    Object existing = Engine.AllLiveObjects(true).Where(g => g.mListed).SelectMany(g => g.mComponents).FirstOrDefault(x => !x.mDestroyed && x.GetType() == type);
+                    Object existing = Engine.AllObjects(true).Where(g => g.mListed).SelectMany(g => g.mComponents).FirstOrDefault(x => !x.mDestroyed && x.GetType() == type);
                     if (existing != null) return existing;
                 }
                 GameObject go = Child(field, owner, template);

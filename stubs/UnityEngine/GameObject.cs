@@ -192,7 +192,7 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
-            return Engine.AllLiveObjects(false).Where(g => g.tag == tag).ToArray();
+            return Engine.AllObjects(false).Where(g => g.tag == tag).ToArray();
         }
     }
 

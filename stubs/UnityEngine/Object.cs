@@ -86,7 +86,7 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
         public static Object[] FindObjectsOfType(Type type)
         {
-            return Engine.AllLiveObjects(false).SelectMany(g => type == typeof(GameObject) ? new Object[] { g } : g.mComponents.Where(type.IsInstanceOfType).Cast<Object>()).ToArray();
+            return Engine.OfType(type, false);
         }
     }
 
