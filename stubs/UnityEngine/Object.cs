@@ -137,19 +137,19 @@ namespace UnityEngine
 
         private static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
+            bool engineType = Engine.IsEngineType(from.GetType());
             foreach (FieldInfo f in Engine.InstanceFields(from.GetType()))
             {
                 if (f.DeclaringType == typeof(Object) || f.DeclaringType == typeof(Component) || f.DeclaringType == typeof(Behaviour) || f.DeclaringType == typeof(MonoBehaviour)) continue;
-                bool engineType = Engine.IsEngineType(from.GetType());
                 if (!engineType && !Engine.IsSerialized(f)) continue;
                 if (f.IsInitOnly) continue;
-                f.SetValue(to, CopyValue(f.GetValue(from), map, engineType));
+                f.SetValue(to, CopyValue(f.GetValue(from), map));
             }
             if (from is Transform) return;
             if (from is Behaviour b) ((Behaviour)to).mEnabled = b.mEnabled;
         }
 
-        private static object CopyValue(object value, Dictionary<Object, Object> map, bool engineType)
+        private static object CopyValue(object value, Dictionary<Object, Object> map)
         {
             if (value == null) return null;
             if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
@@ -159,13 +159,13 @@ namespace UnityEngine
             {
                 var arr = (Array)value;
                 var copy = Array.CreateInstance(t.GetElementType(), arr.Length);
-                for (int i = 0; i < arr.Length; i++) copy.SetValue(CopyValue(arr.GetValue(i), map, engineType), i);
+                for (int i = 0; i < arr.Length; i++) copy.SetValue(CopyValue(arr.GetValue(i), map), i);
                 return copy;
             }
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var list = (IList)Activator.CreateInstance(t);
-                foreach (object item in (IList)value) list.Add(CopyValue(item, map, engineType));
+                foreach (object item in (IList)value) list.Add(CopyValue(item, map));
                 return list;
             }
             return value;
