@@ -459,6 +459,6 @@ public class SceneContent : MonoBehaviour
 
 	private static FieldInfo Member(Component c, string field)
 	{
-		return c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		return Engine.InstanceFields(c.GetType()).First(f => f.Name == field);
 	}
 }
