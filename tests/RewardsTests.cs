@@ -69,7 +69,7 @@ public class RewardsTests
         GameRun.Call("NewsPopupBehaviour.OnAccept");
         GameRun.Call("DailyPrizesPopupBehaviour.OnAcceptClicked");
         GameRun.Call("RewardsNotificationManager.OnAccept");
-        Assert.Contains("WarningPopupBehaviour/messageLabel: server_error", GameRun.Screen);
+        Assert.Contains("WarningPopupBehaviour/messageLabel: Something went wrong with the server. Try again later.", GameRun.Screen);
         GameRun.Call("WarningPopupBehaviour.Accept");
         Assert.False(GameRun.Find<RewardsPopupBehaviour>().gameObject.activeSelf);
         Assert.Equal(100, Account.Instance.Credits);
