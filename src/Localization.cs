@@ -6,7 +6,8 @@ using UnityEngine;
 /// <summary>
 /// The game's texts by key, in one language at a time. The languages are the text assets of the
 /// languages bundle, each named after its culture ("en", "es") and holding a JSON object of key and
-/// text; until that bundle is loaded, and for a key with no text, Get gives the key itself.
+/// text. Until that bundle is loaded the texts are the few of the loading screen that ship with the
+/// game (Resources/en); for a key with no text, Get gives the key itself.
 /// </summary>
 public class Localization : MonoBehaviour
 {
@@ -131,6 +132,7 @@ public class Localization : MonoBehaviour
 		mTexts = new Dictionary<string, object>();
 		if (bundle == null)
 		{
+			mTexts = (Dictionary<string, object>)Json.Deserialize(Resources.Load<TextAsset>(DEFAULT_LANGUAGE).text);
 			return;
 		}
 

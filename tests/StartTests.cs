@@ -48,6 +48,14 @@ public class StartTests
     }
 
     [Fact]
+    public void TheLoadingScreenHasTheShippedTextsBeforeTheLanguagesBundle()
+    {
+        GameRun.Start(GameRun.Data(("downloadables/androidmanifest", "missing")));
+        Assert.Contains("LoadBundlesSceneBehaviour/progressLbl: Downloading the stadium 1/1", GameRun.Screen);
+        Assert.Contains("WarningPopupBehaviour/titleLabel: DOWNLOAD FAILED", GameRun.Screen);
+    }
+
+    [Fact]
     public void LoginValidationsRefuseEachKindOfBadInput()
     {
         GameRun.Start();
