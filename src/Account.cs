@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public class Account : MonoBehaviour {
 
-    // The guest's user name, which is also its password. Clearing it makes the next login a new player.
+    // The key under which the guest's user name, also its password, is kept. Clearing it makes the next login a new player.
     private const string SESSION_KEY = "gd_session_token";
     private const string GUEST_NAME = "guest";
 

@@ -62,11 +62,6 @@ public class CardPopupBehaviour : MonoBehaviour
 		gameObject.SetActive(false);
 	}
 
-	public void Close()
-	{
-		Hide();
-	}
-
 	/// <summary>
 	/// The server checks the copies and card credits the next level costs; a refusal comes back
 	/// as an error.

@@ -12,8 +12,6 @@ public class DropdownOptionBehaviour : MonoBehaviour
     [SerializeField]
     Text optionLabel;
 
-    int mOptionId;
-
     string mOptionName;
 
     public event Action<DropdownOptionBehaviour> OptionSelected;
@@ -36,7 +34,7 @@ public class DropdownOptionBehaviour : MonoBehaviour
 
             if (result != null)
             {
-                result.Init(id, name);
+                result.Init(name);
             }
         }
 
@@ -69,9 +67,8 @@ public class DropdownOptionBehaviour : MonoBehaviour
     }
 
     // Internal Methods
-    void Init(int id, string name)
+    void Init(string name)
     {
-        mOptionId = id;
         mOptionName = name;
         optionLabel.text = name;
     }

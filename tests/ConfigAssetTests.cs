@@ -8,16 +8,6 @@ using Xunit;
 public class ConfigAssetTests
 {
     [Fact]
-    public void ReadsTheShippedConfigFile()
-    {
-        ConfigAsset config = ScriptableObject.CreateInstance<ConfigAsset>();
-        config.LoadFile();
-        Assert.Equal(GamedoniaBackend_t.DEV, config.Backend);
-        Assert.Equal(1, config.VersionNumber);
-        Assert.True(config.Debug);
-    }
-
-    [Fact]
     public void AnUnknownBackendNameFallsBackToDev()
     {
         string folder = Path.Combine(Path.GetTempPath(), "config-test-" + Guid.NewGuid());

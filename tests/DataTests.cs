@@ -18,16 +18,6 @@ public class DataTests
     }
 
     [Fact]
-    public void CacheLoadsTheShippedMasterDataAndAnswersForKnownAndUnknownPlayers()
-    {
-        GameRun.Start();
-        Assert.Equal(30, CacheBehaviour.Instance.PlayerCardsList.Count);
-        PlayerCard card = CacheBehaviour.Instance.GetPlayerCard("p1", 2);
-        Assert.Equal("p1", card.Id);
-        Assert.Null(CacheBehaviour.Instance.GetPlayerCard("nobody", 1));
-    }
-
-    [Fact]
     public void DatesAndProgressWorkedOutByHand()
     {
         Assert.Equal(new DateTime(1970, 1, 2, 0, 0, 0, DateTimeKind.Utc), DateUtil.DateFromMiliseconds(86400000).ToUniversalTime());

@@ -163,8 +163,9 @@ public class StoryTests
     public void ALoginAtThePreGameStepResumesAtTheStorysMatch()
     {
         GameRun.Start(NewPlayerAt(4));
-        Assert.Equal("StoryScene", GameRun.Scene);
-        Assert.True(Shown<ForcedTutorial>());
+        GameRun.Call("OnFinishedButtonClicked");
+        Assert.Contains("rivalInfoBehaviour/teamInfoBehaviour/teamNameLabel: Unión Valle", GameRun.Screen);
+        GameRun.NoErrors();
     }
 
     [Fact]
