@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// The game's master data (cards, story, achievements, levels, crests, prizes, offers...), read from
 /// the JSON text assets of the masters bundle as soon as that bundle is loaded, and the sprites and
-/// colours that the screens look up by name. Sprites are blank, named after their keys.
+/// colours that the screens look up by name, which the scene gives it.
 /// </summary>
 public class CacheBehaviour : MonoBehaviour
 {
@@ -221,15 +221,6 @@ public class CacheBehaviour : MonoBehaviour
 		mCrestsInfo = (Dictionary<string, object>)Read("crests");
 		AddColors(crestsColorDictionary, mCrestsInfo["colors"]);
 
-		Dictionary<string, object> sprites = (Dictionary<string, object>)Read("sprites");
-		AddSprites(lineUpRaritiesDictionary, sprites["lineUpRarities"]);
-		AddSprites(questsSpriteDictionary, sprites["quests"]);
-		AddSprites(resourcesDictionary, sprites["resources"]);
-		AddSprites(stadiumsDictionary, sprites["stadiums"]);
-		AddSprites(storyCupsDictionary, sprites["storyCups"]);
-		AddSprites(tacticsDictionary, sprites["tactics"]);
-		AddColors(positionsDictionary, sprites["positions"]);
-
 		Dictionary<string, object> increments = (Dictionary<string, object>)Read("cardprogress");
 		mPrimaryIncrements = (List<object>)increments["primary"];
 		mSecondaryIncrements = (List<object>)increments["secondary"];
@@ -295,14 +286,6 @@ public class CacheBehaviour : MonoBehaviour
 	private object Read(string master)
 	{
 		return Json.Deserialize(((TextAsset)mMasters.LoadAsset(master, typeof(TextAsset))).text);
-	}
-
-	private static void AddSprites(CacheDictionary<Sprite> sprites, object names)
-	{
-		foreach (object name in (List<object>)names)
-		{
-			sprites.Dictionary[(string)name] = Sprite.Blank((string)name);
-		}
 	}
 
 	/// <summary>

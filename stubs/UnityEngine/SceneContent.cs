@@ -17,6 +17,7 @@ public class SceneContent : MonoBehaviour
 
 	private static readonly Dictionary<string, Action<Component>> Parts = new Dictionary<string, Action<Component>>
 	{
+		{ "CacheBehaviour", Cache },
 		{ "AlbumPageBehaviour", AlbumPage },
 		{ "SignedUpAlbumManager", SignedUpAlbum },
 		{ "SignedUpLinedUpManager", SignedUpLinedUp },
@@ -85,6 +86,31 @@ public class SceneContent : MonoBehaviour
 	}
 
 	// ---- the parts ----
+
+	/// <summary>The first scene's cache: its sprites, blank and named after their keys, and the positions' colours.</summary>
+	private static void Cache(Component cache)
+	{
+		foreach (var sprites in new[] { ("lineUpRaritiesDictionary", "BRONZE SILVER GOLD NONE"), ("questsSpriteDictionary", "quest_matches quest_trainings quest_album"),
+			("resourcesDictionary", "BASIC ADVANCED PREMIUM EQUIPMENTS CREDIT TICKET ENERGY_DRINK ENVELOPE OFFER SCOUT MEDIC LAWYER FIELD_ASSISTANT CARD_CREDITS"),
+			("stadiumsDictionary", "s1 s2 s3"), ("storyCupsDictionary", "three_teams league cup two_match_cup"), ("tacticsDictionary", "1 2 3 4 5") })
+		{
+			IDictionary entries = Entries(cache, sprites.Item1);
+			foreach (string key in sprites.Item2.Split(' ')) entries[key] = Sprite.Blank(key);
+		}
+		IDictionary positions = Entries(cache, "positionsDictionary");
+		positions["GKP"] = (Color)new Color32(0xFB, 0xC0, 0x2D, 0xFF);
+		positions["DEF"] = (Color)new Color32(0x19, 0x76, 0xD2, 0xFF);
+		positions["MDF"] = (Color)new Color32(0x38, 0x8E, 0x3C, 0xFF);
+		positions["STR"] = (Color)new Color32(0xD3, 0x2F, 0x2F, 0xFF);
+		positions["ALL"] = Color.white;
+	}
+
+	/// <summary>The entries of a cache dictionary field.</summary>
+	private static IDictionary Entries(Component c, string field)
+	{
+		object holder = Member(c, field).GetValue(c);
+		return (IDictionary)holder.GetType().GetProperty("Dictionary").GetValue(holder);
+	}
 
 	private static void AlbumPage(Component page)
 	{
