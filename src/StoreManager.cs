@@ -5,12 +5,12 @@ using UnityEngine.Purchasing;
 
 /// <summary>
 /// The shop's catalogue and the store products sold for money. After each login it reads the shop
-/// items (getshopitems) and asks the store for every item that has a store id (idAndroid). A money
+/// items (getshopitems) and starts the store with every item that has a store id (idAndroid). A money
 /// purchase is pre-bought by the caller, which sets ShopItemId and PreBuyId first; then the store
 /// takes the payment and its receipt goes to the server (buyshopitem), whose reply carries the new
 /// balances.
 /// </summary>
-public class StoreManager : MonoBehaviour
+public class StoreManager : MonoBehaviour, IStoreListener
 {
 	private const string PURCHASE_ERROR = "purchase_error";
 
@@ -18,6 +18,8 @@ public class StoreManager : MonoBehaviour
 
 	private Dictionary<string, object> mShopItems = new Dictionary<string, object>();
 	private Dictionary<string, Product> mProducts = new Dictionary<string, Product>();
+	private Dictionary<string, string> mStoreIds = new Dictionary<string, string>();
+	private IStoreController mController;
 
 	public static StoreManager Instance
 	{
@@ -71,7 +73,7 @@ public class StoreManager : MonoBehaviour
 
 	public void BuyStoreProduct(string shopItemId)
 	{
-		Store.Purchase(mProducts[shopItemId], OnPurchasePaid, OnPurchaseUnpaid);
+		mController.InitiatePurchase(mProducts[shopItemId]);
 	}
 
 	// The offers popup reads the master data, which is loaded before any login.
@@ -86,7 +88,8 @@ public class StoreManager : MonoBehaviour
 		if (success)
 		{
 			mShopItems = (Dictionary<string, object>)data;
-			Dictionary<string, string> storeIds = new Dictionary<string, string>();
+			ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+			mStoreIds = new Dictionary<string, string>();
 			foreach (KeyValuePair<string, object> group in mShopItems)
 			{
 				List<object> items = group.Value as List<object>;
@@ -99,11 +102,12 @@ public class StoreManager : MonoBehaviour
 					Dictionary<string, object> item = (Dictionary<string, object>)items[i];
 					if (item.ContainsKey("idAndroid"))
 					{
-						storeIds[(string)item["idShopItem"]] = (string)item["idAndroid"];
+						mStoreIds[(string)item["idShopItem"]] = (string)item["idAndroid"];
+						builder.AddProduct((string)item["idAndroid"], ProductType.Consumable);
 					}
 				}
 			}
-			Store.Initialize(storeIds, products => mProducts = products);
+			UnityPurchasing.Initialize(this, builder);
 		}
 		else
 		{
@@ -111,12 +115,34 @@ public class StoreManager : MonoBehaviour
 		}
 	}
 
-	void OnPurchasePaid(Product product)
+	public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
 	{
-		BackendRequests.BuyShopItem(PreBuyId, ShopItemId, (int)ConfigAsset.Instance.CurrentPlatform, product.transactionID, product.receipt, OnBuyShopItemDone);
+		mController = controller;
+		mProducts = new Dictionary<string, Product>();
+		foreach (KeyValuePair<string, string> ids in mStoreIds)
+		{
+			Product product = controller.products.WithID(ids.Value);
+			if (product.availableToPurchase)
+			{
+				mProducts[ids.Key] = product;
+			}
+		}
 	}
 
-	void OnPurchaseUnpaid(Product product)
+	// Without the store no product is sold.
+	public void OnInitializeFailed(InitializationFailureReason error)
+	{
+		mProducts = new Dictionary<string, Product>();
+	}
+
+	// The server checks the receipt and grants the item, so the store's part is complete.
+	public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
+	{
+		BackendRequests.BuyShopItem(PreBuyId, ShopItemId, (int)ConfigAsset.Instance.CurrentPlatform, e.purchasedProduct.transactionID, e.purchasedProduct.receipt, OnBuyShopItemDone);
+		return PurchaseProcessingResult.Complete;
+	}
+
+	public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
 	{
 		LoadingPopupBehaviour.Instance.Hide(false);
 		WarningPopupBehaviour.Instance.ShowError(Localization.Instance.Get(PURCHASE_ERROR));
