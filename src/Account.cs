@@ -39,6 +39,10 @@ public class Account : MonoBehaviour {
         if (mInstance == null) {
             mInstance = this;
             DontDestroyOnLoad(gameObject);
+            // A sign-up signs in on its own; the player is then read as after Login.
+            foreach (NewUserPopupBehaviour popup in Resources.FindObjectsOfTypeAll<NewUserPopupBehaviour>()) {
+                popup.OnAuthenticationDone += () => BackendRequests.UserMeRequest(OnUserMeDone);
+            }
         } else {
             Destroy(gameObject);
         }

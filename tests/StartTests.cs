@@ -68,4 +68,30 @@ public class StartTests
         legal.isOn = true;
         Assert.True(LoginValidations.ValidateLegal(legal));
     }
+
+    [Fact]
+    public void ASignUpRegistersSignsInReadsTheNewAccountAndReachesTheStartScene()
+    {
+        string data = GameRun.Data();
+        GameRun.Start(data);
+        string getme = Path.Combine(data, "events", "getme.json");
+        File.WriteAllText(getme, File.ReadAllText(getme).Replace("\"email\": \"\"", "\"email\": \"coach@club.com\"")
+            .Replace("\"publicName\": \"guest\"", "\"publicName\": \"Striker_9\""));
+        GameServer.Reset();
+        GameRun.Call("ConfigClick");
+        foreach (string line in new[] { "Show", "SetName Striker_9", "SetEmail coach@club.com", "SetEmailConfirm coach@club.com",
+            "SetPass secret1", "SetPassConfirm secret1" }) GameRun.Call("NewUserPopupBehaviour." + line);
+        GameRun.Call("Toggle.set_isOn true");
+        GameRun.Call("NewUserPopupBehaviour.NewUser");
+
+        Assert.Equal("coach@club.com", GameServer.Received[0].Attributes["userName"]);
+        Assert.Equal(new[] { "RegistrationRequest", "AuthenticationRequest", "getme" }, GameServer.Received.Take(3).Select(r => r.EventKey ?? r.Type));
+        Assert.Single(GameRun.Sent("getnews"));
+        Assert.False(LoadingPopupBehaviour.Instance.IsShowing);
+        Assert.Contains("userEmailLabel: coach@club.com", GameRun.Screen);
+        Assert.Contains("newsTitle: Season two", GameRun.Screen);
+        GameRun.Call("ConfigSceneBehaviour.OnHelpTabClicked");
+        Assert.Contains("userLabel: Striker_9", GameRun.Screen);
+        GameRun.NoErrors();
+    }
 }
