@@ -59,6 +59,21 @@ public class RankingTests
     }
 
     [Fact]
+    public void ARankingRowAndARivalOpenTheirUsersPopup()
+    {
+        GameRun.Start();
+        GameRun.Call("RankingClick");
+        GameRun.Call("RankingItemBehaviour.ShowUserPopup");
+        Assert.Contains("UserPopupBehaviour/friendName: Striker FC", GameRun.Screen);
+        GameRun.Call("UserPopupBehaviour.Hide");
+        GameRun.Call("OnPlayButtonClicked");
+        GameRun.Call("RankingRivalBehaviour.OnClick");
+        Assert.Equal(new[] { "u3", "u3" }, GameRun.Sent("getuser").Select(r => r.Attributes["user"]));
+        Assert.Contains("UserPopupBehaviour/teamRate: 40", GameRun.Screen);
+        GameRun.NoErrors();
+    }
+
+    [Fact]
     public void TheRankingOpensOnThePlayersPageAndEndsPlayNearItsFinish()
     {
         string rows = string.Join(",", Enumerable.Range(1, 27).Select(i => J("{'i':'" + (i == 26 ? "u1" : "x") + "','n':'T" + i + "','q':1,'l':1,'p':1,'a':" + Crest(1) + "}")));

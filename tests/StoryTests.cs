@@ -21,10 +21,10 @@ public class StoryTests
         return ("events/" + eventKey + ".json", reply.Replace(part, by));
     }
 
-    /// <summary>Taps the current trophy of the chapter shown (the first chapter's first, unless another is named).</summary>
+    /// <summary>Taps the current trophy of the chapter shown (its first, unless another is named).</summary>
     private static void OpenTrophy(int trophy = 0)
     {
-        GameRun.Find<StoryChapterBehaviour>().GetComponentsInChildren<StoryTrophyBehaviour>()[trophy].GetComponent<Button>().Press();
+        GameRun.Find<StorySceneBehaviour>().GetComponentInChildren<StoryChapterBehaviour>().GetComponentsInChildren<StoryTrophyBehaviour>()[trophy].GetComponent<Button>().Press();
         Engine.Settle();
     }
 
@@ -192,6 +192,52 @@ public class StoryTests
         Assert.False(Shown<TutorialOnDemand>() || GameRun.Find<TutorialManager>().IsTutorialActive);
         GameRun.Call("StorySceneBehaviour.ShowTutorialOnDemand");
         Assert.True(Shown<TutorialOnDemand>());
+        GameRun.NoErrors();
+    }
+
+    [Fact]
+    public void TheStartScreensStoryCardShowsTheChapterAndProgressUntilTheStoryIsDone()
+    {
+        GameRun.Start(GameRun.Data(Shipped("getme", "\"legendProgress\": 0", "\"legendProgress\": 1")));
+        string screen = GameRun.Screen;
+        Assert.Contains("StoryCompBehaviour/storyInProgress/ChapterName0: The beginning", screen);
+        Assert.Contains("StoryCompBehaviour/trophyNameLabel: Town league", screen);
+        Assert.Contains("StoryCompBehaviour/progressBarLabel: 1 / 2", screen);
+        GameRun.Call("StoryCompBehaviour.OnPlayClicked");
+        Assert.Equal("StoryScene", GameRun.Scene);
+
+        GameRun.Start(GameRun.Data(Shipped("getme", "\"legendLevel\": 0", "\"legendLevel\": 2")));
+        Assert.DoesNotContain("StoryCompBehaviour/", GameRun.Screen);
+        GameRun.NoErrors();
+    }
+
+    /// <summary>A cup match (a tie in a two-legged cup), played when it has a score a leg.</summary>
+    private static string Tie(string home, string away, params string[] legs)
+    {
+        string[] score = legs.Select(l => "[" + l.Replace('-', ',') + "]").Concat(new[] { "null", "null" }).ToArray();
+        return "{\"idUser1\": " + home + ", \"idUser2\": " + away + ", \"match1\": " + score[0] + ", \"match2\": " + score[1]
+            + ", \"played1\": " + (legs.Length > 0 ? "true" : "false") + ", \"penalties\": false, \"match\": 0, \"nextMatch\": 0, \"first\": true}";
+    }
+
+    [Theory]
+    [InlineData(0, "2-1"), InlineData(1, "2-1", "0-1")]
+    public void ACupsBracketShowsEachRoundsScores(int trophy, params string[] legs)
+    {
+        // The second chapter's cup of eight (or its two-legged cup): the quarter-finals played, the semi-finals to come.
+        string quarters = string.Join(", ", Tie("\"u1\"", "\"bot1\"", legs), Tie("\"bot2\"", "\"bot3\"", "0-3", "1-0"),
+            Tie("\"bot4\"", "\"bot1\"", "1-0", "1-1"), Tie("\"bot2\"", "\"bot4\"", "4-4", "0-0"));
+        string phases = "[[" + quarters + "], [" + Tie("\"u1\"", "\"bot3\"") + ", " + Tie("\"bot4\"", "\"bot2\"") + "], [" + Tie("null", "null") + "]]";
+        GameRun.Start(GameRun.Data(("events/statuslegends.json", "{\"scriptData\": {\"normal\": {\"level\": 1, \"phase\": {\"progress\": " + trophy
+            + ", \"end\": null, \"state\": {\"lastPhase\": 1, \"phases\": " + phases + ", \"matches\": " + phases + "}}}}}")));
+        GameRun.Call("StoryClick");
+        OpenTrophy(trophy);
+        string screen = GameRun.Screen;
+        for (int leg = 0; leg < legs.Length; leg++)
+        {
+            Assert.Contains("leftPanel/Round0/Match0/" + (leg == 0 ? "Score0" : "LegScore0") + "/resultAwayLabel: " + legs[leg][2], screen);
+        }
+        Assert.Contains("leftPanel/Round1/Match0/botAwayResult0/teamNameLabel: Real Sierra", screen);
+        Assert.Contains("rightPanel/Round1/Match0/botHomeResult0/teamNameLabel: Deportivo Costa", screen);
         GameRun.NoErrors();
     }
 }

@@ -54,6 +54,9 @@ public class SceneContent : MonoBehaviour
 		{ "SuperCupPlayPanelBehaviour", SuperCupPlayPanel },
 		{ "TrainingsCompBehaviour", TrainingBars },
 		{ "TraininSceneBehaviour", c => Tactics(Get<Component>(c, "tacticsComp")) },
+		{ "StoryCompBehaviour", StoryCard },
+		{ "CupClassificationBehaviour", c => Bracket(c, 1) },
+		{ "TwoMatchesCupClassificationBehaviour", c => Bracket(c, 2) },
 	};
 
 	private static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>
@@ -297,6 +300,12 @@ public class SceneContent : MonoBehaviour
 		}
 	}
 
+	/// <summary>The story card's chapter name, shown while the story is in progress.</summary>
+	private static void StoryCard(Component card)
+	{
+		Set(card, "chapterNameLabels", Many(Get<GameObject>(card, "storyInProgress").transform, "ChapterName", 1, typeof(TMPro.TextMeshProUGUI)));
+	}
+
 	/// <summary>A match row: the user's and the bot's team at home and away, and its score.</summary>
 	private static void MatchDayScoreboard(Component row)
 	{
@@ -319,6 +328,24 @@ public class SceneContent : MonoBehaviour
 			var list = (System.Collections.IList)Activator.CreateInstance(Member(group, scores).FieldType);
 			foreach (Component score in Scoreboards(group.transform, scores, 3)) list.Add(score);
 			Set(group, scores, list);
+		}
+	}
+
+	/// <summary>A cup of eight: each half of the bracket holds the quarter-finals' two matches and a semi-final's one,
+	/// each with a score a leg.</summary>
+	private static void Bracket(Component classification, int legs)
+	{
+		foreach (string half in new[] { "leftPanel", "rightPanel" })
+		{
+			for (int round = 0; round < 2; round++)
+			{
+				Transform panel = Put(Get<GameObject>(classification, half).transform, N("Round" + round, T("CupRoundPanelBehaviour"))).transform;
+				foreach (Component row in Many(panel, "Match", 2 - round, T("StoryMatchDayScoreboardBehaviour")))
+				{
+					MatchDayScoreboard(row);
+					if (legs > 1) Scoreboards(row.transform, "LegScore", 1);
+				}
+			}
 		}
 	}
 
