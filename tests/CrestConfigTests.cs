@@ -8,11 +8,10 @@ using Xunit;
 /// <summary>Crest editor and configuration (issue 13), from the start scene through the menu.</summary>
 public class CrestConfigTests
 {
-    static BaseEventData Press(int buttonId)
+    /// <summary>A part button of the editor (CrestParts/ or JerseyParts/ and Button and the part's id), as its tap's data.</summary>
+    static BaseEventData Press(string button)
     {
-        var button = new GameObject("button").AddComponent<IdentifiableButtonBehaviour>();
-        button.ButtonId = buttonId;
-        return new BaseEventData { selectedObject = button.gameObject };
+        return new BaseEventData { selectedObject = GameRun.Find<CreateCrestBehaviour>().transform.Find(button).gameObject };
     }
 
     static List<T> Shown<T>() where T : Component
@@ -33,12 +32,12 @@ public class CrestConfigTests
         var editor = GameRun.Find<CreateCrestBehaviour>();
         Assert.Equal(9, Shown<CrestElementBehaviour>().Count);
         GameRun.Call("OnRandomCrestClicked");
-        editor.OnCrestsConfigButtonPressed(Press((int)CreateCrestBehaviour.crest_modes.head));
+        editor.OnCrestsConfigButtonPressed(Press("CrestParts/Button1"));
         Engine.Settle();
         Assert.Equal(3, Shown<CrestElementBehaviour>().Count);
         Shown<CrestElementBehaviour>()[2].OnElementClick();
         Shown<CrestColorItemBehaviour>().First(c => c.ColorId == "5").OnColorClicked();
-        editor.OnJerseyConfigButtonPressed(Press((int)Jersey.jersey_element.arms));
+        editor.OnJerseyConfigButtonPressed(Press("JerseyParts/Button1"));
         Shown<CrestColorItemBehaviour>().First(c => c.ColorId == "3").OnColorClicked();
         editor.OnTeamNameChanged("Harbour_United");
 
@@ -50,6 +49,20 @@ public class CrestConfigTests
         var head = Part(Part(sent, "crest"), "head");
         Assert.Equal(("3", "5"), ((string)head["id"], (string)head["color"]));
         Assert.Equal(("Harbour_United", "3"), (Account.Instance.TeamName, Account.Instance.Crest.Head.Id));
+        GameRun.NoErrors();
+    }
+
+    [Fact]
+    public void APartRemovedWithTheNoElementTileIsSavedWithoutIt()
+    {
+        GameRun.Start();
+        GameRun.Call("CreateCrestClick");
+        GameRun.Find<CreateCrestBehaviour>().OnCrestsConfigButtonPressed(Press("CrestParts/Button2"));
+        GameRun.Call("NoCrestElementBehaviour.OnElementClick");
+        GameRun.Call("StartClick");
+        var foot = Part(Part(GameRun.Sent("setcrest").Single().Attributes, "crest"), "foot");
+        Assert.Equal((null, "2"), ((string)foot["id"], (string)foot["color"]));
+        Assert.Null(Account.Instance.Crest.Foot.Id);
         GameRun.NoErrors();
     }
 

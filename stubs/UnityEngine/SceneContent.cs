@@ -36,7 +36,7 @@ public class SceneContent : MonoBehaviour
 		{ "DailyPrizesPopupBehaviour", c => Set(c, "daysAnimations", Enumerable.Range(1, 7).Select(i => new AnimationClip { name = "day_" + i }).ToArray()) },
 		{ "ConfigSceneBehaviour", ConfigScene },
 		{ "ConfigComponentBehaviour", ConfigOptions },
-		{ "CreateCrestBehaviour", c => Set(c, "colorTabsParamLabels", Many(c.transform, "ColorTabLabel", 2, typeof(Text))) },
+		{ "CreateCrestBehaviour", CrestEditor },
 		{ "ConfirmationPopupBehaviour", c => Set(c, "items", new GameObject[0]) },
 		{ "FriendsPrizesPopupBehaviour", FriendsPrizes },
 		{ "StadiumsBehaviour", Stadiums },
@@ -229,6 +229,15 @@ public class SceneContent : MonoBehaviour
 		{
 			Put(carousel, N("Stadium" + i, T("StadiumComponent"))).transform.localPosition = new Vector3(100 * i, 0, 0);
 		}
+	}
+
+	/// <summary>The colour tabs' labels, and the part buttons beside both modes: the crest's four (frame, filling and
+	/// pattern; head; foot; icon) and the jersey's three (chest, arms, detail), each with its part's id.</summary>
+	private static void CrestEditor(Component editor)
+	{
+		Set(editor, "colorTabsParamLabels", Many(editor.transform, "ColorTabLabel", 2, typeof(Text)));
+		Buttons(Put(editor.transform, N("CrestParts")).transform, 4);
+		Buttons(Put(editor.transform, N("JerseyParts")).transform, 3);
 	}
 
 	/// <summary>A tile's three layers: filling, pattern and frame.</summary>
