@@ -21,10 +21,10 @@ public static class Program
     /// managers under an object that is kept across scenes, as the game's first scene does.</summary>
     public static readonly string[][] SceneList =
     {
-        new[] { "LoginScene", "DontDestroyOnLoad: ScenesManagerBehaviour GameSparksUnity AssetManagerGD Account CacheBehaviour Localization"
+        new[] { "LoginScene", "SceneContent", "DontDestroyOnLoad: ScenesManagerBehaviour GameSparksUnity AssetManagerGD Account CacheBehaviour Localization"
                 + " ConfigBehaviour AudioManager HelperPopsUpManager LoadingPopupBehaviour WarningPopupBehaviour"
                 + " StoreManager OffersPopupBehaviour RewardsNotificationManager LevelUpQueueBehaviour LevelUpPopupBehaviour NotificationPopupBehaviour",
-                "SceneContent", "LoadBundlesSceneBehaviour", "ConfigSceneBehaviour: ConfigComponentBehaviour HelpComponentBehaviour RecoverPopupBehaviour" },
+                "LoadBundlesSceneBehaviour", "ConfigSceneBehaviour: ConfigComponentBehaviour HelpComponentBehaviour RecoverPopupBehaviour" },
         new[] { "StartScene", "SceneContent", "StartSceneBehaviour", "MenusButtonBehaviour", "PacketsButtonBehaviour", "CompetitionsBehaviour",
                 "RankingCompBehaviour", "SupercupCompBehaviour", "StoryCompBehaviour",
                 "StartTrainingsBehaviour: LineUpStatisticsBehaviour LineUpStatisticsBehaviour LineUpStatisticsBehaviour LineUpStatisticsBehaviour",

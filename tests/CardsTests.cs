@@ -62,6 +62,7 @@ public class CardsTests
         GameRun.Start(GameRun.Data(("events/evolutioncard.json", "{\"error\":{\"code\":\"ERR020\"}}")));
         GameRun.Call("MenusButtonBehaviour.AlbumClick");
         Album("Ortiz").OnPointerClick(null);
+        Assert.DoesNotContain("sa_", GameRun.Screen);
         GameRun.Call("CardPopupBehaviour.Upgrade");
         Assert.True(WarningPopupBehaviour.Instance.gameObject.activeSelf);
         Assert.Contains("CardPopupBehaviour/visualCard/tokensLabel: 2", GameRun.Screen);

@@ -35,7 +35,7 @@ public class NotificationsTests
 
         GameRun.Call("MyTeamNotificationItemBehaviour.ShowNotificationPopup");
         Assert.Equal("my1", LastSent("readmynotification", "idNotification"));
-        Assert.Contains("myTeamNotReadLabelOn: 0", GameRun.Screen);
+        Assert.DoesNotContain("myTeamNotReadLabelOn", GameRun.Screen);
         Assert.Contains("NotificationPopupBehaviour/titleText: Injured players", GameRun.Screen);
         GameRun.Call("MyTeamNotificationItemBehaviour.Delete");
         Assert.Equal("my1", LastSent("deletemynotification", "idNotification"));
@@ -55,8 +55,9 @@ public class NotificationsTests
         Assert.Contains("GenericNotificationItem(Clone)/title: New in the shop", GameRun.Screen);
         GameRun.Call("GenericNotificationsBehaviour.ReadAll");
         Assert.Single(GameRun.Sent("readallnotifications"));
-        Assert.Contains("generalNotReadLabelOn: 0", GameRun.Screen);
+        Assert.DoesNotContain("generalNotReadLabel", GameRun.Screen);
         GameRun.Call("GenericNotificationItemBehaviour.ShowNotificationPopup");
+        Assert.DoesNotContain("Reject", GameRun.Screen);
         GameRun.Call("NotificationPopupBehaviour.Action1");
         Assert.Equal("ShopScene", GameRun.Scene);
         GameRun.NoErrors();

@@ -158,6 +158,7 @@ public class RewardsTests
         GameRun.Call("OnRewardsAnimationFinish");
         LevelUpPopupBehaviour popup = LevelUpPopupBehaviour.Instance;
         Assert.Contains("LevelUpPopupBehaviour/level: 2", GameRun.Screen);
+        Assert.DoesNotContain(": +0", GameRun.Screen);
         Assert.True(popup.transform.Find("friendsPanel").gameObject.activeSelf);
 
         GameRun.Call("LevelUpPopupBehaviour.Accept");

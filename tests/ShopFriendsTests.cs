@@ -46,6 +46,7 @@ public class ShopFriendsTests
 
         Shown<ShopItemBehaviour>()[0].ShowConfirmationPopup();
         Assert.Contains("ConfirmationPopupBehaviour/price: 0,99 €", GameRun.Screen);
+        Assert.DoesNotContain("ticketsAmount", GameRun.Screen);
         GameRun.Call("ConfirmationPopupBehaviour.Buy");
         Assert.Equal("101", GameRun.Sent("prepurchase").Single().Attributes["idShopItem"]);
         Assert.Empty(GameRun.Sent("buyshopitem"));

@@ -20,8 +20,8 @@ public class SceneContent : MonoBehaviour
 		{ "AlbumPageBehaviour", AlbumPage },
 		{ "SignedUpAlbumManager", SignedUpAlbum },
 		{ "SignedUpLinedUpManager", SignedUpLinedUp },
-		{ "SignedUpCardPopupBehaviour", Stars },
-		{ "PlayerPopupBehaviour", Stars },
+		{ "SignedUpCardPopupBehaviour", c => { Stars(c); SpecialAbility(c); } },
+		{ "PlayerPopupBehaviour", c => { Stars(c); SpecialAbility(c); } },
 		{ "LineupManager", c => Set(c, "statistics", Many(c.transform, "Statistic", 4, T("LineUpStatisticsBehaviour"))) },
 		{ "FieldManager", Field },
 		{ "BenchManager", c => Bench(c, 6) },
@@ -37,7 +37,7 @@ public class SceneContent : MonoBehaviour
 		{ "ConfigSceneBehaviour", ConfigScene },
 		{ "ConfigComponentBehaviour", ConfigOptions },
 		{ "CreateCrestBehaviour", CrestEditor },
-		{ "ConfirmationPopupBehaviour", c => Set(c, "items", new GameObject[0]) },
+		{ "ConfirmationPopupBehaviour", ConfirmationRows },
 		{ "FriendsPrizesPopupBehaviour", FriendsPrizes },
 		{ "StadiumsBehaviour", Stadiums },
 		{ "PreGameSceneBehaviour", PreGameScene },
@@ -57,6 +57,10 @@ public class SceneContent : MonoBehaviour
 		{ "StoryCompBehaviour", StoryCard },
 		{ "CupClassificationBehaviour", c => Bracket(c, 1) },
 		{ "TwoMatchesCupClassificationBehaviour", c => Bracket(c, 2) },
+		{ "CardPopupBehaviour", SpecialAbility },
+		{ "LevelUpPopupBehaviour", LevelUpRows },
+		{ "NotificationPopupBehaviour", c => { InHolder(c, "action1Text", "action1Button"); InHolder(c, "action2Text", "action2Button"); } },
+		{ "NotificationsTopBarBehaviour", Badges },
 	};
 
 	private static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>
@@ -238,6 +242,39 @@ public class SceneContent : MonoBehaviour
 		Set(editor, "colorTabsParamLabels", Many(editor.transform, "ColorTabLabel", 2, typeof(Text)));
 		Buttons(Put(editor.transform, N("CrestParts")).transform, 4);
 		Buttons(Put(editor.transform, N("JerseyParts")).transform, 3);
+	}
+
+	/// <summary>Each amount the confirmation can list sits in a row of its own, and the rows are its items.</summary>
+	private static void ConfirmationRows(Component popup)
+	{
+		string[] amounts = { "envelopeBasicAmount", "envelopeAdvancedAmount", "envelopePremiumAmount", "envelopeEquipmentAmount", "cardCreditsAmount",
+			"creditsAmount", "ticketsAmount", "energyDrinksAmount", "scoutAmount", "medicAmount", "lawyerAmount", "fieldAssistantAmount" };
+		Set(popup, "items", amounts.Select(a => InHolder(popup, a)).ToArray());
+	}
+
+	/// <summary>A player's special ability: its name and description sit in its panel.</summary>
+	private static void SpecialAbility(Component popup)
+	{
+		InHolder(popup, "specialAbilityName", "specialAbility");
+		InHolder(popup, "specialAbilityDescription", "specialAbility");
+	}
+
+	/// <summary>The level-up's gains each in a row of their own; a helper's amount in its panel, the stadium's name in its.</summary>
+	private static void LevelUpRows(Component popup)
+	{
+		foreach (string gain in new[] { "tickets", "energyDrinks", "envelopes" }) InHolder(popup, gain);
+		foreach (string helper in new[] { "medic", "lawyer", "scout", "fieldAssistant" }) InHolder(popup, helper + "AmountLabel", helper + "Panel");
+		InHolder(popup, "stadiumName", "stadiumPanel");
+	}
+
+	/// <summary>Each tab's unread count sits in its badge (the tab's on and off faces, the friends tab's two off ones).</summary>
+	private static void Badges(Component bar)
+	{
+		foreach (string badge in new[] { "myTeamNotReadOff", "myTeamNotReadOn", "friendsNotReadOffLeft", "friendsNotReadOffRight", "friendsNotReadOn",
+			"generalNotReadOff", "generalNotReadOn" })
+		{
+			InHolder(bar, badge.Replace("NotRead", "NotReadLabel"), badge);
+		}
 	}
 
 	/// <summary>A tile's three layers: filling, pattern and frame.</summary>
@@ -451,6 +488,15 @@ public class SceneContent : MonoBehaviour
 	private static Component[] Many(Transform parent, string name, int count, Type type)
 	{
 		return Enumerable.Range(0, count).Select(i => Put(parent, N(name + i, type)).GetComponent(type)).ToArray();
+	}
+
+	/// <summary>Puts a label (a field's object) into what the code shows and hides for it: another field's object, or
+	/// else a row of its own; gives that holder.</summary>
+	private static GameObject InHolder(Component c, string label, string holder = null)
+	{
+		GameObject row = holder == null ? Put(c.transform, N(label + "Row")) : Get<GameObject>(c, holder);
+		Get<Component>(c, label).transform.SetParent(row.transform, false);
+		return row;
 	}
 
 	private static GameObject Slot(int i)
