@@ -91,7 +91,8 @@ public class ScenesManagerBehaviour : MonoBehaviour {
 	public void GoToSuperCupScene() { GoToScene(SuperCupScene); }
 	public void GoToManagerScene() { GoToScene(ManagerScene); }
 	public void GoToShopScene() { GoToScene(ShopScene); }
-	public void GoToFinancesScene() { GoToScene(FinancesScene); }
+	// Finances lead to the stadiums scene, as the menu's finances button does.
+	public void GoToFinancesScene() { GoToScene(StadiumsScene); }
 	public void GoToQuestsScene() { GoToScene(QuestsScene); }
 	public void GoToNotificationsScene() { GoToScene(NotificationsScene); }
 	public void GoToCreateCrestScene() { GoToScene(CreateCrestScene); }

@@ -64,6 +64,16 @@ public class NotificationsTests
     }
 
     [Fact]
+    public void AFinancesNotificationLeadsToTheStadiums()
+    {
+        OpenNotifications(GameRun.Data(("events/getmynotificationsx.json", MyTeamReply(2, 1, Row.Replace("\"type\": 4", "\"type\": 3")))));
+        GameRun.Call("MyTeamNotificationItemBehaviour.ShowNotificationPopup");
+        GameRun.Call("NotificationPopupBehaviour.Action1");
+        Assert.Equal("StadiumsScene", GameRun.Scene);
+        GameRun.NoErrors();
+    }
+
+    [Fact]
     public void TheNewsShowAtTheStartAndAcceptingThemGoesOn()
     {
         GameRun.Start();
