@@ -61,6 +61,7 @@ public static class Program
         new[] { "ChampionsScene", "ChampionsSceneBehaviour" },
         new[] { "NotificationsScene", "SceneContent", "NotificationsSceneBehaviour", "NotificationsTopBarBehaviour", "MyTeamNotificationsBehaviour",
                 "FriendsNotificationsBehaviour", "GenericNotificationsBehaviour", "MenusButtonBehaviour" },
+        new[] { "CreditsScene", "MenusButtonBehaviour" },
         new[] { "GameScene", "SceneContent", "GameManager" },
         new[] { "PostGameScene", "SceneContent", "PostGameSceneBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
     };
@@ -72,6 +73,7 @@ public static class Program
         { "AssetManagerGD.languagesBundle", "languages" }, { "AssetManagerGD.mastersBundle", "masters" },
         { "AssetManagerGD.crestsBundle", "crests" }, { "AssetManagerGD.offerItemsBundle", "offeritems" },
         { "AssetManagerGD.specialEventsImagesBundle", "specialevents" },
+        { "ConfigBehaviour.soundDefault", true }, { "ConfigBehaviour.musicDefault", true },
     };
 
     public static int Main(string[] args)

@@ -110,6 +110,7 @@ public class CrestConfigTests
         Assert.Equal("es", (string)GameRun.Sent("setlanguaje").Single().Attributes["languaje"]);
         Assert.Contains("languageOption/optionValue: Español", GameRun.Screen);
         bool sound = ConfigBehaviour.Instance.Sound, music = ConfigBehaviour.Instance.Music;
+        Assert.True(sound && music);
         GameRun.Call("ToggleSound");
         GameRun.Call("ToggleMusic");
         Assert.Equal((!sound, !music), (ConfigBehaviour.Instance.Sound, ConfigBehaviour.Instance.Music));
@@ -142,6 +143,20 @@ public class CrestConfigTests
         GameRun.Call("WarningPopupBehaviour.Accept");
         Assert.Equal(registrations + 1, GameServer.Received.Count(r => r.Type == "RegistrationRequest"));
         Assert.False(ConfigSceneBehaviour.Instance.gameObject.activeSelf);
+        GameRun.NoErrors();
+    }
+
+    [Fact]
+    public void TheCreditsOpenFromTheHelpTabAndTheMenuLeavesThem()
+    {
+        GameRun.Start();
+        GameRun.Call("ConfigClick");
+        GameRun.Call("OnHelpTabClicked");
+        GameRun.Call("HelpComponentBehaviour.GoToCredits");
+        Assert.Equal("CreditsScene", GameRun.Scene);
+        Assert.False(ConfigSceneBehaviour.Instance.gameObject.activeSelf);
+        GameRun.Call("StartClick");
+        Assert.Equal("StartScene", GameRun.Scene);
         GameRun.NoErrors();
     }
 
