@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: what the game's scene files hold beyond what the start's scene list can say (a
+// Stand-in for the game's scene and prefab files: what they hold beyond what the start's scene list can say (a
 // behaviour an object, one level of children): objects with several behaviours, children further down, and the
 // serialized arrays a scene fills. Listed first in a scene's line, SceneContent gives each of the scene's behaviours
 // below the part of its scene that it needs, in its Awake, before they wake, as loading the scene file would have.
@@ -533,7 +533,7 @@ public class SceneContent : MonoBehaviour
 		f.SetValue(c, value);
 	}
 
-	/// <summary>A behaviour of the game by its name (the parts name them so, as the game's files may be out of the build).</summary>
+	/// <summary>A behaviour of the game by its name.</summary>
 	private static Type T(string name)
 	{
 		return typeof(SceneContent).Assembly.GetType(name);
