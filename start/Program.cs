@@ -26,7 +26,7 @@ public static class Program
                 + " StoreManager OffersPopupBehaviour RewardsNotificationManager LevelUpQueueBehaviour LevelUpPopupBehaviour NotificationPopupBehaviour",
                 "LoadBundlesSceneBehaviour", "ConfigSceneBehaviour: ConfigComponentBehaviour HelpComponentBehaviour RecoverPopupBehaviour NewUserPopupBehaviour" },
         new[] { "StartScene", "SceneContent", "StartSceneBehaviour", "MenusButtonBehaviour", "PacketsButtonBehaviour", "CompetitionsBehaviour",
-                "RankingCompBehaviour", "SupercupCompBehaviour",
+                "RankingCompBehaviour", "SupercupCompBehaviour", "StoryCompBehaviour",
                 "StartTrainingsBehaviour: LineUpStatisticsBehaviour LineUpStatisticsBehaviour LineUpStatisticsBehaviour LineUpStatisticsBehaviour",
                 "StartDailyPrizesBehaviour: DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour",
                 "DailyPrizesPopupBehaviour: DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour DailyPrizeDayBehaviour" },
@@ -52,7 +52,7 @@ public static class Program
                 "NoEnergyDrinksPopup", "EnergyDrinkDragBehaviour", "MenusButtonBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
         new[] { "RankingScene", "SceneContent", "RankingSceneBehaviour", "RankingComponentBehaviour", "RankingChallengeBehaviour: RankingRivalBehaviour RankingRivalBehaviour",
                 "SeasonComponentBehaviour: SeasonWeekBehaviour SeasonWeekBehaviour SeasonWeekBehaviour SeasonWeekBehaviour SeasonPrizesBehaviour SeasonPrizesBehaviour SeasonPrizesBehaviour",
-                "TutorialManager: TutorialOnDemand", "MenusButtonBehaviour" },
+                "UserPopupBehaviour", "TutorialManager: TutorialOnDemand", "MenusButtonBehaviour" },
         new[] { "SuperCupScene", "SceneContent", "SuperCupSceneBehaviour", "TutorialManager: TutorialOnDemand", "MenusButtonBehaviour" },
         new[] { "TrainningScene", "SceneContent", "TraininSceneBehaviour", "TutorialManager: TutorialOnDemand TutorialOnDemand ForcedTutorial",
                 "MenusButtonBehaviour" },
@@ -61,6 +61,7 @@ public static class Program
         new[] { "ChampionsScene", "ChampionsSceneBehaviour" },
         new[] { "NotificationsScene", "SceneContent", "NotificationsSceneBehaviour", "NotificationsTopBarBehaviour", "MyTeamNotificationsBehaviour",
                 "FriendsNotificationsBehaviour", "GenericNotificationsBehaviour", "MenusButtonBehaviour" },
+        new[] { "CreditsScene", "MenusButtonBehaviour" },
         new[] { "GameScene", "SceneContent", "GameManager" },
         new[] { "PostGameScene", "SceneContent", "PostGameSceneBehaviour", "TutorialManager: TutorialOnDemand ForcedTutorial" },
     };
@@ -72,6 +73,7 @@ public static class Program
         { "AssetManagerGD.languagesBundle", "languages" }, { "AssetManagerGD.mastersBundle", "masters" },
         { "AssetManagerGD.crestsBundle", "crests" }, { "AssetManagerGD.offerItemsBundle", "offeritems" },
         { "AssetManagerGD.specialEventsImagesBundle", "specialevents" },
+        { "ConfigBehaviour.soundDefault", true }, { "ConfigBehaviour.musicDefault", true },
     };
 
     public static int Main(string[] args)

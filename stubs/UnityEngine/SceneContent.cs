@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: what the game's scene files hold beyond what the start's scene list can say (a
+// Stand-in for the game's scene and prefab files: what they hold beyond what the start's scene list can say (a
 // behaviour an object, one level of children): objects with several behaviours, children further down, and the
 // serialized arrays a scene fills. Listed first in a scene's line, SceneContent gives each of the scene's behaviours
 // below the part of its scene that it needs, in its Awake, before they wake, as loading the scene file would have.
@@ -21,8 +21,8 @@ public class SceneContent : MonoBehaviour
 		{ "AlbumPageBehaviour", AlbumPage },
 		{ "SignedUpAlbumManager", SignedUpAlbum },
 		{ "SignedUpLinedUpManager", SignedUpLinedUp },
-		{ "SignedUpCardPopupBehaviour", Stars },
-		{ "PlayerPopupBehaviour", Stars },
+		{ "SignedUpCardPopupBehaviour", c => { Stars(c); SpecialAbility(c); } },
+		{ "PlayerPopupBehaviour", c => { Stars(c); SpecialAbility(c); } },
 		{ "LineupManager", c => Set(c, "statistics", Many(c.transform, "Statistic", 4, T("LineUpStatisticsBehaviour"))) },
 		{ "FieldManager", Field },
 		{ "BenchManager", c => Bench(c, 6) },
@@ -37,8 +37,8 @@ public class SceneContent : MonoBehaviour
 		{ "DailyPrizesPopupBehaviour", c => Set(c, "daysAnimations", Enumerable.Range(1, 7).Select(i => new AnimationClip { name = "day_" + i }).ToArray()) },
 		{ "ConfigSceneBehaviour", ConfigScene },
 		{ "ConfigComponentBehaviour", ConfigOptions },
-		{ "CreateCrestBehaviour", c => Set(c, "colorTabsParamLabels", Many(c.transform, "ColorTabLabel", 2, typeof(Text))) },
-		{ "ConfirmationPopupBehaviour", c => Set(c, "items", new GameObject[0]) },
+		{ "CreateCrestBehaviour", CrestEditor },
+		{ "ConfirmationPopupBehaviour", ConfirmationRows },
 		{ "FriendsPrizesPopupBehaviour", FriendsPrizes },
 		{ "StadiumsBehaviour", Stadiums },
 		{ "PreGameSceneBehaviour", PreGameScene },
@@ -55,6 +55,13 @@ public class SceneContent : MonoBehaviour
 		{ "SuperCupPlayPanelBehaviour", SuperCupPlayPanel },
 		{ "TrainingsCompBehaviour", TrainingBars },
 		{ "TraininSceneBehaviour", c => Tactics(Get<Component>(c, "tacticsComp")) },
+		{ "StoryCompBehaviour", StoryCard },
+		{ "CupClassificationBehaviour", c => Bracket(c, 1) },
+		{ "TwoMatchesCupClassificationBehaviour", c => Bracket(c, 2) },
+		{ "CardPopupBehaviour", SpecialAbility },
+		{ "LevelUpPopupBehaviour", LevelUpRows },
+		{ "NotificationPopupBehaviour", c => { InHolder(c, "action1Text", "action1Button"); InHolder(c, "action2Text", "action2Button"); } },
+		{ "NotificationsTopBarBehaviour", Badges },
 	};
 
 	private static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>
@@ -254,6 +261,48 @@ public class SceneContent : MonoBehaviour
 		}
 	}
 
+	/// <summary>The colour tabs' labels, and the part buttons beside both modes: the crest's four (frame, filling and
+	/// pattern; head; foot; icon) and the jersey's three (chest, arms, detail), each with its part's id.</summary>
+	private static void CrestEditor(Component editor)
+	{
+		Set(editor, "colorTabsParamLabels", Many(editor.transform, "ColorTabLabel", 2, typeof(Text)));
+		Buttons(Put(editor.transform, N("CrestParts")).transform, 4);
+		Buttons(Put(editor.transform, N("JerseyParts")).transform, 3);
+	}
+
+	/// <summary>Each amount the confirmation can list sits in a row of its own, and the rows are its items.</summary>
+	private static void ConfirmationRows(Component popup)
+	{
+		string[] amounts = { "envelopeBasicAmount", "envelopeAdvancedAmount", "envelopePremiumAmount", "envelopeEquipmentAmount", "cardCreditsAmount",
+			"creditsAmount", "ticketsAmount", "energyDrinksAmount", "scoutAmount", "medicAmount", "lawyerAmount", "fieldAssistantAmount" };
+		Set(popup, "items", amounts.Select(a => InHolder(popup, a)).ToArray());
+	}
+
+	/// <summary>A player's special ability: its name and description sit in its panel.</summary>
+	private static void SpecialAbility(Component popup)
+	{
+		InHolder(popup, "specialAbilityName", "specialAbility");
+		InHolder(popup, "specialAbilityDescription", "specialAbility");
+	}
+
+	/// <summary>The level-up's gains each in a row of their own; a helper's amount in its panel, the stadium's name in its.</summary>
+	private static void LevelUpRows(Component popup)
+	{
+		foreach (string gain in new[] { "tickets", "energyDrinks", "envelopes" }) InHolder(popup, gain);
+		foreach (string helper in new[] { "medic", "lawyer", "scout", "fieldAssistant" }) InHolder(popup, helper + "AmountLabel", helper + "Panel");
+		InHolder(popup, "stadiumName", "stadiumPanel");
+	}
+
+	/// <summary>Each tab's unread count sits in its badge (the tab's on and off faces, the friends tab's two off ones).</summary>
+	private static void Badges(Component bar)
+	{
+		foreach (string badge in new[] { "myTeamNotReadOff", "myTeamNotReadOn", "friendsNotReadOffLeft", "friendsNotReadOffRight", "friendsNotReadOn",
+			"generalNotReadOff", "generalNotReadOn" })
+		{
+			InHolder(bar, badge.Replace("NotRead", "NotReadLabel"), badge);
+		}
+	}
+
 	/// <summary>A tile's three layers: filling, pattern and frame.</summary>
 	private static void CrestElement(GameObject template)
 	{
@@ -323,6 +372,12 @@ public class SceneContent : MonoBehaviour
 		}
 	}
 
+	/// <summary>The story card's chapter name, shown while the story is in progress.</summary>
+	private static void StoryCard(Component card)
+	{
+		Set(card, "chapterNameLabels", Many(Get<GameObject>(card, "storyInProgress").transform, "ChapterName", 1, typeof(TMPro.TextMeshProUGUI)));
+	}
+
 	/// <summary>A match row: the user's and the bot's team at home and away, and its score.</summary>
 	private static void MatchDayScoreboard(Component row)
 	{
@@ -345,6 +400,24 @@ public class SceneContent : MonoBehaviour
 			var list = (System.Collections.IList)Activator.CreateInstance(Member(group, scores).FieldType);
 			foreach (Component score in Scoreboards(group.transform, scores, 3)) list.Add(score);
 			Set(group, scores, list);
+		}
+	}
+
+	/// <summary>A cup of eight: each half of the bracket holds the quarter-finals' two matches and a semi-final's one,
+	/// each with a score a leg.</summary>
+	private static void Bracket(Component classification, int legs)
+	{
+		foreach (string half in new[] { "leftPanel", "rightPanel" })
+		{
+			for (int round = 0; round < 2; round++)
+			{
+				Transform panel = Put(Get<GameObject>(classification, half).transform, N("Round" + round, T("CupRoundPanelBehaviour"))).transform;
+				foreach (Component row in Many(panel, "Match", 2 - round, T("StoryMatchDayScoreboardBehaviour")))
+				{
+					MatchDayScoreboard(row);
+					if (legs > 1) Scoreboards(row.transform, "LegScore", 1);
+				}
+			}
 		}
 	}
 
@@ -443,6 +516,15 @@ public class SceneContent : MonoBehaviour
 		return Enumerable.Range(0, count).Select(i => Put(parent, N(name + i, type)).GetComponent(type)).ToArray();
 	}
 
+	/// <summary>Puts a label (a field's object) into what the code shows and hides for it: another field's object, or
+	/// else a row of its own; gives that holder.</summary>
+	private static GameObject InHolder(Component c, string label, string holder = null)
+	{
+		GameObject row = holder == null ? Put(c.transform, N(label + "Row")) : Get<GameObject>(c, holder);
+		Get<Component>(c, label).transform.SetParent(row.transform, false);
+		return row;
+	}
+
 	private static GameObject Slot(int i)
 	{
 		return N("Slot" + i, T("WindowSlotBehaviour"), N("Player", T("SignedUpPlayerBehaviour"), T("VisualCardLineUpField")));
@@ -477,7 +559,7 @@ public class SceneContent : MonoBehaviour
 		f.SetValue(c, value);
 	}
 
-	/// <summary>A behaviour of the game by its name (the parts name them so, as the game's files may be out of the build).</summary>
+	/// <summary>A behaviour of the game by its name.</summary>
 	private static Type T(string name)
 	{
 		return typeof(SceneContent).Assembly.GetType(name);
