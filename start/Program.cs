@@ -12,6 +12,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 public static class Program
@@ -99,6 +100,7 @@ public static class Program
     public static void Start()
     {
         Engine.Reset();
+        sDragged = null;
         foreach (var pair in SceneValues) Engine.SceneValues[pair.Key] = pair.Value;
         Resources.PrefabContent = SceneContent.Prefab;
         Engine.SetScenes(SceneList.Select(s => new KeyValuePair<string, Type[][]>(s[0], s.Skip(1).Select(Root).Where(r => r.Length > 0).ToArray())));
@@ -139,40 +141,173 @@ public static class Program
         return go.GetComponentsInParent<CanvasGroup>().Any(g => g.alpha <= 0f);
     }
 
-    /// <summary>Calls "[Behaviour.]Method args" on the first active behaviour of the open screen that has it (or, named in
-    /// full, on an inactive one). Gives null when called, or why not.</summary>
+    /// <summary>Calls "[Path/][Behaviour.]Method args" on the first active behaviour of the open screen that has it (or, named
+    /// in full or on an object named by its path, on an inactive one), or does a touch: "tap PATH", "drag PATH dx dy",
+    /// "drop [PATH]". Gives null when done, or why not.</summary>
     public static string Call(string line)
     {
         List<string> words = Split(line);
+        try
+        {
+            switch (words[0])
+            {
+                case "tap": return Tap(At(words[1]));
+                case "drag": return Drag(At(words[1]), Number(words[2]), Number(words[3]));
+                case "drop": return Drop(words.Count > 1 ? At(words[1]) : null);
+            }
+        }
+        catch (ArgumentException e) { return e.Message; }
         string target = words[0], method = target;
+        GameObject on = null;
+        int slash = target.LastIndexOf('/');
+        if (slash >= 0)
+        {
+            on = Transform.AtPath(target.Substring(0, slash))?.gameObject;
+            if (on == null) return "no object at " + target.Substring(0, slash);
+            target = method = target.Substring(slash + 1);
+        }
         int dot = target.LastIndexOf('.');
         string typeName = dot < 0 ? null : target.Substring(0, dot);
         if (dot >= 0) method = target.Substring(dot + 1);
         string[] args = words.Skip(1).ToArray();
         // A behaviour named in full may be inactive, as a button wired in the scene calls it all the same.
-        IEnumerable<MonoBehaviour> behaviours = Engine.AllObjects(typeName != null).SelectMany(go => go.GetComponents<MonoBehaviour>())
-            .OrderBy(mb => mb.isActiveAndEnabled ? 0 : 1);
+        IEnumerable<MonoBehaviour> behaviours = (on != null ? new[] { on } : Engine.AllObjects(typeName != null))
+            .SelectMany(go => go.GetComponents<MonoBehaviour>()).OrderBy(mb => mb.isActiveAndEnabled ? 0 : 1);
         foreach (MonoBehaviour mb in behaviours)
         {
-            if ((typeName == null && !mb.isActiveAndEnabled) || (typeName != null && mb.GetType().Name != typeName)) continue;
-            MethodInfo m = mb.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+            if ((typeName == null && on == null && !mb.isActiveAndEnabled) || (typeName != null && mb.GetType().Name != typeName)) continue;
+            // Named in full, a method that is not public is called too, as an animation event calls it.
+            MethodInfo m = typeName != null ? Engine.FindMethod(mb.GetType(), method, args.Length) : mb.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
             if (m == null) continue;
-            object[] values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+            object[] values;
+            try { values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray(); }
+            catch (ArgumentException e) { return e.Message; }
             try { m.Invoke(mb, values); }
             catch (TargetInvocationException e) { Engine.Errors.Add(e.InnerException); return "error: " + e.InnerException; }
+            if (method == "OnBeginDrag") sDragged = mb.gameObject;
+            if (method == "OnEndDrag") sDragged = null;
             return null;
         }
-        return "no behaviour here has a public " + target + " taking " + args.Length + " argument(s)";
+        return "no behaviour here has " + (typeName != null ? "" : "a public ") + target + " taking " + args.Length + " argument(s)";
     }
 
     private static object Convert(string word, Type type)
     {
         if (type == typeof(string)) return word;
-        // An event's data (a tap, a drag): a fresh one, whatever is typed in its place.
-        if (typeof(UnityEngine.EventSystems.BaseEventData).IsAssignableFrom(type)) return Activator.CreateInstance(type);
+        // An event's data (a tap, a drag): "-", or the path of the object it concerns.
+        if (typeof(BaseEventData).IsAssignableFrom(type)) return EventData(type, word == "-" ? null : At(word));
         if (type.IsEnum) return Enum.Parse(type, word, true);
         return System.Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
+    }
+
+    // ---- touches ----
+
+    /// <summary>The object being dragged: the one whose drag was begun last and not ended.</summary>
+    private static GameObject sDragged;
+
+    private static GameObject At(string path)
+    {
+        return Transform.AtPath(path)?.gameObject ?? throw new ArgumentException("no object at " + path);
+    }
+
+    private static float Number(string word)
+    {
+        return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : throw new ArgumentException("not a number: " + word);
+    }
+
+    /// <summary>An event's data: what it concerns fills its selected, pressed and dragged object; else the object being dragged.</summary>
+    private static BaseEventData EventData(Type type, GameObject on)
+    {
+        var data = (BaseEventData)Activator.CreateInstance(type);
+        data.selectedObject = on;
+        if (data is PointerEventData pointer)
+        {
+            pointer.pointerPress = on;
+            pointer.pointerDrag = on ?? sDragged;
+            pointer.position = Input.mousePosition;
+            pointer.dragging = sDragged != null;
+        }
+        return data;
+    }
+
+    /// <summary>The pointer pressed on the object for a frame, then let go: pointer down, up and click go to the first
+    /// object up from it that takes each, as the engine's input does.</summary>
+    private static string Tap(GameObject on)
+    {
+        Input.Press(on);
+        Send(on, "OnPointerDown", on);
+        Engine.Frame();
+        Input.Release();
+        Send(on, "OnPointerUp", on);
+        Send(on, "OnPointerClick", on);
+        return null;
+    }
+
+    /// <summary>The pointer pressed on the object (unless its drag goes on) and moved by dx, dy over frames, at most 50 a
+    /// frame; the drag goes to the first object up from it that takes OnDrag, and is held until a drop.</summary>
+    private static string Drag(GameObject on, float dx, float dy)
+    {
+        GameObject dragged = Handler(on, "OnDrag") ?? on;
+        if (sDragged != dragged || Input.Pressed == null)
+        {
+            if (Input.Pressed != null) Drop(null);
+            Input.Press(on);
+            Send(on, "OnPointerDown", on);
+            sDragged = dragged;
+            Send(dragged, "OnBeginDrag", dragged);
+        }
+        int steps = Math.Max(1, (int)Math.Ceiling(Math.Max(Math.Abs(dx), Math.Abs(dy)) / 50f));
+        var step = new Vector3(dx / steps, dy / steps, 0);
+        for (int i = 0; i < steps; i++)
+        {
+            Input.mousePosition += step;
+            Send(dragged, "OnDrag", dragged, step);
+            Engine.Frame();
+        }
+        return null;
+    }
+
+    /// <summary>Lets the pointer go: the drop to the first object up from the given one that takes it, then the drag's end.</summary>
+    private static string Drop(GameObject onto)
+    {
+        if (onto != null) Send(onto, "OnDrop", sDragged);
+        if (sDragged != null) Send(sDragged, "OnEndDrag", sDragged);
+        GameObject pressed = Input.Pressed;
+        Input.Release();
+        if (pressed != null) Send(pressed, "OnPointerUp", pressed);
+        sDragged = null;
+        return null;
+    }
+
+    /// <summary>Sends a pointer event (about an object, moved by a delta) to the behaviours of the first object up from the
+    /// given one that have a public method of its name taking the event's data.</summary>
+    private static void Send(GameObject from, string method, GameObject concerns, Vector3 delta = default(Vector3))
+    {
+        GameObject handler = Handler(from, method);
+        if (handler == null) return;
+        var data = (PointerEventData)EventData(typeof(PointerEventData), concerns);
+        data.delta = delta;
+        foreach (MonoBehaviour mb in handler.GetComponents<MonoBehaviour>())
+        {
+            MethodInfo m = Receiver(mb, method);
+            if (m != null) Engine.Guard(() => m.Invoke(mb, new object[] { data }));
+        }
+    }
+
+    private static GameObject Handler(GameObject from, string method)
+    {
+        for (Transform t = from.transform; t != null; t = t.parent)
+        {
+            if (t.GetComponents<MonoBehaviour>().Any(mb => Receiver(mb, method) != null)) return t.gameObject;
+        }
+        return null;
+    }
+
+    private static MethodInfo Receiver(MonoBehaviour mb, string method)
+    {
+        return mb.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name == method
+            && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsAssignableFrom(typeof(PointerEventData)));
     }
 
     private static List<string> Split(string line)

@@ -2,6 +2,7 @@
 // camera, physics, social). They hold their state; nothing is drawn, played or simulated.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -123,10 +124,20 @@ namespace UnityEngine
         public Vector3 point { get; set; }
     }
 
-    /// <summary>Nothing is simulated: a ray hits nothing.</summary>
+    /// <summary>Nothing is simulated: a ray through the pointer hits the enabled collider of the object the pointer is
+    /// pressed on; any other ray hits nothing.</summary>
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hit) { hit = new RaycastHit(); return false; }
+        public static bool Raycast(Ray ray, out RaycastHit hit)
+        {
+            hit = new RaycastHit();
+            GameObject on = Input.Pressed;
+            if (on == null || !on.activeInHierarchy || ray.origin != Camera.main.ScreenPointToRay(Input.mousePosition).origin) return false;
+            Collider collider = on.mComponents.OfType<Collider>().FirstOrDefault(c => c.enabled);
+            if (collider == null) return false;
+            hit = new RaycastHit { collider = collider, transform = on.transform, point = on.transform.position };
+            return true;
+        }
     }
 
     /// <summary>Stand-in for the platform's achievements service: progress is kept here, nothing is sent.</summary>

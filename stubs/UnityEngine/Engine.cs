@@ -41,6 +41,7 @@ namespace UnityEngine
             sObjects.Clear(); sToDestroy.Clear(); sLater.Clear(); Errors.Clear();
             sPendingScene = null; CurrentScene = ""; CurrentSceneIndex = -1; QuitRequested = false;
             Time.Reset();
+            Input.Release();
             PlayerPrefs.DeleteAll();
         }
 

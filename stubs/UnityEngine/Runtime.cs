@@ -124,20 +124,33 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    /// <summary>No one touches the screen here; the start may move the pointer.</summary>
+    /// <summary>No one touches the screen here; the start presses the pointer on an object, moves it and lets it go, as a
+    /// touch would (the mouse's first button).</summary>
     public static class Input
     {
+        private static int sDownFrame = -1;
         public static Vector3 mousePosition { get; set; }
+        /// <summary>The object the pointer was pressed on while it is held, else null.</summary>
+        public static GameObject Pressed { get; private set; }
         public static int touchCount { get { return 0; } }
         public static bool multiTouchEnabled { get; set; }
         public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException(nameof(index)); }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButton(int button) { return button == 0 && Pressed != null; }
+        public static bool GetMouseButtonDown(int button) { return GetMouseButton(button) && Time.frameCount == sDownFrame; }
         public static bool GetMouseButtonUp(int button) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
         public static bool GetKey(KeyCode key) { return false; }
         public static bool GetKeyUp(KeyCode key) { return false; }
         public static float GetAxis(string axis) { return 0f; }
+
+        /// <summary>Presses the pointer on an object, where the camera sees it; it is down from this frame on.</summary>
+        public static void Press(GameObject on)
+        {
+            mousePosition = Camera.main.WorldToScreenPoint(on.transform.position);
+            Pressed = on;
+            sDownFrame = Time.frameCount;
+        }
+        public static void Release() { Pressed = null; }
     }
 
     public static class SystemInfo

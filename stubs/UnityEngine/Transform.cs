@@ -136,8 +136,36 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() { return mChildren.ToList().GetEnumerator(); }
 
-        /// <summary>The object's path from its root, as the start prints it.</summary>
-        public string Path() { return mParent == null ? name : mParent.Path() + "/" + name; }
+        /// <summary>The object's path from its root, as the start prints it. A name is followed by [n] when the object is
+        /// the n-th of its siblings of that name (n from 2), so that a path names one object.</summary>
+        public string Path()
+        {
+            int n = Siblings(mParent).TakeWhile(t => t != this).Count(t => t.name == name) + 1;
+            string own = n > 1 ? name + "[" + n + "]" : name;
+            return mParent == null ? own : mParent.Path() + "/" + own;
+        }
+
+        /// <summary>The object at a path as Path() gives it, active or not; null when there is none.</summary>
+        public static Transform AtPath(string path)
+        {
+            Transform t = null;
+            foreach (string part in path.Trim('/').Split('/'))
+            {
+                int open = part.EndsWith("]") ? part.LastIndexOf('[') : -1;
+                string name = open < 0 ? part : part.Substring(0, open);
+                int n = open < 0 || !int.TryParse(part.Substring(open + 1, part.Length - open - 2), out int i) ? 1 : i;
+                t = Siblings(t).Where(c => c.name == name).Skip(n - 1).FirstOrDefault();
+                if (t == null) return null;
+            }
+            return t;
+        }
+
+        /// <summary>The children of a parent, or the roots of the open scene and the kept objects for none.</summary>
+        private static IEnumerable<Transform> Siblings(Transform parent)
+        {
+            if (parent != null) return parent.mChildren.Where(c => !c.gameObject.mDestroyed);
+            return Engine.AllObjects(true).Where(g => g.transform.mParent == null).Select(g => g.transform);
+        }
     }
 
     public class RectTransform : Transform
