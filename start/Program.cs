@@ -1,10 +1,13 @@
 // The start: does Unity's part and no more. It hands the engine stand-in the scene list, loads the first scene and
 // runs frames; each time the frames settle it prints the screen (the active texts with their object paths). Then it
-// reads typed lines, each naming a public method of a behaviour of the open screen and its arguments (what a button
-// wired in the scene would call), calls it, runs the frames and prints the screen again. End of input ends it.
+// reads typed lines, each naming a method of a behaviour of the open screen and its arguments (what a button wired in
+// the scene or an animation's event would call) or a touch, does it, runs the frames and prints the screen again.
+// End of input ends it.
 //   dotnet run --project Game.csproj [-- --server DIR]
-//   a line:  [Behaviour.]Method [argument ...]     e.g.  ManagerClick   or   MenusButtonBehaviour.ManagerClick
-//            (an event's data argument, such as a tap's, is typed as "-")
+//   a line:  [PATH/][Behaviour.]Method [argument ...]   e.g.  ManagerClick   or   MenusButtonBehaviour.ManagerClick
+//            or  QuestSceneBehaviour/QuestInfoBehaviour[2]/QuestInfoBehaviour.OnRedimeClicked
+//            (an event's data argument is typed as "-", or as the path of the object it concerns)
+//   a touch: tap PATH  |  drag PATH dx dy  |  drop [PATH]
 using System;
 using System.Collections.Generic;
 using System.Globalization;

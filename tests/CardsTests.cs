@@ -150,30 +150,29 @@ public class CardsTests
     }
 
     [Fact]
-    public void AnEnvelopeIsOpenedItsCardsShownAndOnceTheLastIsGoneTheScreenSaysThereAreNoMore()
+    public void AnEnvelopeIsOpenedAndItsCardsTakenOneByOneByTapsUntilTheEnvelopeCountGoesDown()
     {
-        string opened = System.IO.File.ReadAllText(System.IO.Path.Combine(GameRun.ShippedData, "events", "openenvelope.json"));
-        GameRun.Start(GameRun.Data(("events/getenvelopes.json", "{\"scriptData\":{\"envelopes\":[{\"id\":2,\"type\":3}]}}"),
-            ("events/openenvelope.json", opened.Replace("[{\"id\":2,\"type\":3}]", "[]"))));
+        GameRun.Start();
         GameRun.Call("PacketsButtonBehaviour.OnClick");
-        Assert.Contains("PacketsSceneBehaviour/title: You have 1 envelope", GameRun.Screen);
-
         GameRun.Call("PacketsSceneBehaviour.OnPacketClick");
-        Assert.Equal(0L, GameRun.Sent("openenvelope").Single().Attributes["envelopeIndex"]);
-        var cards = Engine.AllObjects(false).SelectMany(g => g.GetComponents<PacketCardBehaviour>()).ToList();
-        Assert.Equal(5, cards.Count);
-        Assert.All(cards, c => Assert.Equal(new[] { "card_open" }, c.GetComponent<Animator>().Played));
-        // Each card is uncovered and then taken away, as its two taps do; its animations' ends report back.
-        foreach (var card in cards)
+        Assert.Equal(1L, GameRun.Sent("openenvelope").Single().Attributes["envelopeIndex"]);
+        // The ends of the cards' animations are typed, as their events would call them: each card is tapped to be
+        // uncovered and tapped again to be taken, and a repeat's coins pay out at the end of theirs.
+        const string packet = "PacketsSceneBehaviour/Packet1/";
+        GameRun.Call(packet + "Card0/PacketCardBehaviour.OnAnimEnded");
+        string[] names = { "Ortiz", "Silva", "Boots", "Lindqvist", "Captain's armband" };
+        for (int i = 0; i < 5; i++)
         {
-            card.NextState();
-            card.OnAnimEnded();
-            card.NextState();
-            card.OnAnimEnded();
+            string card = packet + "Card" + i;
+            GameRun.Call("tap " + card);
+            Assert.Contains("/cardName: " + names[i], GameRun.Screen);
+            GameRun.Call(card + "/PacketCardBehaviour.OnAnimEnded");
+            GameRun.Call("tap " + card);
+            GameRun.Call("PacketsSceneBehaviour/coinsAnimator/CoinsAnimationBehaviour.OnAnimationFinished");
+            GameRun.Call(card + "/PacketCardBehaviour.OnAnimEnded");
         }
-        Engine.Settle();
-        Assert.Contains("PacketsSceneBehaviour/title: You have 0 envelopes", GameRun.Screen);
-        Assert.False(Account.Instance.HasPackets);
+        Assert.Contains("PacketsSceneBehaviour/title: You have 1 envelope", GameRun.Screen);
+        Assert.Contains("escudosIncrementAnimator/amountLabel: 540", GameRun.Screen);
         GameRun.NoErrors();
     }
 

@@ -2,8 +2,6 @@ using System.IO;
 using System.Linq;
 using GameSparks;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The match (issue 14): the pre-game, the match presentation and the post-game, from the story's trophy.</summary>
@@ -22,14 +20,8 @@ public class MatchTests
     {
         GameRun.Start(data.Length > 0 ? GameRun.Data(data) : null);
         GameRun.Call("StoryClick");
-        GameRun.Find<StoryTrophyBehaviour>().GetComponent<Button>().Press();
-        Engine.Settle();
+        GameRun.Call("tap StorySceneBehaviour/StoryChapterBehaviour/Trophy0");
         GameRun.Call("CompetitionBehaviourBase.OnPlayButton");
-    }
-
-    private static LineUpCard Card(string name)
-    {
-        return Engine.AllObjects(true).SelectMany(g => g.GetComponents<LineUpCard>()).First(c => c.MyPlayer != null && c.MyPlayer.Card.Name == name);
     }
 
     [Fact]
@@ -45,24 +37,24 @@ public class MatchTests
         Assert.DoesNotContain("rivalInfoBehaviour/tacticBehaviour/tacticNameLabel", screen);
 
         GameRun.Call("PreGameTacticsBehaviour.OnButtonClicked");
-        GameObject tactic = Engine.AllObjects(false).First(g => g.name == "Tactic2");
-        tactic.GetComponentInParent<TacticsCompBehaviour>().OnSelectTactic(new BaseEventData { selectedObject = tactic });
+        GameRun.Call("TacticsCompBehaviour.OnSelectTactic PreGamePanelBehaviour/userInfoBehaviour/tacticBehaviour/tacticsPopup/Tactic2");
         GameRun.Call("PreGameTacticsBehaviour.OnAcceptTacticsClicked");
         Assert.Equal(2L, GameRun.Sent("settactic")[0].Attributes["tacticId"]);
         Assert.Equal(2, InfoStorageManager.Instance.StoredMatchInfo.UserTactic);
         Assert.Contains("tacticNameLabel: DIRECT FOOTBALL", GameRun.Screen);
 
-        Transform rivalTactic = GameRun.Find<PreGamePanelBehaviour>().transform.Find("rivalInfoBehaviour/tacticBehaviour");
-        rivalTactic.GetComponent<PreGameTacticsBehaviour>().OnButtonClicked();
-        Engine.Settle();
+        const string rival = "PreGamePanelBehaviour/rivalInfoBehaviour/tacticBehaviour";
+        GameRun.Call(rival + "/PreGameTacticsBehaviour.OnButtonClicked");
         Assert.Single(GameRun.Sent("usescout"));
-        Assert.Contains("flipAnimationClip", rivalTactic.Find("animator").GetComponent<Animator>().Played);
+        Assert.Contains("flipAnimationClip", Transform.AtPath(rival + "/animator").GetComponent<Animator>().Played);
         Assert.Contains("PreGamePanelBehaviour/scoutsLabel: 0", GameRun.Screen);
+        GameRun.Call(rival + "/PreGameTacticsBehaviour.FlipCard");
+        Assert.Contains(rival + "/tacticNameLabel: DIRECT FOOTBALL", GameRun.Screen);
 
         GameRun.Call("OnLineupButtonClicked");
-        LineupManager.Instance.CardDragged = Card("Dubois").gameObject;
-        Card("Ruiz").OnDrop(new PointerEventData());
-        Card("Dubois").OnEndDrag(null);
+        GameRun.Call("BenchManager.OnClick");
+        GameRun.Call("drag LineUpPanel/BenchManager/Cards/carouselContent/Card2 0 200");
+        GameRun.Call("drop LineUpPanel/FieldManager/FieldSlot5/FieldCard4");
         GameRun.Call("OnLineupBackButtonClicked");
         Assert.False(LineupManager.Instance.gameObject.activeInHierarchy);
         Assert.Single(GameRun.Sent("changeteamplayers"));
@@ -116,7 +108,7 @@ public class MatchTests
         Assert.Contains("homeResultLabel: 2", screen);
         Assert.Contains("resultLabel: Victory", screen);
         Assert.Contains("competitionLabel: Legends", screen);
-        Assert.Contains("BigSummaryElement(Clone)/playerLabelT2: Lindqvist", screen);
+        Assert.Contains("BigSummaryElement(Clone)[3]/playerLabelT2: Lindqvist", screen);
         Assert.True(GameRun.Find<PostGameSceneBehaviour>().transform.Find("userTacticGlow").gameObject.activeSelf);
 
         GameRun.Call("OnContinueFromCommentsClicked");

@@ -50,7 +50,7 @@ public class RankingTests
         Assert.Contains("SeasonWeekBehaviour/categoryLabel: BRONZE", screen);
 
         GameRun.Call("OnPlayButtonClicked");
-        Assert.Contains("RankingRivalBehaviour/rivalNameLabel: Rival FC", GameRun.Screen);
+        Assert.Contains("RankingRivalBehaviour[2]/rivalNameLabel: Rival FC", GameRun.Screen);
         GameRun.Call("RankingRivalBehaviour.OnChallengeButtonClick");
         Assert.Equal("u3", GameRun.Sent("getuser")[0].Attributes["user"]);
         Assert.Equal("PreGameScene", GameRun.Scene);

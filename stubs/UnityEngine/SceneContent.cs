@@ -36,7 +36,7 @@ public class SceneContent : MonoBehaviour
 		{ "DailyPrizesPopupBehaviour", c => Set(c, "daysAnimations", Enumerable.Range(1, 7).Select(i => new AnimationClip { name = "day_" + i }).ToArray()) },
 		{ "ConfigSceneBehaviour", ConfigScene },
 		{ "ConfigComponentBehaviour", ConfigOptions },
-		{ "CreateCrestBehaviour", c => Set(c, "colorTabsParamLabels", Many(c.transform, "ColorTabLabel", 2, typeof(Text))) },
+		{ "CreateCrestBehaviour", CreateCrest },
 		{ "ConfirmationPopupBehaviour", c => Set(c, "items", new GameObject[0]) },
 		{ "FriendsPrizesPopupBehaviour", FriendsPrizes },
 		{ "StadiumsBehaviour", Stadiums },
@@ -99,6 +99,8 @@ public class SceneContent : MonoBehaviour
 		{
 			Set(page, tabs, Many(page.transform, tabs, 5, typeof(Transform)).Select(t => t.gameObject).ToArray());
 		}
+		// A filter's tab off is its button.
+		Ids(Get<GameObject[]>(page, "filterTabsOff").Select(t => t.AddComponent(T("IdentifiableButtonBehaviour"))).ToArray());
 	}
 
 	private static void SignedUpAlbum(Component window)
@@ -162,6 +164,15 @@ public class SceneContent : MonoBehaviour
 		for (int i = 0; i < 7; i++) Put(slots, i >= 1 && i <= 5 ? N("CarouselSlot" + i, typeof(Image)) : N("CarouselSlot" + i));
 		Set(carousel, "interactableSlots", new[] { true, true, true, true, true });
 		carousel.transform.SetParent(bench.transform, false);
+	}
+
+	/// <summary>The colour tabs' labels, and the buttons of the crest's four parts and of the jersey's three (crest_modes' and
+	/// jersey_element's order).</summary>
+	private static void CreateCrest(Component crest)
+	{
+		Set(crest, "colorTabsParamLabels", Many(crest.transform, "ColorTabLabel", 2, typeof(Text)));
+		Buttons(Get<GameObject>(crest, "crestMode").transform, 4);
+		Buttons(Get<GameObject>(crest, "jerseyMode").transform, 3);
 	}
 
 	/// <summary>A notifications tab's panel is the object its list sits on.</summary>
@@ -341,12 +352,14 @@ public class SceneContent : MonoBehaviour
 		Scoreboards(Get<Component>(Get<Component>(panel, "classificationPanel"), "finalScoreboard").transform, "LegScore", 1);
 	}
 
-	/// <summary>The four bars, each of four segments with a milestone at its end and the empty state's icon first.</summary>
+	/// <summary>The four bars, each of four segments with a milestone at its end and the empty state's icon first (and a
+	/// button for each, by its number).</summary>
 	private static void TrainingBars(Component trainings)
 	{
 		foreach (string name in new[] { "recuperationBar", "progressionBar", "definitionBar", "physicalBar" })
 		{
 			Component bar = Get<Component>(trainings, name);
+			Buttons(bar.transform, 5);
 			Set(bar, "milestoneGlowList", Many(bar.transform, "Glow", 4, typeof(Image)).Cast<Image>().ToList());
 			Set(bar, "barFillingList", Many(bar.transform, "Filling", 4, typeof(Image)).Cast<Image>().ToList());
 			Set(bar, "milestoneIcon", Many(bar.transform, "Icon", 5, typeof(Image)).Cast<Image>().ToList());
@@ -424,8 +437,13 @@ public class SceneContent : MonoBehaviour
 
 	private static void Buttons(Transform holder, int count)
 	{
-		Component[] buttons = Many(holder, "Button", count, T("IdentifiableButtonBehaviour"));
-		for (int i = 0; i < count; i++) buttons[i].GetType().GetProperty("ButtonId").SetValue(buttons[i], i);
+		Ids(Many(holder, "Button", count, T("IdentifiableButtonBehaviour")));
+	}
+
+	/// <summary>Numbers buttons in their order.</summary>
+	private static void Ids(Component[] buttons)
+	{
+		for (int i = 0; i < buttons.Length; i++) buttons[i].GetType().GetProperty("ButtonId").SetValue(buttons[i], i);
 	}
 
 	private static Material[] Materials(string name)

@@ -62,6 +62,7 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
         /// <summary>What a tap does: an interactable, active button calls its listeners.</summary>
         public void Press() { if (interactable && isActiveAndEnabled) onClick.Invoke(); }
+        public void OnPointerClick(PointerEventData eventData) { Press(); }
     }
 
     public class Toggle : Selectable
