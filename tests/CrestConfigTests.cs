@@ -8,12 +8,6 @@ using Xunit;
 /// <summary>Crest editor and configuration (issue 13), from the start scene through the menu.</summary>
 public class CrestConfigTests
 {
-    /// <summary>A part button of the editor (CrestParts/ or JerseyParts/ and Button and the part's id), as its tap's data.</summary>
-    static BaseEventData Press(string button)
-    {
-        return new BaseEventData { selectedObject = GameRun.Find<CreateCrestBehaviour>().transform.Find(button).gameObject };
-    }
-
     static List<T> Shown<T>() where T : Component
     {
         return Engine.AllObjects(false).SelectMany(g => g.GetComponents<T>()).ToList();
@@ -32,12 +26,11 @@ public class CrestConfigTests
         var editor = GameRun.Find<CreateCrestBehaviour>();
         Assert.Equal(9, Shown<CrestElementBehaviour>().Count);
         GameRun.Call("OnRandomCrestClicked");
-        editor.OnCrestsConfigButtonPressed(Press("CrestParts/Button1"));
-        Engine.Settle();
+        GameRun.Call("CreateCrestBehaviour.OnCrestsConfigButtonPressed CreateCrestBehaviour/crestMode/Button1");
         Assert.Equal(3, Shown<CrestElementBehaviour>().Count);
         Shown<CrestElementBehaviour>()[2].OnElementClick();
         Shown<CrestColorItemBehaviour>().First(c => c.ColorId == "5").OnColorClicked();
-        editor.OnJerseyConfigButtonPressed(Press("JerseyParts/Button1"));
+        GameRun.Call("CreateCrestBehaviour.OnJerseyConfigButtonPressed CreateCrestBehaviour/jerseyMode/Button1");
         Shown<CrestColorItemBehaviour>().First(c => c.ColorId == "3").OnColorClicked();
         editor.OnTeamNameChanged("Harbour_United");
 
@@ -57,7 +50,7 @@ public class CrestConfigTests
     {
         GameRun.Start();
         GameRun.Call("CreateCrestClick");
-        GameRun.Find<CreateCrestBehaviour>().OnCrestsConfigButtonPressed(Press("CrestParts/Button2"));
+        GameRun.Call("CreateCrestBehaviour.OnCrestsConfigButtonPressed CreateCrestBehaviour/crestMode/Button2");
         GameRun.Call("NoCrestElementBehaviour.OnElementClick");
         GameRun.Call("StartClick");
         var foot = Part(Part(GameRun.Sent("setcrest").Single().Attributes, "crest"), "foot");

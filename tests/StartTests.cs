@@ -89,7 +89,7 @@ public class StartTests
         GameRun.Call("ConfigClick");
         foreach (string line in new[] { "Show", "SetName Striker_9", "SetEmail coach@club.com", "SetEmailConfirm coach@club.com",
             "SetPass secret1", "SetPassConfirm secret1" }) GameRun.Call("NewUserPopupBehaviour." + line);
-        GameRun.Call("Toggle.set_isOn true");
+        GameRun.Call("ConfigSceneBehaviour/NewUserPopupBehaviour/legalToggle/Toggle.set_isOn true");
         GameRun.Call("NewUserPopupBehaviour.NewUser");
 
         Assert.Equal("coach@club.com", GameServer.Received[0].Attributes["userName"]);
