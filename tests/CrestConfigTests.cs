@@ -23,16 +23,15 @@ public class CrestConfigTests
     {
         GameRun.Start();
         GameRun.Call("CreateCrestClick");
-        var editor = GameRun.Find<CreateCrestBehaviour>();
         Assert.Equal(9, Shown<CrestElementBehaviour>().Count);
         GameRun.Call("OnRandomCrestClicked");
         GameRun.Call("CreateCrestBehaviour.OnCrestsConfigButtonPressed CreateCrestBehaviour/crestMode/Button1");
         Assert.Equal(3, Shown<CrestElementBehaviour>().Count);
-        Shown<CrestElementBehaviour>()[2].OnElementClick();
-        Shown<CrestColorItemBehaviour>().First(c => c.ColorId == "5").OnColorClicked();
+        GameRun.Call("CreateCrestBehaviour/crestElementGrid/CrestElement(Clone)[3]/CrestElementBehaviour.OnElementClick");
+        GameRun.Call("CreateCrestBehaviour/crestElementColorGrid/CrestColorItem(Clone)[5]/CrestColorItemBehaviour.OnColorClicked");
         GameRun.Call("CreateCrestBehaviour.OnJerseyConfigButtonPressed CreateCrestBehaviour/jerseyMode/Button1");
-        Shown<CrestColorItemBehaviour>().First(c => c.ColorId == "3").OnColorClicked();
-        editor.OnTeamNameChanged("Harbour_United");
+        GameRun.Call("CreateCrestBehaviour/jerseyElementColorGrid/CrestColorItem(Clone)[3]/CrestColorItemBehaviour.OnColorClicked");
+        GameRun.Call("CreateCrestBehaviour.OnTeamNameChanged Harbour_United");
 
         GameRun.Call("StartClick");
         Assert.Equal("StartScene", GameRun.Scene);

@@ -31,20 +31,20 @@ public class ShopFriendsTests
         OpenShop();
         GameRun.Call("BuyResources");
         Assert.Contains("itemName: TICKETS", GameRun.Screen);
-        Shown<ShopItemBehaviour>()[0].ShowConfirmationPopup();
+        GameRun.Call("ShopSceneBehaviour/resourcesShopGroup/contentRectTrans/ShopItem(Clone)/ShopItemBehaviour.ShowConfirmationPopup");
         GameRun.Call("ConfirmationPopupBehaviour.Buy");
         Assert.Equal("121", GameRun.Sent("buyitem").Single().Attributes["idShopItem"]);
         Assert.Contains("ShopSceneBehaviour/credits: 60", GameRun.Screen);
         Assert.Contains("ShopSceneBehaviour/tickets: 10", GameRun.Screen);
 
-        Shown<ShopItemBehaviour>()[1].ShowConfirmationPopup();
+        GameRun.Call("ShopSceneBehaviour/resourcesShopGroup/contentRectTrans/ShopItem(Clone)[2]/ShopItemBehaviour.ShowConfirmationPopup");
         GameRun.Call("ConfirmationPopupBehaviour.Buy");
         Assert.Single(GameRun.Sent("buyitem"));
         Assert.Contains("enough credits", GameRun.Screen);
         GameRun.Call("WarningPopupBehaviour.Accept");
         Assert.Contains("itemName: CARD CREDITS", GameRun.Screen);
 
-        Shown<ShopItemBehaviour>()[0].ShowConfirmationPopup();
+        GameRun.Call("ShopSceneBehaviour/creditsShopGroup/contentRectTrans/ShopItem(Clone)/ShopItemBehaviour.ShowConfirmationPopup");
         Assert.Contains("ConfirmationPopupBehaviour/price: 0,99 €", GameRun.Screen);
         Assert.DoesNotContain("ticketsAmount", GameRun.Screen);
         GameRun.Call("ConfirmationPopupBehaviour.Buy");

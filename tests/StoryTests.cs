@@ -21,11 +21,10 @@ public class StoryTests
         return ("events/" + eventKey + ".json", reply.Replace(part, by));
     }
 
-    /// <summary>Taps the current trophy of the chapter shown (its first, unless another is named).</summary>
-    private static void OpenTrophy(int trophy = 0)
+    /// <summary>Taps a trophy of the chapter shown (the first chapter's first, unless others are named).</summary>
+    private static void OpenTrophy(int trophy = 0, int chapter = 1)
     {
-        GameRun.Find<StorySceneBehaviour>().GetComponentInChildren<StoryChapterBehaviour>().GetComponentsInChildren<StoryTrophyBehaviour>()[trophy].GetComponent<Button>().Press();
-        Engine.Settle();
+        GameRun.Call("tap StorySceneBehaviour/StoryChapterBehaviour" + (chapter > 1 ? "[" + chapter + "]" : "") + "/Trophy" + trophy);
     }
 
     private static bool Shown<T>() where T : Component
@@ -231,7 +230,7 @@ public class StoryTests
         GameRun.Start(GameRun.Data(("events/statuslegends.json", "{\"scriptData\": {\"normal\": {\"level\": 1, \"phase\": {\"progress\": " + trophy
             + ", \"end\": null, \"state\": {\"lastPhase\": 1, \"phases\": " + phases + ", \"matches\": " + phases + "}}}}}")));
         GameRun.Call("StoryClick");
-        OpenTrophy(trophy);
+        OpenTrophy(trophy, 2);
         string screen = GameRun.Screen;
         for (int leg = 0; leg < legs.Length; leg++)
         {

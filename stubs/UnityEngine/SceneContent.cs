@@ -272,8 +272,6 @@ public class SceneContent : MonoBehaviour
 		}
 	}
 
-	/// <summary>The colour tabs' labels, and the part buttons beside both modes: the crest's four (frame, filling and
-	/// pattern; head; foot; icon) and the jersey's three (chest, arms, detail), each with its part's id.</summary>
 	/// <summary>Each amount the confirmation can list sits in a row of its own, and the rows are its items.</summary>
 	private static void ConfirmationRows(Component popup)
 	{
