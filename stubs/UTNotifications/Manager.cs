@@ -21,7 +21,7 @@ namespace UTNotifications
         /// <summary>What is scheduled, oldest first.</summary>
         public readonly List<ScheduledNotification> Scheduled = new List<ScheduledNotification>();
 
-        public void ScheduleNotification(int triggerInSeconds, string title, string text, int id = 0)
+        public void ScheduleNotification(int triggerInSeconds, string title, string text, int id)
         {
             Scheduled.RemoveAll(n => n.Id == id);
             Scheduled.Add(new ScheduledNotification { Id = id, TriggerInSeconds = triggerInSeconds, Title = title, Text = text });
