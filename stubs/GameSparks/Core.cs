@@ -74,6 +74,5 @@ namespace GameSparks.Core
         /// <summary>True when the reply holds an "error" object.</summary>
         public bool HasErrors { get { return Errors != null; } }
         public GSData Errors { get { return BaseData.GetGSData("error"); } }
-        public GSData ScriptData { get { return BaseData.GetGSData("scriptData"); } }
     }
 }

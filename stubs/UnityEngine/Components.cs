@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: the other components the scripts use (animation, canvas, rendering, sound,
-// camera, physics, social). They hold their state; nothing is drawn, played or simulated.
-using System;
+// camera, physics). They hold their state; nothing is drawn, played or simulated.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,16 +9,9 @@ namespace UnityEngine
     {
         /// <summary>The states played, in order (the last is the current one).</summary>
         public readonly List<string> Played = new List<string>();
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public float speed { get; set; } = 1f;
         public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
         public void Play(string stateName, int layer, float normalizedTime) { Played.Add(stateName); }
         public void StopPlayback() { }
-        public void SetTrigger(string name) { Played.Add(name); }
-        public void SetBool(string name, bool value) { }
-        public void SetInteger(string name, int value) { }
-        public void SetFloat(string name, float value) { }
     }
 
     public class CanvasGroup : Behaviour
@@ -27,22 +19,12 @@ namespace UnityEngine
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
-    }
-
-    public class Canvas : Behaviour
-    {
-        public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public Camera worldCamera { get; set; }
     }
 
     public class CanvasRenderer : Component
     {
         private Color mColor = Color.white;
         public void SetColor(Color color) { mColor = color; }
-        public Color GetColor() { return mColor; }
-        public void SetAlpha(float alpha) { mColor.a = alpha; }
     }
 
     public class Renderer : Component
@@ -50,17 +32,9 @@ namespace UnityEngine
         private Material mMaterial;
         public bool enabled { get; set; } = true;
         public Material material { get { return mMaterial ?? (mMaterial = new Material()); } set { mMaterial = value; } }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
         public Material[] sharedMaterials { get; set; } = new Material[0];
-        public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
-        public int sortingOrder { get; set; }
     }
     public class MeshRenderer : Renderer { }
-    public class SpriteRenderer : Renderer
-    {
-        public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
-    }
 
     public class ParticleSystem : Component
     {
@@ -73,18 +47,14 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public bool isPlaying { get; private set; }
         /// <summary>Every clip this source was asked to play, in order.</summary>
         public readonly List<string> Played = new List<string>();
         public void Play() { isPlaying = true; Played.Add(clip != null ? clip.name : ""); }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
         public void PlayOneShot(AudioClip c) { Played.Add(c != null ? c.name : ""); }
-        public void PlayOneShot(AudioClip c, float volumeScale) { PlayOneShot(c); }
     }
 
     public class Collider : Component
@@ -105,7 +75,6 @@ namespace UnityEngine
                 return sMain;
             }
         }
-        public float orthographicSize { get; set; } = 5f;
         public Vector3 ScreenToWorldPoint(Vector3 p) { return new Vector3(p.x, p.y, p.z) + transform.position; }
         public Vector3 WorldToScreenPoint(Vector3 p) { return p - transform.position; }
         public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p), Vector3.forward); }
@@ -137,17 +106,6 @@ namespace UnityEngine
             if (collider == null) return false;
             hit = new RaycastHit { collider = collider, transform = on.transform, point = on.transform.position };
             return true;
-        }
-    }
-
-    /// <summary>Stand-in for the platform's achievements service: progress is kept here, nothing is sent.</summary>
-    public static class Social
-    {
-        public static readonly Dictionary<string, double> Reported = new Dictionary<string, double>();
-        public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
-        {
-            Reported[achievementID] = progress;
-            callback?.Invoke(false);
         }
     }
 

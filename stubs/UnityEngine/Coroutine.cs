@@ -37,7 +37,7 @@ namespace UnityEngine
             switch (mWait)
             {
                 case null: return Time.frameCount >= mResumeFrame;
-                case WaitForSeconds _: case WaitForSecondsRealtime _: return Time.time + 1e-4f >= mResumeTime;
+                case WaitForSeconds _: return Time.time + 1e-4f >= mResumeTime;
                 case Coroutine c: return c.mDone;
                 case CustomYieldInstruction y: return !y.keepWaiting;
                 case AsyncOperation op: return op.isDone;
@@ -66,9 +66,8 @@ namespace UnityEngine
                 mWait = y;
                 mResumeFrame = Time.frameCount + 1;
                 if (y is WaitForSeconds w) mResumeTime = Time.time + w.mSeconds;
-                if (y is WaitForSecondsRealtime wr) mResumeTime = Time.time + wr.waitTime;
                 if (y is WaitForEndOfFrame) { mAtEndOfFrame = true; mWait = null; mResumeFrame = Time.frameCount; }
-                if (Ready() && !(y == null || y is WaitForEndOfFrame || y is WaitForFixedUpdate)) continue;
+                if (Ready() && !(y == null || y is WaitForEndOfFrame)) continue;
                 return;
             }
         }
@@ -79,15 +78,7 @@ namespace UnityEngine
         internal readonly float mSeconds;
         public WaitForSeconds(float seconds) { mSeconds = seconds; }
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-        private readonly float mEnd;
-        public WaitForSecondsRealtime(float time) { waitTime = time; mEnd = Time.time + time; }
-        public override bool keepWaiting { get { return Time.time + 1e-4f < mEnd; } }
-    }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -96,25 +87,10 @@ namespace UnityEngine
         public bool MoveNext() { return keepWaiting; }
         public void Reset() { }
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> mPredicate;
-        public WaitUntil(Func<bool> predicate) { mPredicate = predicate; }
-        public override bool keepWaiting { get { return !mPredicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> mPredicate;
-        public WaitWhile(Func<bool> predicate) { mPredicate = predicate; }
-        public override bool keepWaiting { get { return mPredicate(); } }
-    }
 
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
     }

@@ -48,7 +48,6 @@ namespace UnityEngine
         /// <summary>The build's scene list: each scene by name with the objects at its root, the first scene loaded first.
         /// Each root object is given by its behaviour, then the behaviours of its children, one child each.</summary>
         public static void SetScenes(IEnumerable<KeyValuePair<string, Type[][]>> scenes) { sScenes = scenes.ToList(); }
-        public static IList<KeyValuePair<string, Type[][]>> Scenes { get { return sScenes; } }
 
         /// <summary>Runs an action at the start of the next frame, as a reply from the network arrives.</summary>
         public static void Later(Action action) { sLater.Add(action); }

@@ -21,10 +21,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
 
         internal GameObject(string name, bool register)
         {
@@ -50,8 +46,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool isStatic { get; set; }
-        public SceneManagement.Scene scene { get { return SceneManagement.SceneManager.GetActiveScene(); } }
 
         public void SetActive(bool value)
         {
@@ -93,11 +87,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            return mComponents.FirstOrDefault(c => c.GetType().Name == type);
-        }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 
         public T[] GetComponents<T>() { return mComponents.Where(c => !c.mDestroyed).OfType<T>().ToArray(); }
         public Component[] GetComponents(Type type) { return mComponents.Where(c => !c.mDestroyed && type.IsInstanceOfType(c)).ToArray(); }
@@ -110,7 +99,6 @@ namespace UnityEngine
             // None in the hierarchy: a blank object gets it itself, as GetComponent gives it.
             return found != null ? found : GetComponent<T>();
         }
-        public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type, false).FirstOrDefault(); }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -150,51 +138,7 @@ namespace UnityEngine
         {
             foreach (Component c in mComponents.ToList()) Engine.CallByName(c, methodName, value);
         }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (Component c in GetComponentsInChildren<Component>()) Engine.CallByName(c, methodName, value);
-        }
-
-        /// <summary>Finds an active object by name, or by path from a root.</summary>
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject root in Engine.Roots())
-            {
-                if (!root.activeInHierarchy) continue;
-                if (name.Contains("/"))
-                {
-                    string path = name.TrimStart('/');
-                    int slash = path.IndexOf('/');
-                    if (root.name == path.Substring(0, slash))
-                    {
-                        Transform t = root.transform.FindExisting(path.Substring(slash + 1));
-                        if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                    }
-                    continue;
-                }
-                GameObject found = FindIn(root, name);
-                if (found != null) return found;
-            }
-            return null;
-        }
-        private static GameObject FindIn(GameObject go, string name)
-        {
-            if (!go.activeInHierarchy) return null;
-            if (go.name == name) return go;
-            foreach (Transform child in go.transform.mChildren)
-            {
-                GameObject found = FindIn(child.gameObject, name);
-                if (found != null) return found;
-            }
-            return null;
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.AllObjects(false).Where(g => g.tag == tag).ToArray();
-        }
     }
 
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+    public enum SendMessageOptions { RequireReceiver }
 }

@@ -16,9 +16,6 @@ namespace UnityEngine
         internal bool mDestroyed;
 
         public virtual string name { get { return mName; } set { mName = value; } }
-        public HideFlags hideFlags { get; set; }
-
-        public int GetInstanceID() { return mId; }
 
         internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.mDestroyed; }
 
@@ -29,7 +26,6 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return !IsNull(o); }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
         public override int GetHashCode() { return mId; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
@@ -40,7 +36,6 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             Engine.DestroyLater(obj, t);
         }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -48,22 +43,6 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T clone = (T)Clone(original, null, false);
-            Transform t = (clone as GameObject)?.transform ?? (clone as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return clone;
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            T clone = Instantiate(original, position, rotation);
-            Transform t = (clone as GameObject)?.transform ?? (clone as Component)?.transform;
-            if (t != null) t.SetParent(parent, true);
-            return clone;
-        }
         public static Object Instantiate(Object original) { return Clone(original, null, false); }
 
         private static Object Clone(Object original, Transform parent, bool worldPositionStays)
@@ -89,9 +68,6 @@ namespace UnityEngine
             return Engine.OfType(type, false);
         }
     }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 
     /// <summary>Clones a hierarchy as Instantiate does: serialized fields are copied and references inside the hierarchy point at the copies.</summary>
     internal static class Cloner

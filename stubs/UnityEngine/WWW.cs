@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: WWW over file URLs (there is no network here), done on a later frame; and Caching.
 using System;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -24,8 +23,6 @@ namespace UnityEngine
         public string error { get; private set; }
         public override bool keepWaiting { get { return !isDone; } }
 
-        public byte[] bytes { get { return mPath != null && File.Exists(mPath) ? File.ReadAllBytes(mPath) : new byte[0]; } }
-        public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public AssetBundle assetBundle { get { return mPath == null ? null : mAssetBundle ?? (mAssetBundle = new AssetBundle(mPath)); } }
 
         private void Load()

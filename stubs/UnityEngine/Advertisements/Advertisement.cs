@@ -16,7 +16,6 @@ namespace UnityEngine.Advertisements
         public static bool isInitialized { get { return false; } }
         public static bool isShowing { get { return false; } }
         public static bool IsReady() { return false; }
-        public static bool IsReady(string placementId) { return false; }
         /// <summary>No ad can be shown: the result is Failed.</summary>
         public static void Show(string placementId, ShowOptions options) { options?.resultCallback?.Invoke(ShowResult.Failed); }
     }

@@ -1,19 +1,9 @@
 // Stand-in for the Unity engine: UnityEngine.EventSystems (pointer events and their handlers).
 namespace UnityEngine.EventSystems
 {
-    public class UIBehaviour : MonoBehaviour
-    {
-        public virtual bool IsActive() { return isActiveAndEnabled; }
-    }
+    public class UIBehaviour : MonoBehaviour { }
 
-    public class EventSystem : UIBehaviour
-    {
-        private static EventSystem sCurrent;
-        public static EventSystem current { get { return sCurrent; } set { sCurrent = value; } }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-        public bool IsPointerOverGameObject() { return false; }
-    }
+    public class EventSystem : UIBehaviour { }
 
     public class BaseEventData
     {
@@ -24,18 +14,12 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
         public PointerEventData() { }
-        public PointerEventData(EventSystem eventSystem) { }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
         public bool dragging { get; set; }
         public GameObject pointerDrag { get; set; }
-        public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
-        public int clickCount { get; set; }
-        public InputButton button { get; set; }
     }
 
     public interface IEventSystemHandler { }

@@ -7,12 +7,10 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     public abstract class UnityEventBase
     {
         internal abstract UnityEventBase CopyPersistent();
-        public abstract int GetPersistentEventCount();
     }
 
     public class UnityEvent : UnityEventBase
@@ -20,33 +18,14 @@ namespace UnityEngine.Events
         private readonly List<UnityAction> mListeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { mListeners.Add(call); }
         public void RemoveListener(UnityAction call) { mListeners.Remove(call); }
-        public void RemoveAllListeners() { mListeners.Clear(); }
         public void Invoke() { foreach (UnityAction a in mListeners.ToArray()) a(); }
-        public int ListenerCount { get { return mListeners.Count; } }
         internal override UnityEventBase CopyPersistent() { return (UnityEventBase)Activator.CreateInstance(GetType()); }
-        public override int GetPersistentEventCount() { return 0; }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         private readonly List<UnityAction<T0>> mListeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) { mListeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { mListeners.Remove(call); }
-        public void RemoveAllListeners() { mListeners.Clear(); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in mListeners.ToArray()) a(arg0); }
-        public int ListenerCount { get { return mListeners.Count; } }
         internal override UnityEventBase CopyPersistent() { return (UnityEventBase)Activator.CreateInstance(GetType()); }
-        public override int GetPersistentEventCount() { return 0; }
-    }
-
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        private readonly List<UnityAction<T0, T1>> mListeners = new List<UnityAction<T0, T1>>();
-        public void AddListener(UnityAction<T0, T1> call) { mListeners.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { mListeners.Remove(call); }
-        public void RemoveAllListeners() { mListeners.Clear(); }
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in mListeners.ToArray()) a(arg0, arg1); }
-        internal override UnityEventBase CopyPersistent() { return (UnityEventBase)Activator.CreateInstance(GetType()); }
-        public override int GetPersistentEventCount() { return 0; }
     }
 }
