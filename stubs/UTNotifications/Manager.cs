@@ -9,7 +9,6 @@ namespace UTNotifications
         public int Id;
         public int TriggerInSeconds;
         public string Title;
-        public string Text;
     }
 
     public class Manager
@@ -24,7 +23,7 @@ namespace UTNotifications
         public void ScheduleNotification(int triggerInSeconds, string title, string text, int id)
         {
             Scheduled.RemoveAll(n => n.Id == id);
-            Scheduled.Add(new ScheduledNotification { Id = id, TriggerInSeconds = triggerInSeconds, Title = title, Text = text });
+            Scheduled.Add(new ScheduledNotification { Id = id, TriggerInSeconds = triggerInSeconds, Title = title });
         }
     }
 }

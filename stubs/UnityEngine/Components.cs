@@ -38,10 +38,9 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
         public float duration { get; set; } = 1f;
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class AudioSource : Behaviour
@@ -49,12 +48,9 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool isPlaying { get; private set; }
-        /// <summary>Every clip this source was asked to play, in order.</summary>
-        public readonly List<string> Played = new List<string>();
-        public void Play() { isPlaying = true; Played.Add(clip != null ? clip.name : ""); }
-        public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip c) { Played.Add(c != null ? c.name : ""); }
+        public void Play() { }
+        public void Stop() { }
+        public void PlayOneShot(AudioClip c) { }
     }
 
     public class Collider : Component
@@ -90,7 +86,6 @@ namespace UnityEngine
     {
         public Transform transform { get; set; }
         public Collider collider { get; set; }
-        public Vector3 point { get; set; }
     }
 
     /// <summary>Nothing is simulated: a ray through the pointer hits the enabled collider of the object the pointer is
@@ -104,7 +99,7 @@ namespace UnityEngine
             if (on == null || !on.activeInHierarchy || ray.origin != Camera.main.ScreenPointToRay(Input.mousePosition).origin) return false;
             Collider collider = on.mComponents.OfType<Collider>().FirstOrDefault(c => c.enabled);
             if (collider == null) return false;
-            hit = new RaycastHit { collider = collider, transform = on.transform, point = on.transform.position };
+            hit = new RaycastHit { collider = collider, transform = on.transform };
             return true;
         }
     }

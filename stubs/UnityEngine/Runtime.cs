@@ -39,11 +39,9 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        /// <summary>Where the game asked to open a page (nothing is opened).</summary>
-        public static readonly List<string> OpenedUrls = new List<string>();
 
         public static void Quit() { Engine.QuitRequested = true; }
-        public static void OpenURL(string url) { OpenedUrls.Add(url); }
+        public static void OpenURL(string url) { }
     }
 
     public static class PlayerPrefs

@@ -1,11 +1,10 @@
-// Stand-in for the Unity engine: UnityEngine.Events. Listeners added in code are kept and called by Invoke.
+// Stand-in for the Unity engine: UnityEngine.Events. Listeners added in code are kept and called by Invoke (none is added to a UnityEvent<T0>).
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     public abstract class UnityEventBase
@@ -24,8 +23,7 @@ namespace UnityEngine.Events
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        private readonly List<UnityAction<T0>> mListeners = new List<UnityAction<T0>>();
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in mListeners.ToArray()) a(arg0); }
+        public void Invoke(T0 arg0) { }
         internal override UnityEventBase CopyPersistent() { return (UnityEventBase)Activator.CreateInstance(GetType()); }
     }
 }
