@@ -126,7 +126,7 @@ public class RankingSceneBehaviour : MonoBehaviour {
 						// unfilled.
 						if	(rankingResponse	!= null) {
 							int							categoryData		= Convert.ToInt32(rankingResponse["category"]);
-							categoryLabel.text	= ((Enums.Category_t)categoryData).ToString();
+							categoryLabel.text	= Localization.Instance.Get(((Enums.Category_t)categoryData).ToString());
 
 							positionLabel.text	= Convert.ToInt32(rankingResponse["dailyPosition"])
 															.ToString();

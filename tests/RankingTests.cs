@@ -128,6 +128,32 @@ public class RankingTests
         GameRun.NoErrors();
     }
 
+    // A played tie of two legs: the first won n-0 at home, the second 1-n (its home side, the away team, first).
+    private static string Tie(string home, string away, int n)
+    {
+        return J("{'idUser1':'" + home + "','idUser2':'" + away + "','nameUser1':'" + home + "','nameUser2':'" + away + "','crestUser1':" + Crest(1)
+            + ",'crestUser2':" + Crest(3) + ",'played1':true,'match1':[" + n + ",0],'match2':[1," + n + "],'penalties':false}");
+    }
+
+    [Fact]
+    public void TheSuperCupBracketShowsEachTiesTeamsAndBothLegsAndTheFinal()
+    {
+        // The phases as the server sends them, the final first; each half of the bracket takes half of a round's ties.
+        string phases = J("'final':[" + FINAL + "],'semis':[") + Tie("Alpha", "Delta", 1) + "," + Tie("Echo", "Hotel", 2) + J("],'quarters':[")
+            + string.Join(",", Tie("Alpha", "Bravo", 3), Tie("Charlie", "Delta", 4), Tie("Echo", "Foxtrot", 5), Tie("Golf", "Hotel", 6)) + "]";
+        Start(("nextmatchcup", NEXT), ("getcupclassification", CUP.Replace("REWARDS", "[]").Replace(J("'final':[") + FINAL + "]", phases)));
+        GameRun.Call("SuperCupClick");
+        string screen = GameRun.Screen;
+        foreach (string row in new[] { "leftPanel/Round0/Match1/botHomeResult0/teamNameLabel: Charlie", "leftPanel/Round0/Match1/Score0/resultHomeLabel: 4",
+            "leftPanel/Round0/Match1/LegScore0/resultAwayLabel: 1", "leftPanel/Round1/Match0/botAwayResult0/teamNameLabel: Delta",
+            "rightPanel/Round0/Match1/botAwayResult0/teamNameLabel: Hotel", "rightPanel/Round1/Match0/LegScore0/resultHomeLabel: 2" })
+        {
+            Assert.Contains(row, screen);
+        }
+        Assert.Contains("finalScoreboard/botAwayResult0/teamNameLabel: Striker FC", screen);
+        GameRun.NoErrors();
+    }
+
     [Fact]
     public void AWonCupShowsItsPrizeAndAcceptingItConsumesTheReward()
     {

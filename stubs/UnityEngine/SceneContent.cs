@@ -58,6 +58,7 @@ public class SceneContent : MonoBehaviour
 		{ "StoryCompBehaviour", StoryCard },
 		{ "CupClassificationBehaviour", c => Bracket(c, 1) },
 		{ "TwoMatchesCupClassificationBehaviour", c => Bracket(c, 2) },
+		{ "SuperCupClassificationBehaviour", c => Bracket(c, 2) },
 		{ "CardPopupBehaviour", SpecialAbility },
 		{ "LevelUpPopupBehaviour", LevelUpRows },
 		{ "NotificationPopupBehaviour", c => { InHolder(c, "action1Text", "action1Button"); InHolder(c, "action2Text", "action2Button"); } },
