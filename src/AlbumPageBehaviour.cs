@@ -497,7 +497,7 @@ public class AlbumPageBehaviour : MonoBehaviour
 	        {
 		        AbstractCard card = pageInfo[filter][i];
 		        
-                bool hasCard = userDeck.ContainsKey(card.Id);
+                bool hasCard = card != null && userDeck.ContainsKey(card.Id);
                 bool isInTeam = false;
                 if (hasCard && card != null && card.GetType() == typeof(PlayerCard))
                 {
