@@ -264,18 +264,28 @@ public class AssetManagerGD : MonoBehaviour
 		
 		var dRequest = new GetDownloadableRequest();
 		dRequest.SetShortCode(bundleShortKey);
+		string bundleUrl = null;
+		bool responded = false;
 		dRequest.Send((response) => {
 			if (!response.HasErrors)
 			{
-				string bundleUrl = response.Url;
-				StartCoroutine(LoadBundleFromUrl(bundleName, bundleUrl));
+				bundleUrl = response.Url;
 			}
 			else
 			{
 				PredefinedWarningPopups.Instance.LoadBundleError();
 				Debug.Log("Error getting bundle url");
 			}
+			responded = true;
 		});
+		while (!responded)
+		{
+			yield return null;
+		}
+		if (bundleUrl != null)
+		{
+			yield return StartCoroutine(LoadBundleFromUrl(bundleName, bundleUrl));
+		}
 	}
 	
 	private IEnumerator LoadBundleFromUrl(string bundleName, string url)
@@ -297,6 +307,10 @@ public class AssetManagerGD : MonoBehaviour
 			{
 				// Only successful loads are recorded, so IsBundleLoaded stays false after an
 				// error.
+				if (IsBundleLoaded(bundleName))
+				{
+					yield break;
+				}
 				mBundles.Add(bundleName, www.assetBundle);
 			}
 
