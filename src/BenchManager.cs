@@ -171,6 +171,11 @@ public class BenchManager : MonoBehaviour
             Invoke("DoHideBench", scaleTime);
     }
 
+    private void HideBenchAfterSwap()
+    {
+        HideBench();
+    }
+
     public void OnPointerEnterInBench(){
         // Hover opens the bench only for a dragged card that is not itself a bench card, and only
         // when the carousel's drag slot is empty.
@@ -316,8 +321,8 @@ public class BenchManager : MonoBehaviour
             cardToSwap.ShowPlayerCard();
             cardAux.ShowPlayerCard();
             // The panel stays open for swapCardStayTime so the swap is visible, then HideBench
-            // runs by name through Invoke.
-            Invoke("HideBench", swapCardStayTime);
+            // runs through a parameterless wrapper invoked by name.
+            Invoke("HideBenchAfterSwap", swapCardStayTime);
 
             AudioManager.Instance.PlayPlayerChange();
         }
