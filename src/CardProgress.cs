@@ -12,6 +12,8 @@ public class CardProgress {
         // ones; e.g. attack primary 10, increment 3 gives attack 13.
         AttackValue = primarySkill == PlayerCard.skills_t.attack? initPrimary + primaryIncLevel : initSecondary + secondaryIncLevel;
         DefenseValue = primarySkill == PlayerCard.skills_t.defense? initPrimary + primaryIncLevel : initSecondary + secondaryIncLevel;
+        primaryValue = initPrimary + primaryIncLevel;
+        secondaryValue = initSecondary + secondaryIncLevel;
     }
 
     public int AttackValue { get; private set; }
@@ -19,7 +21,7 @@ public class CardProgress {
     public int DefenseValue { get; private set; }
 
     /// <summary>
-    /// Sums primaryValue and secondaryValue, which this constructor never sets.
+    /// Sums primaryValue and secondaryValue, which the constructor sets.
     /// </summary>
     public int SkillValue {
         get {
