@@ -315,8 +315,8 @@ public class Carousel : MonoBehaviour, IDragHandler, IBeginDragHandler
     {
         if (spareElements.Count > 0) {
             Vector3 pos = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, zDistance));
-            float checkLeftThres = transformer.ReferencePos.x + transformer.AlphaLerpDistance;
-            float checkRightThres = transformer.ReferencePos.x - transformer.AlphaLerpDistance;
+            float checkLeftThres = transformer.ReferencePos.x - transformer.AlphaLerpDistance;
+            float checkRightThres = transformer.ReferencePos.x + transformer.AlphaLerpDistance;
 
             if (checkLeftThres - pos.x > DRAG_THRESHOLD_LEFT) {
                 currentDirection = Carousel_direction_t.right;
@@ -506,12 +506,6 @@ public class Carousel : MonoBehaviour, IDragHandler, IBeginDragHandler
                 elementToRemove.transform.SetParent(spareElementsSlot);
                 elementToRemove.transform.localPosition = Vector3.zero;
             }
-            // Replays a release that arrived while cards were still moving. This happens after
-            // moving is cleared, so it is not deferred again.
-            if (shiftPending) {
-                shiftPending = false;
-                OnElementReleased();
-            }
             transformer.UpdateElementList(carouselElements);
             // Glows return only after a real scroll that removed a card, not after an instant
             // move.
@@ -519,6 +513,12 @@ public class Carousel : MonoBehaviour, IDragHandler, IBeginDragHandler
                 EnableInteractableGlows(true);
             }
             elementToRemove = null;
+            // Replays a release that arrived while cards were still moving. This happens after
+            // moving is cleared, so it is not deferred again.
+            if (shiftPending) {
+                shiftPending = false;
+                OnElementReleased();
+            }
         }
     }
 
