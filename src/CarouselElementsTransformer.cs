@@ -28,6 +28,7 @@ public class CarouselElementsTransformer : MonoBehaviour
     private float alphaLerpDistance;
 
     private Hashtable scaleOps;
+    private bool isFadingOut;
 
     public Transform IgnoreElement {
         get { return ignoreElement; }
@@ -99,6 +100,7 @@ public class CarouselElementsTransformer : MonoBehaviour
     public void SetElementsScaleTween(bool fadeIn, float time, Transform but)
     {
         scaleOps["time"] = time;
+        isFadingOut = !fadeIn;
         bool isFirstElOpened = false;
         for (int i = 0; i < initScales.Length; i++) {
             if (elementsList[i] != but) {
@@ -182,11 +184,11 @@ public class CarouselElementsTransformer : MonoBehaviour
     }
 
     /// <summary>
-    /// Infers a fade-out from the first element's scale. It is raised once per tweened element.
+    /// Reports whether the last started tween was a fade-out. It is raised once per tweened element.
     /// </summary>
     private void OnScaleComplete()
     {
-        bool fadeOut = elementsList[0].localScale == Vector3.zero;
+        bool fadeOut = isFadingOut;
 
         if (onScaleComplete != null) onScaleComplete(fadeOut);
     }
