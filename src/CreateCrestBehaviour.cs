@@ -513,11 +513,13 @@ public class CreateCrestBehaviour : MonoBehaviour {
   }
 
   /// <summary>
-  /// Switches the highlight to the "no element" icon; it expects an element to be selected already.
+  /// Switches the highlight to the "no element" icon, clearing any selected element.
   /// </summary>
   private void ChangeSelection() {
     noCrestElementIcon.ToggleSelection(false);
-    selectedCrestElement.ToggleSelection(false);
+    if (selectedCrestElement != null) {
+      selectedCrestElement.ToggleSelection(false);
+    }
     selectedCrestElement = null;
     noCrestElementIcon.ToggleSelection(true);
   }
