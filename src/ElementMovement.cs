@@ -64,6 +64,7 @@ public class ElementMovement : MonoBehaviour
         Vector3 pos = posArray[0];
         this.transform.position = pos;
         isMovingDown = true;
+        currentPos = 1;
         OnMovementComplete();
     }
 
