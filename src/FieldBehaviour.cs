@@ -222,6 +222,7 @@ public class FieldBehaviour : MonoBehaviour
 
             highlight.transform.position = hlpos;
 
+            Color teamSlotColor = hlRenderer.sharedMaterials[0].name == "Bianco" ? hlRenderer.sharedMaterials[0].color : hlRenderer.sharedMaterials[1].color;
             Color tempColor = hlRenderer.material.color;
             Color tempColor2 = new Color(tempColor.r, tempColor.g, tempColor.b, 0f);
 
@@ -234,7 +235,7 @@ public class FieldBehaviour : MonoBehaviour
             {
                 // This compares only the red channel, so two team colours with the same red always
                 // resolve to colorTeam2.
-                highlightColor = (tempColor.r == colorTeam1.r) ? colorTeam2 : colorTeam1;
+                highlightColor = (teamSlotColor.r == colorTeam1.r) ? colorTeam2 : colorTeam1;
             }
 
             if (hlRenderer.sharedMaterials[0].name == "Bianco")
