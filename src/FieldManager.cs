@@ -355,8 +355,9 @@ public class FieldManager : MonoBehaviour
                 conditionCounter++;
             }
         }
-        // The dragged card is counted only while fewer than 11 cards were found in slots.
-        if (draggedCard != null && conditionCounter < 11)
+        // The dragged card is counted only while fewer than 11 cards were found in slots and it is
+        // not already sitting in its own field slot.
+        if (draggedCard != null && conditionCounter < 11 && draggedCard.MyFieldSlot != null && draggedCard.transform.parent != draggedCard.MyFieldSlot.transform)
         {
             int i = draggedCard.MyFieldSlot.SlotId;
             if (i < 1)
@@ -427,7 +428,7 @@ public class FieldManager : MonoBehaviour
     {
         // The bool flags tell the popup whether this is the first or last entry, so it can hide
         // the previous or next control.
-        PlayerPopupBehaviour.Instance.Show(arrangedFieldCards[playerToDisplayIndex], (playerToDisplayIndex == 0), (playerToDisplayIndex == arrangedFieldCards.Length - 1));
+        PlayerPopupBehaviour.Instance.Show(arrangedFieldCards[playerToDisplayIndex], (playerToDisplayIndex == 0), IsLastArranged(playerToDisplayIndex));
     }
 
     public void ShowNextPlayer()
@@ -435,12 +436,11 @@ public class FieldManager : MonoBehaviour
         if(playerToDisplayIndex != -1)
         {
             int aux = playerToDisplayIndex + 1;
-            // Goes up to the array length, not the number of players placed, so entries left over
-            // from an earlier arrangement can be reached.
-            if (aux < arrangedFieldCards.Length)
+            // Goes up to the last player placed; entries after it are empty.
+            if (aux < arrangedFieldCards.Length && arrangedFieldCards[aux] != null)
             {
                 playerToDisplayIndex++;
-                PlayerPopupBehaviour.Instance.Show(arrangedFieldCards[playerToDisplayIndex], false, (aux == arrangedFieldCards.Length - 1));
+                PlayerPopupBehaviour.Instance.Show(arrangedFieldCards[playerToDisplayIndex], false, IsLastArranged(aux));
             }
         }
     }
@@ -475,6 +475,11 @@ public class FieldManager : MonoBehaviour
         UpdateLineUpLabel();
     }
 
+    private bool IsLastArranged(int index)
+    {
+        return (index + 1 >= arrangedFieldCards.Length) || (arrangedFieldCards[index + 1] == null);
+    }
+
     private int GetArrangedCardIndex(LineUpCard card)
     {
         int auxIndex = 0;
@@ -500,7 +505,7 @@ public class FieldManager : MonoBehaviour
     // Arranges the field players in the array arrangedFieldCards in order GKP->DEF->MDF->STR
     private void ArrangeFieldList()
     {
-        // Entries at and beyond j are not cleared, so the array can keep cards from a previous
+        // Entries at and beyond j are cleared, so the array keeps no cards from a previous
         // arrangement when fewer players are placed.
         int j = 0;
         for (int i = 0; i < fieldSlots.Count; i++)
@@ -510,6 +515,10 @@ public class FieldManager : MonoBehaviour
                 arrangedFieldCards[j] = fieldSlots[i].AsignedCard;
                 j++;
             }
+        }
+        for (int k = j; k < arrangedFieldCards.Length; k++)
+        {
+            arrangedFieldCards[k] = null;
         }
     }
 
