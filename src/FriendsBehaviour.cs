@@ -74,6 +74,8 @@ public class FriendsBehaviour : MonoBehaviour {
 		this.friendsList = friendsList;
 		// Ceiling division: 25 friends give 2 + 1 = 3 pages, 20 give 2, and an empty list gives 0.
 		maxPage = friendsList.Count/FRIENDS_PER_PAGE + (friendsList.Count % FRIENDS_PER_PAGE == 0 ? 0 : 1);
+		// A shorter list keeps the user on its last page.
+		currentPage = Mathf.Clamp(currentPage, 0, Mathf.Max(maxPage - 1, 0));
 		numPag.enabled = true;
         noFriendsPanel.SetActive(friendsList.Count == 0);
         ResetFriends();
@@ -96,6 +98,7 @@ public class FriendsBehaviour : MonoBehaviour {
     }
 
 	public void ResetFriends(){
+		StopAllCoroutines();
 		Clear();
 		NumPag = currentPage;
 		StartCoroutine(AddFriends());
@@ -174,7 +177,10 @@ public class FriendsBehaviour : MonoBehaviour {
 		if (friendGameObjects.ContainsKey(friendId)){
 			Destroy(friendGameObjects[friendId].gameObject);
 			friendGameObjects.Remove(friendId);
-			NumFriends = friendGameObjects.Count;
+			friendsList.RemoveAll(f => ((Dictionary<string, object>)f)["idUser"] as string == friendId);
+			maxPage = friendsList.Count/FRIENDS_PER_PAGE + (friendsList.Count % FRIENDS_PER_PAGE == 0 ? 0 : 1);
+			NumPag = currentPage;
+			NumFriends = friendsList.Count;
 			noFriendsPanel.SetActive(friendGameObjects.Count == 0);
 		}
 	}
