@@ -74,8 +74,8 @@ public class FriendsComponentBehaviour : MonoBehaviour {
     }
 
     IEnumerator ResetPrizesTimeCountDown() {
-        // Exits only once the value drops below zero, which the decrement above never allows; the
-        // GetFriends refresh after the loop depends on that exit.
+        // Exits once the value drops below zero; the GetFriends refresh after the loop depends on
+        // that exit.
         while (resetPrizesRemainingTimeRaw >= 0) {
             TimeSpan resetPrizesTimeSpan = TimeSpan.FromMilliseconds(resetPrizesRemainingTimeRaw);
             char days = Localization.Instance.Get("days_key")[0];
@@ -86,10 +86,9 @@ public class FriendsComponentBehaviour : MonoBehaviour {
             string resetPrizesFormatedTime = string.Format("{0:D2}" + days + " {1:D2}" + hours + " {2:D2}" + minutes, resetPrizesTimeSpan.Days, resetPrizesTimeSpan.Hours, resetPrizesTimeSpan.Minutes);
             resetPrizesRemainingTimeLabel.text = resetPrizesFormatedTime;
             yield return new WaitForSeconds(1);
-            // Subtracts a full second while at least one remains, else subtracts nothing, so the
-            // value stops at 0 and never goes negative. From 2500 it goes 1500, 500, then stays
-            // 500 and the loop never ends.
-            resetPrizesRemainingTimeRaw -= resetPrizesRemainingTimeRaw - SECOND_IN_MILISECONDS < 0 ? 0 : SECOND_IN_MILISECONDS;
+            // Subtracts a full second each tick, so after the last second the value goes negative
+            // and the loop ends.
+            resetPrizesRemainingTimeRaw -= SECOND_IN_MILISECONDS;
         }
         GetFriends();
     }
@@ -104,7 +103,7 @@ public class FriendsComponentBehaviour : MonoBehaviour {
             string resetMatchesFormatedTime = string.Format("{0:D2}:{1:D2}:{2:D2}", resetMatchesTimeSpan.Hours, resetMatchesTimeSpan.Minutes, resetMatchesTimeSpan.Seconds);
             resetMatchesRemainingTimeLabel.text = resetMatchesFormatedTime;
             yield return new WaitForSeconds(1);
-            resetMatchesRemainingTimeRaw -= resetMatchesRemainingTimeRaw - SECOND_IN_MILISECONDS < 0 ? 0 : SECOND_IN_MILISECONDS;
+            resetMatchesRemainingTimeRaw -= SECOND_IN_MILISECONDS;
         }
         GetFriends();
     }

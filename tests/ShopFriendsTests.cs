@@ -118,7 +118,8 @@ public class ShopFriendsTests
     {
         GameRun.Start(GameRun.Data(("events/getfriends.json", Friends(12))));
         GameRun.Call("FriendlyClick");
-        Assert.Single(GameRun.Sent("getfriends"));
+        // Both countdowns start at 0, end a second later and each fetches the friends again.
+        Assert.Equal(3, GameRun.Sent("getfriends").Count);
         Assert.Contains("numFriends: 12/50", GameRun.Screen);
         Assert.Equal(10, Shown<FriendItemBehaviour>().Length);
         GameRun.Call("FriendsComponentBehaviour.NextPageButton");
