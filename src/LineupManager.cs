@@ -347,8 +347,10 @@ public class LineupManager : MonoBehaviour
 			CalledUpManager.Instance.SetNSummonedPlayers(playersStore.NSummonedPlayersInfo);
 			FieldManager.Instance.SetFieldPlayers(playersStore.FieldPlayersInfo);
 			initAnimator.Play(initAnimation.name, -1, 0.0f);
-			if(Account.Instance.IsTutorialFinished && !ScenesManagerBehaviour.Instance.CurrentScene.Equals(ScenesManagerBehaviour.Instance.PreGameScene)) {
-				OffersPopupBehaviour.Instance.CheckOfferPopup();
+			if(Account.Instance.IsTutorialFinished) {
+				if(!ScenesManagerBehaviour.Instance.CurrentScene.Equals(ScenesManagerBehaviour.Instance.PreGameScene)) {
+					OffersPopupBehaviour.Instance.CheckOfferPopup();
+				}
 			} else if(tutorial != null) {
 				tutorial.ShowTutorialForced(TutorialManager.Step.TEAM_LIST, delegate {
 					SaveLineup(delegate {
