@@ -78,6 +78,7 @@ public class LoadingPopupBehaviour : MonoBehaviour {
 		if(longPopUp.IsActive) {
 		    //Should we hide it inmediatly?
 			if(inmediate) {
+                isShowing = false;
                 longPopUp.HideInmediate();
 			} else {
 				isShowing = false;
