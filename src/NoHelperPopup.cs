@@ -186,7 +186,7 @@ public class NoHelperPopup : MonoBehaviour
 		Icon = mHelper.ToString();
 		Description = messageId;
 		mHelperItem = GetHelperItem();
-		buyButtonText.text = mHelperItem.Credits.ToString();
+		buyButtonText.text = mHelperItem != null ? mHelperItem.Credits.ToString() : string.Empty;
 	}
 
 	private void ShowAd()
