@@ -879,6 +879,7 @@ public class PacketsSceneBehaviour : MonoBehaviour
         if (rewardsPending != null)
         {
             RewardsNotificationManager.Instance.CheckForRewards(rewardsPending, null);
+            rewardsPending = null;
         }
     }
 
