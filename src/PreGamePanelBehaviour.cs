@@ -429,8 +429,7 @@ public class PreGamePanelBehaviour : MonoBehaviour
 						{
 							substractTickets = true;
 
-							// Ranking retries send useFieldAssistant and isVideoReward, unlike
-							// story and cup, which send !isVideoReward in the assistant slot.
+							// Ticket retries send useFieldAssistant and isVideoReward.
 							BackendRequests.PlayMatchRanking(
 								((UserExtended) gameInfo.Rival).Id,
 								substractTickets,
@@ -536,8 +535,7 @@ public class PreGamePanelBehaviour : MonoBehaviour
 
 					if (error.Equals("ERR001")) // No more tickets available
 					{
-						// This story retry passes !isVideoReward as the assistant flag, so with no
-						// earlier video choice it requests a field assistant too.
+						// This story retry passes the field assistant choice made earlier, if any.
 						noTicketsPopup.Show(() =>
 						{
 							substractTickets = true;
@@ -545,7 +543,7 @@ public class PreGamePanelBehaviour : MonoBehaviour
 							BackendRequests.PlayMatchStory(
 								((UserStory) gameInfo.Rival).Tactic,
 								substractTickets,
-								!isVideoReward,
+								useFieldAssistant,
 								isVideoReward,
 								OnPlayStoryMatchDone);
 						});
@@ -730,7 +728,7 @@ public class PreGamePanelBehaviour : MonoBehaviour
 							BackendRequests.PlayMatchSuperCup(
 								gameInfo.CupMatchId,
 								substractTickets,
-								!isVideoReward,
+								useFieldAssistant,
 								isVideoReward,
 								OnPlaySuperCupMatchDone);
 						});

@@ -136,6 +136,8 @@ public class MatchTests
         Assert.Contains("creditsPerTicketLabel: 10", GameRun.Screen);
         GameRun.Call("TicketsPopup.OnBuyTicket");
         Assert.Equal(new object[] { 0L, 1L }, GameRun.Sent("matchlegends").Select(r => r.Attributes["paycredits"]).ToArray());
+        // No field assistant was chosen, so the paid retry asks for none.
+        Assert.Equal(0L, GameRun.Sent("matchlegends")[1].Attributes["useFieldAssistant"]);
         Assert.Equal("PreGameScene", GameRun.Scene);
     }
 
