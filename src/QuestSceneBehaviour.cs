@@ -67,7 +67,7 @@ public class QuestSceneBehaviour : MonoBehaviour
 			
 			if(questsList.Count > 0)
 			{
-				for (int i = 0; i < questsList.Count; i++) 
+				for (int i = 0; i < questsList.Count && i < this.questsList.Count; i++) 
 				{
 					Dictionary<string, object> questInfoRaw = 
 						(Dictionary<string,object>)questsList[i];

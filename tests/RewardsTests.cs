@@ -111,6 +111,18 @@ public class RewardsTests
         Assert.DoesNotContain("Warm-up", GameRun.Screen);
         Assert.Contains("Hard work", GameRun.Screen);
         GameRun.NoErrors();
+
+        // Three quests fill the three slots; when the countdown ends they come again, one more than
+        // the slots left after a claim.
+        string quests = File.ReadAllText(Path.Combine(GameRun.ShippedData, "events", "getquest.json")).Replace("3723000", "60000");
+        string second = quests.Substring(quests.IndexOf("{\"idQuest\": \"q2\""));
+        second = second.Substring(0, second.LastIndexOf("\n]}}"));
+        GameRun.Start(GameRun.Data(("events/getquest.json", quests.Replace("\n]}}", ",\n" + second.Replace("q2", "q3") + "\n]}}"))));
+        GameRun.Call("QuestsClick");
+        GameRun.Call("QuestInfoBehaviour.OnRedimeClicked");
+        Engine.RunFrames(1300);
+        Assert.Equal(2, GameRun.Sent("getquest").Count);
+        GameRun.NoErrors();
     }
 
     [Fact]
