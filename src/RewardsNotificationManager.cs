@@ -90,6 +90,7 @@ public class RewardsNotificationManager : MonoBehaviour {
 	}
 
 	public void OnRewardsNotificationReceived(RewardsNotificationBase rewardsNotification) {
+		myNotificationsList.Add(rewardsNotification);
 		if (ScenesManagerBehaviour.Instance.LastScene != ScenesManagerBehaviour.Instance.PreGameScene) {
 			ShowPopup();
 		}
