@@ -127,6 +127,7 @@ public class SignedUpAlbumManager : MonoBehaviour {
 			// then sorts and splits them, which relies on every flag being set.
 			arrangedPlayers[(AbstractCard.Position_t)i] = new List<Player>[1];
 			arrangedPlayers[(AbstractCard.Position_t)i][0] = new List<Player>();
+			positionsToArrange[i] = true;
 		}
 
 		// Lo agrego a la lista específica con una sola página por posición
