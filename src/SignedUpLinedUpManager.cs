@@ -100,7 +100,7 @@ public class SignedUpLinedUpManager : MonoBehaviour
 
         #region Set-up of the initial bench
 
-        initBench = currentBench;
+        currentBench = initBench;
         iconField.SetActive(currentBench == bench_t.LINEUP);
         iconBench.SetActive(currentBench == bench_t.SUBSTITUTES);
         iconNotSummoned.SetActive(currentBench == bench_t.NOT_SUMMONED);
@@ -372,16 +372,9 @@ public class SignedUpLinedUpManager : MonoBehaviour
         {
             if (!slot.IsSlotEmpty())
             {
-                //update current list
-                ReplaceInCurrentList(playerLeftTeam, playerToPut);
-                string tcid = playerLeftTeam.Condition.IdTradingCard;
-                if (!string.IsNullOrEmpty(tcid))
-                {
-                    if (!cardsOutTCIds.Contains(tcid))
-                    {
-                        cardsOutTCIds.Add(playerLeftTeam.Condition.IdTradingCard);
-                    }
-                }
+                //both players stay in the team, so they exchange slots
+                SwapPlayerInBench(playerToPut, slot);
+                return;
             }
             else
             {
@@ -562,6 +555,10 @@ public class SignedUpLinedUpManager : MonoBehaviour
             for (int i = 0; i < lineupExtraColumns.Length; i++)
             {
                 lineupExtraColumns[i].SetActive(true);
+            }
+            for (int i = 0; i < notSummonedExtraColumns.Length; i++)
+            {
+                notSummonedExtraColumns[i].SetActive(true);
             }
         }
         else if (benchType == bench_t.NOT_SUMMONED)
