@@ -134,8 +134,11 @@ public class StorySceneBehaviour : MonoBehaviour {
                 currentCompetition = twoMatchesCupPanel;
                 break;
         }
-        // The handlers are added on every call, including after each reset. If the same panel is
-        // picked again, it ends up subscribed more than once.
+        // The handlers are added on every call, including after each reset. Any earlier
+        // subscription on the same panel is removed first, so it is subscribed only once.
+        currentCompetition.onCompetitionClose -= OnCompetitionClosed;
+        currentCompetition.onCompetitionReset -= OnCompetitionReset;
+        currentCompetition.onRivalFound -= OnRivalFound;
         currentCompetition.onCompetitionClose += OnCompetitionClosed;
         currentCompetition.onCompetitionReset += OnCompetitionReset;
         currentCompetition.onRivalFound += OnRivalFound;
@@ -192,10 +195,12 @@ public class StorySceneBehaviour : MonoBehaviour {
         chaptersList[storyLevel].Show(currentChapter, trophyIndex);
         
         // "end" holds a string only once the trophy is finished, and "win" means it was won.
-        // isTrophyWon is not cleared otherwise, so after a reset it can keep an earlier true.
+        // isTrophyWon is cleared otherwise, so after a reset it does not keep an earlier value.
         isTrophyOver = progressInfo["end"] != null && progressInfo["end"].GetType() == typeof(string);
         if(isTrophyOver) {
             isTrophyWon = ((string)progressInfo["end"]).Equals("win");
+        } else {
+            isTrophyWon = false;
         }
         // The chapter counts as over only when its last trophy has been won.
         isChapterOver = isTrophyWon && currentTrophy == currentChapter.TrophiesList[currentChapter.TrophiesList.Count - 1];
