@@ -111,10 +111,10 @@ public class SuperCupMatchDayBehaviour : MatchDayBehaviourBase
             }
         }
 
-        if (userMatchNotPlayed == null)
+        if (userMatchNotPlayed == null && playerMatches.Count > 0)
         {
-            // If every player match has been played, the last one is shown on the user board. This
-            // assumes the phase contains at least one player match; with none, the index is -1.
+            // If every player match has been played, the last one is shown on the user board. A
+            // phase with no player match leaves the user board as it was.
             userMatchNotPlayed = playerMatches[playerMatches.Count - 1];
         }
 
