@@ -69,6 +69,7 @@ public class SuperCupPlayPanelEndedFootBehaviour : MonoBehaviour
         costLabel.enabled = !Account.Instance.IsEnrolledInSuperCup;
         creditsIcon.SetActive(!Account.Instance.IsEnrolledInSuperCup);
         this.remainingTime = remainingTime;
+        countDownEnded = false;
         this.gameObject.SetActive(true);
     }
 
