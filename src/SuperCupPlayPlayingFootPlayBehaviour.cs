@@ -24,7 +24,7 @@ public class SuperCupPlayPlayingFootPlayBehaviour : MonoBehaviour {
 
     void Update()
     {
-        // countDownEnded is never reset, so the event fires at most once for this component.
+        // countDownEnded is reset in Show, so the event fires at most once per countdown.
         if (gameObject.activeSelf && remainingTime <= 0)
         {
             remainingTime = 0;
@@ -54,6 +54,7 @@ public class SuperCupPlayPlayingFootPlayBehaviour : MonoBehaviour {
     public void Show(double remainingTime)
     {
         this.remainingTime = remainingTime;
+        countDownEnded = false;
 
         gameObject.SetActive(true);
     }
