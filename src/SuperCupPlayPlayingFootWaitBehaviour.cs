@@ -27,7 +27,7 @@ public class SuperCupPlayPlayingFootWaitBehaviour : MonoBehaviour {
 
     void Update()
     {
-        // Clamps at zero and raises the event once. countDownEnded is never reset by Show.
+        // Clamps at zero and raises the event once. countDownEnded is reset by Show.
         if (remainingTime <= 0)
         {
             remainingTime = 0;
@@ -60,6 +60,7 @@ public class SuperCupPlayPlayingFootWaitBehaviour : MonoBehaviour {
     public void Show(double remainingTime, bool waitingForNextRound)
     {
         this.remainingTime = remainingTime;
+        countDownEnded = false;
 
         waitingForNextGameText.SetActive(waitingForNextRound);
 
