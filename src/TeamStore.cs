@@ -50,6 +50,9 @@ public class TeamStore
 				object players = teamInfo["players"];
 				List<object> playersList = players as List<object>;
 				// Players with a teamSituation other than 0, 1 or 2 are dropped without notice.
+				fieldPlayersInfo.Clear();
+				benchPlayersInfo.Clear();
+				nSummonedPlayersInfo.Clear();
 				for(int i = 0; i < playersList.Count; i++) {
 					Dictionary<string, object> liveInfo = playersList[i] as Dictionary<string, object>;
 					int teamSituation = Convert.ToInt32(liveInfo["teamSituation"]);
