@@ -314,6 +314,7 @@ public class TrainingsCompBehaviour : MonoBehaviour {
 		isSetButtonActive = true;
 		setPanel.SetActive(false);
 		buttonsPanel.SetActive(true);
+		GetTrainingsInfo();
 	}
 
 	private void OnAddSeen() {
