@@ -30,9 +30,6 @@ public class TrainingsResetPopupBehaviour : MonoBehaviour
 
     void ShowAd()
     {
-        if (adSeen != null)
-            adSeen();
-
         // Show is called only when the SDK is supported, initialized and idle; otherwise the
         // no-videos warning is shown instead.
         if (Advertisement.isSupported && Advertisement.isInitialized && !Advertisement.isShowing)

@@ -204,6 +204,10 @@ public class RankingTests
         GameRun.Call("SaveTraininigs");
         Assert.True(GameRun.Find<TrainingsResetPopupBehaviour>().gameObject.activeSelf);
         GameRun.Call("OnVideoButtonClicked");
+        Assert.Empty(GameRun.Sent("resettraining"));
+        GameRun.Call("SaveTraininigs");
+        UnityEngine.Advertisements.Advertisement.WatchNextAd();
+        GameRun.Call("OnVideoButtonClicked");
         Assert.Single(GameRun.Sent("resettraining"));
         Assert.Contains("trainingComp/currentPointsLabel: 10", GameRun.Screen);
         Assert.Contains("setButtonLabel: SET TRAININGS", GameRun.Screen);
