@@ -95,8 +95,8 @@ public class TwoMatchesCupMatchDayBehaviour : MatchDayBehaviourBase
         }
 
         // If every player match is played, the last one is used. If the phase has no player match,
-        // this throws.
-        if (firstLoserMatch == null)
+        // none is chosen.
+        if (firstLoserMatch == null && userMatches.Count > 0)
         {
             firstLoserMatch = userMatches[userMatches.Count - 1];
         }
