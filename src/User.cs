@@ -194,7 +194,7 @@ public class UserExtended : UserBase {
 			retrieveError = true;
 		}
 
-		if (team.ContainsKey("trainings") && !retrieveError) {
+		if (team.ContainsKey("stateTrainings") && !retrieveError) {
 			Dictionary<string, object> trainings = (Dictionary<string, object>)team["stateTrainings"];
 			StateTrainings = new StateTrainingsInfo(trainings);
 		} else {
