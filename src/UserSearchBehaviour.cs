@@ -57,6 +57,10 @@ public class UserSearchBehaviour : MonoBehaviour
 
     public void SetName(string name)
     {
+        if (name != mName)
+        {
+            currentPage = 0;
+        }
         mName = name;
     }
 
