@@ -18,6 +18,7 @@ public class VisualAchievementProgess : MonoBehaviour
     [SerializeField] private UnityEngine.UI.Text currentProgressValueLabel;
     [SerializeField] private UnityEngine.UI.Text maxProgressValueLabel;
     [SerializeField] private UnityEngine.UI.Image progressBar;
+    private bool showRequested;
 	#endregion
 
 
@@ -26,7 +27,8 @@ public class VisualAchievementProgess : MonoBehaviour
     void Awake()
     {
         // Starts hidden; it only becomes visible through Show with progress values.
-        Hide();
+        if (!showRequested)
+            Hide();
     }
     #endregion
 
@@ -42,6 +44,7 @@ public class VisualAchievementProgess : MonoBehaviour
 	*/
     public void Show(int currentProgress, int maxProgress)
     {
+        showRequested = true;
         gameObject.SetActive(true);
 
         // The label never goes above the maximum: 12 out of 10 shows "10".
