@@ -3,7 +3,7 @@ using GameSparks;
 using UnityEngine;
 using Xunit;
 
-/// <summary>BackendRequests over the stand-in server (issue 3).</summary>
+/// <summary>BackendRequests over the stand-in server.</summary>
 public class BackendTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Cards (issue 7): the album and its card popup, the envelopes, the signed-up players.</summary>
+/// <summary>Cards: the album and its card popup, the envelopes, the signed-up players.</summary>
 public class CardsTests
 {
     private static T Shown<T>(System.Func<T, bool> which) where T : Component

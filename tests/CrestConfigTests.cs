@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-/// <summary>Crest editor and configuration (issue 13), from the start scene through the menu.</summary>
+/// <summary>Crest editor and configuration, from the start scene through the menu.</summary>
 public class CrestConfigTests
 {
     static List<T> Shown<T>() where T : Component

@@ -3,7 +3,7 @@ using System.Globalization;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Texts and master data (issue 5): Localization, CacheBehaviour, DateUtil and Util.</summary>
+/// <summary>Texts and master data: Localization, CacheBehaviour, DateUtil and Util.</summary>
 public class DataTests
 {
     [Fact]

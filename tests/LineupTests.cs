@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-/// <summary>Line-up, player popup and manager screen (issue 8).</summary>
+/// <summary>Line-up, player popup and manager screen.</summary>
 public class LineupTests
 {
     private static LineUpCard Card(string name)

@@ -4,7 +4,7 @@ using GameSparks;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The match (issue 14): the pre-game, the match presentation and the post-game, from the story's trophy.</summary>
+/// <summary>The match: the pre-game, the match presentation and the post-game, from the story's trophy.</summary>
 public class MatchTests
 {
     /// <summary>A shipped reply with one part changed.</summary>

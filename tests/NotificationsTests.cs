@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Notifications and news (issue 9), from the start through the menu's notifications button.</summary>
+/// <summary>Notifications and news, from the start through the menu's notifications button.</summary>
 public class NotificationsTests
 {
     private const string Error = "{\"error\": {\"error\": \"ERR010\"}}";

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Ranking, super cup, trainings, and the league, cup and calendar scenes (issue 12).</summary>
+/// <summary>Ranking, super cup, trainings, and the league, cup and calendar scenes.</summary>
 public class RankingTests
 {
     private static string J(string json) { return json.Replace('\'', '"'); }

@@ -4,7 +4,7 @@ using MiniJSON;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Rewards, level-up, daily prizes, quests and achievements (issue 10).</summary>
+/// <summary>Rewards, level-up, daily prizes, quests and achievements.</summary>
 public class RewardsTests
 {
     private const string LEVEL_UPS = "[{\"level\":2,\"points\":100,\"trainingPointsIncrement\":5,\"maxQualityIncrement\":10,\"stadium\":\"0\","

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>Shop, offers and friends (issue 15), from the start scene through the menu.</summary>
+/// <summary>Shop, offers and friends, from the start scene through the menu.</summary>
 public class ShopFriendsTests
 {
     static T[] Shown<T>() where T : Component

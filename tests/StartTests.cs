@@ -3,7 +3,7 @@ using System.Linq;
 using GameSparks;
 using Xunit;
 
-/// <summary>Start-up and login (issues 4 and 6): from the first scene to the start scene through the start.</summary>
+/// <summary>Start-up and login: from the first scene to the start scene through the start.</summary>
 public class StartTests
 {
     [Fact]

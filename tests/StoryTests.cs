@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Story mode and tutorials (issue 11): the story scene from the start's menu, its trophy, and the tutorials.</summary>
+/// <summary>Story mode and tutorials: the story scene from the start's menu, its trophy, and the tutorials.</summary>
 public class StoryTests
 {
     /// <summary>The shipped data with the player at this step of the forced tutorial.</summary>
