@@ -248,7 +248,8 @@ public class TrainingsCompBehaviour : MonoBehaviour {
 			int physical = Convert.ToInt32(info["physic"]);
 			int curTrainPoints = Convert.ToInt32(info["points"]);
 			// "edit" true means the player may still assign points; when it is false, a
-			// non-positive "finish" shows the set panel anyway.
+			// non-positive "finish" means the lock has run out, so editing opens as at the
+			// countdown's end.
 			isSetButtonActive = (bool)info["edit"];
 
 			if(!isSetButtonActive) {
@@ -262,6 +263,7 @@ public class TrainingsCompBehaviour : MonoBehaviour {
 					setPanel.SetActive(true);
 				}
 				else{
+					isSetButtonActive = true;
 					resetTimeLabel.text = NO_TIME_STRING;
 					setButtonLabel.text = Localization.Instance.Get(SET_TRAININGS_KEY, Localization.StringModifier.TO_UPPER);
 					

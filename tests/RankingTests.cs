@@ -223,6 +223,20 @@ public class RankingTests
     }
 
     [Fact]
+    public void TrainingsWhoseLockHasRunOutAreEditableAgain()
+    {
+        Start(("gettrainings", J("{'scriptData':{'trainings':{'defense':0,'progression':0,'attack':0,'physic':0,'points':10,'edit':false,'finish':0}}}")));
+        GameRun.Call("TrainingsClick");
+        GameRun.Call("TrainingBarBehaviour.OnIncreaseButtonDown");
+        GameRun.Call("TrainingBarBehaviour.OnIncreaseButtonUp");
+        Assert.Contains("recuperationBar/pointsLabel: 10", GameRun.Screen);
+        GameRun.Call("SaveTraininigs");
+        Assert.Single(GameRun.Sent("addtraining"));
+        Assert.False(GameRun.Find<TrainingsResetPopupBehaviour>().gameObject.activeSelf);
+        GameRun.NoErrors();
+    }
+
+    [Fact]
     public void TheCalendarLeagueAndCupScenesCloseTheLoadingPopupAndTheLeagueTabsSwitch()
     {
         GameRun.Start();
